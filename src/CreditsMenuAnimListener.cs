@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class CreditsMenuAnimListener : MonoBehaviour
+{
+    public CreditsMenu creditsMenu;
+
+    // Called from Animation ONLY
+    public void EndOfAnim()
+    {
+        creditsMenu.EnableThanksForPlayingMessage();
+    }
+}

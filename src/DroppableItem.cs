@@ -1,0 +1,6 @@
+[System.Serializable]
+public class DroppableItem
+{
+    public ItemInfo itemInfo;
+    public bool reducedDropChance;
+}

@@ -199,7 +199,7 @@ public class AbilityCard : MonoBehaviour
             }
             // The paladin fallback runs only when no lightning rod was found and the ability must
             // target a taunter.
-            if (!displayArrow && abilityInfoOnCard.targetType == TargetType.OnlyTargetTaunter && overrideTarget == null)
+            if (!displayArrow && abilityInfoOnCard.targetType == AbilityTargetType.OnlyTargetTaunter && overrideTarget == null)
             {
                 //if that doesn't exist go for paladin. We don't do this when magic brute is purposefully shooting at lowest defense target.
                 if (characterCardParent.opponentCard)
@@ -214,7 +214,7 @@ public class AbilityCard : MonoBehaviour
         }
         else if (isMelee)
         {
-            if (abilityInfoOnCard.targetType == TargetType.OnlyTargetTaunter && overrideTarget == null)
+            if (abilityInfoOnCard.targetType == AbilityTargetType.OnlyTargetTaunter && overrideTarget == null)
             {
                 //go for guardian
                 if (characterCardParent.opponentCard)

@@ -764,7 +764,7 @@ public class AbilityDatabase : Singleton<AbilityDatabase>
                                 finalDamageCalculation = defendingCharacter.TakeDamage(finalPowerResult, ability.damageType, defenderDefenseAfterReduction, ignoreBarrier);
                                 int defenderBarrierAfterHit = defendingCharacter.barrierCurrent;
                                 int barrierDamageDealt = Mathf.Clamp(defenderBarrierBeforeHit - defenderBarrierAfterHit, 0, 999999999);
-                                Singleton<DungeonManager>.Instance.DrawUseAbilityToDungeonLog(attackingCharacter, defendingCharacter, ability, finalDamageCalculation.x.ToCappedInt(), blockableAttack ? DungeonManager.DungeonLogAbilityHitEffect.Block : DungeonManager.DungeonLogAbilityHitEffect.None);
+                                Singleton<DungeonManager>.Instance.DrawUseAbilityToDungeonLog(attackingCharacter, defendingCharacter, ability, finalDamageCalculation.x.ToCappedInt(), blockableAttack ? DungeonManager.DungeonLogAbilityHitEffect.Blocked : DungeonManager.DungeonLogAbilityHitEffect.Hit);
 
                                 if (barrierDamageDealt > 0 && attackingCharacter.HasPerkEquipped("clubs2"))
                                 {
@@ -1347,7 +1347,7 @@ public class AbilityDatabase : Singleton<AbilityDatabase>
         {
             // Up to three distinct stat-down effects are drawn into the shared scratch list. It is
             // read right away before any other draw.
-            List<StatusEffectInfo> randomPowerDownEffects = Singleton<StatusEffectDatabase>.Instance.GetAllStatDownStatusEffects().GetRandomUniqueItems(tempList: _tempstatuseffectlist, itemCount: 3);
+            List<StatusEffectInfo> randomPowerDownEffects = Singleton<StatusEffectDatabase>.Instance.GetAllStatDownStatusEffects().GetRandomUniqueItems(_tempstatuseffectlist, 3);
             float statusBonus = attackingCharacter.GetTotalStatFloat("purplemagicmastery");
             foreach (StatusEffectInfo info in randomPowerDownEffects)
             {

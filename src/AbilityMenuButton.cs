@@ -115,7 +115,7 @@ public class AbilityMenuButton : MonoBehaviour
                 levelRequirementText.text = LocalizationManager.Localize("RosterMenuFreeSlot");
 
                 // A slot above the character's level turns red and shows the level it needs.
-                if (currentCharacter.GetSkillLevel("level", ignoreStatModifiers : false) < equipSlotLevelEquirement)
+                if (currentCharacter.GetSkillLevel("level") < equipSlotLevelEquirement)
                 {
                     abilityButtonImage.color = Singleton<MenuManager>.Instance.buttonRedColor;
                     string text = LocalizationManager.Localize("AbilitiesMenuRequiresLevel");
@@ -145,7 +145,7 @@ public class AbilityMenuButton : MonoBehaviour
                     string color = meetsLevelRequirement ? "<color=green>" : "<color=red>";
                     levelRequirementIcon.color = meetsLevelRequirement ? Color.green : Color.red;
                     levelRequirementIcon.sprite = skillRequirement.requiredSkill.skillIcon;
-                    string characterRequiredSkill = currentCharacter.GetSkillLevel(skillRequirement.requiredSkill.skillID, ignoreStatModifiers : false).ToString("0");
+                    string characterRequiredSkill = currentCharacter.GetSkillLevel(skillRequirement.requiredSkill.skillID).ToString("0");
                     levelRequirementText.text = color +"   Lv " + skillRequirement.requiredAmount.ToString("0") + " (" + characterRequiredSkill + ")";
                 }
 

@@ -2098,7 +2098,7 @@ public class Character : IXml
     /// Returns false when the effect is blocked, fails the chance roll, or is resisted by impkin1.
     /// Returns true when it is applied or merged.
     /// </summary>
-    public bool AddStatusEffect(StatusEffectInfo statusEffectToAdd, float bonus, float chance, int stacks = 1, Character effectGiver = null)
+    public bool AddStatusEffect(StatusEffectInfo statusEffectToAdd, float bonus, float chance = 1f, int stacks = 1, Character effectGiver = null)
     {
         // The dirty flag is set before any rejection check, so even a rejected effect triggers one
         // stat recalculation on the next Update.

@@ -1017,7 +1017,7 @@ public class CharacterCard : MonoBehaviour {
     }
 
     //Character card function that calls character function for restoring life (it only restores life to that specific character intentionally).
-    public void RestoreLife(int amount, bool showNumberDisplay) {
+    public void RestoreLife(int amount, bool showNumberDisplay = true) {
 
         // Toxic blocks all restoring through the card, including the number display.
         if (characterOnCard.HasStatusEffect("toxic")) {
@@ -1032,7 +1032,7 @@ public class CharacterCard : MonoBehaviour {
         this.UpdateCard();
     }
 
-    public void RestoreBarrier(int amount, bool showNumberDisplay) {
+    public void RestoreBarrier(int amount, bool showNumberDisplay = true) {
 
         if (characterOnCard.HasStatusEffect("toxic")) {
             return;

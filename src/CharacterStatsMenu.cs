@@ -206,7 +206,7 @@ public class CharacterStatsMenu : MainMenu
         for (int i = 0; i < Singleton<StatDatabase>.Instance.statDatabaseList.Count; i++)
         {
             StatInfo stat = Singleton<StatDatabase>.Instance.statDatabaseList[i];
-            if (stat.statGroup == StatInfo.StatGroup.MainStats && stat.displayInItemDescriptions)
+            if (stat.statGroup == StatInfo.StatGroup.MainStat && stat.displayInItemDescriptions)
             {
                 float value = currentCharacter.GetTotalStatFloat(stat.statID);
                 string valueString = "";
@@ -383,7 +383,7 @@ public class CharacterStatsMenu : MainMenu
         // Remove them from the party loadouts
         // Remove them from the roster
 
-        if (currentCharacter.characterType == CharacterInfo.CharacterType.UnfinishedGame)
+        if (currentCharacter.characterType == CharacterType.UnfinishedGame)
         {
             Singleton<MenuManager>.Instance.textCutsceneMenu.StartCutscene(LeavingDragaeaEnd);
             return;

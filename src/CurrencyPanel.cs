@@ -12,7 +12,7 @@ public class CurrencyPanel : MonoBehaviour
 
     public Color currencyNameAbbrevColor;
 
-    public void TurnOnMenu(bool activate, bool showDungeonCurrency = false)
+    public void TurnOnMenu(bool activate = true, bool showDungeonCurrency = false)
     {
         gameObject.SetActive(activate);
         UpdatePanel(showDungeonCurrency);

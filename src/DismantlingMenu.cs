@@ -309,7 +309,7 @@ public class DismantlingMenu : MainMenu
 
     public void ButtonOpenInventoryFilter()
     {
-        changeLootFilterMenu.TurnOnMenu(viewItemFilter, ChangeLootFilterMode.Dismantling, hideKeepExclude: false, finishButtonCallback: UpdateMenu);
+        changeLootFilterMenu.TurnOnMenu(viewItemFilter, ChangeLootFilterMode.Dismantling, false, UpdateMenu);
     }
     public void ButtonCloseInventoryFilter()
     {

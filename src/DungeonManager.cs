@@ -545,7 +545,7 @@ public class DungeonManager : Singleton<DungeonManager>
         switch (dungeonEvent.eventType)
         {
             case DungeonEventType.Chest:
-                List<DungeonInfo.DungeonDropChanceItem> extraItems = dungeonEventObject.GetExtraChestItems();
+                int extraItems = dungeonEventObject.GetExtraChestItems();
                 Singleton<MenuManager>.Instance.dungeoningMenu.GainLoot(currentDungeon.GetDroppableItems(dropChance + eventEffectBonus, extraItems), magicFind, currentDungeon.GetCurrencyAmount(currencyBonus));
                 Singleton<ExpeditionManager>.Instance.dungeonExpeditionData.AddChestsOpened(1);
                 break;

@@ -39,7 +39,7 @@ public class DungeonUtilityLoadout{
     /// Only the first matching slot is taken. Passing spendUse false lets a caller peek without
     /// consuming. This path never starts the slot's cooldown.
     /// </summary>
-    public EquipItemObject GetFirstItemOfEquipType(SubItemType equipType, bool spendUse)
+    public EquipItemObject GetFirstItemOfEquipType(SubItemType equipType, bool spendUse = true)
     {
         for (int i = 0; i < utilityItems.Count; i++)
         {

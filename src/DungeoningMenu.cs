@@ -561,7 +561,7 @@ public class DungeoningMenu : Singleton<DungeoningMenu>
         }
     }
 
-    public void GainLoot(List<ItemInfo> gainedItems, float additionalMagicFind, int currencyGained)
+    public void GainLoot(List<ItemInfo> gainedItems, float additionalMagicFind, int currencyGained = 0)
     {
         foreach (ItemLootGainedIcon icon in itemLootGainedIcons)
         {

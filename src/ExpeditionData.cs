@@ -87,12 +87,12 @@ public class ExpeditionData
         }
     }
 
-    public void AddBossKill (int amount)
+    public void AddBossKill (int amount = 1)
     {
         bossKills += amount;
     }
 
-    public void AddEliteKill (int amount)
+    public void AddEliteKill (int amount = 1)
     {
         eliteKills += amount;
     }

@@ -182,7 +182,7 @@ public class GodsManager : Singleton<GodsManager>
 
         value *= GetGodBonusesMultiplier(godID);
 
-        if (statUpgrade.stat.statDisplayType == GodStatDisplayType.Value)
+        if (statUpgrade.stat.statDisplayType == StatDisplayType.Normal)
         {
             value = value.ToRoundedCappedInt();
         }
@@ -200,7 +200,7 @@ public class GodsManager : Singleton<GodsManager>
         // nonzero value gives at least 1.
         value = GetTotalUpgradedStat(godID, upgradeID) / 6f;
 
-        if (GetGodInfo(godID).GetStatUpgrade(upgradeID).stat.statDisplayType == GodStatDisplayType.Value)
+        if (GetGodInfo(godID).GetStatUpgrade(upgradeID).stat.statDisplayType == StatDisplayType.Normal)
         {
             value = Mathf.CeilToInt(value);
         }

@@ -187,7 +187,7 @@ public class GuildChessboardMenu : MainMenu
 		if (HasEnoughToReset())
 		{
 			Singleton<SaveFile>.Instance.inventory.ChangeCurrencyAmount(-resetPointsCost);
-			Singleton<MenuManager>.Instance.currencyPanel.UpdatePanel(countCurrency: false);
+			Singleton<MenuManager>.Instance.currencyPanel.UpdatePanel(showDungeonCurrency: false);
 			Singleton<GuildManager>.Instance.ResetAllGuildUpgradePoints();
 			Singleton<AudioManager>.Instance.PlaySound("buy");
 			Singleton<GuildManager>.Instance.UpdateStatsOfAllGuildMembers();

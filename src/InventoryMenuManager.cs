@@ -205,7 +205,7 @@ public class InventoryMenuManager : Singleton<InventoryMenuManager>
 			// value, Gamble uses the gamble value, and any other mode leaves the price at 0.
 			if (inventoryMode != InventoryMode.Sell && inventoryMode != InventoryMode.Equipment && inventoryMode != InventoryMode.Dismantle)
 			{
-				if (inventoryMode == InventoryMode.Buy || inventoryMode == InventoryMode.View)
+				if (inventoryMode == InventoryMode.Buy || inventoryMode == InventoryMode.Default)
 				{
 					num = equipItemObject.GetValue();
 					flag = true;

@@ -220,7 +220,7 @@ public class ItemObject : IXml, System.IComparable
         return isLocked;
     }
 
-    public void NewItem(bool isnew)
+    public void NewItem(bool isnew = true)
     {
         isNew = isnew;
     }

@@ -65,7 +65,7 @@ public class LocationInfo : ScriptableObject
 				for (int j = 0; j < num; j++)
 				{
 					EquipItemInfo randomEquipForGambling = Singleton<ItemDatabase>.Instance.GetRandomEquipForGambling();
-					EquipItemObject newItem = Singleton<EquipMaker>.Instance.GenerateNewEquipFromSpecificEquip(randomEquipForGambling, generateAffixes: false, 1.2f);
+					EquipItemObject newItem = Singleton<EquipMaker>.Instance.GenerateNewEquipFromSpecificEquip(randomEquipForGambling, canBeUniqueLegendary: false, 1.2f);
 					list.Add(newItem);
 				}
 			}
@@ -94,7 +94,7 @@ public class LocationInfo : ScriptableObject
 					for (int k = 0; k < num3; k++)
 					{
 						EquipItemInfo equipItemInfo = shopItem.itemInfo as EquipItemInfo;
-						EquipItemObject equipItemObject = Singleton<EquipMaker>.Instance.GenerateNewEquipFromSpecificEquip(equipItemInfo, generateAffixes: false, 0.25f, num2, 1);
+						EquipItemObject equipItemObject = Singleton<EquipMaker>.Instance.GenerateNewEquipFromSpecificEquip(equipItemInfo, canBeUniqueLegendary: false, 0.25f, num2, 1);
 						equipItemObject.rankRequired = shopItem.rankRequired;
 						list.Add(equipItemObject);
 					}

@@ -18,7 +18,7 @@ public class LocationShoppingNodeInfo : LocationNodeInfo
 			{
 				EquipItemInfo equipItemInfo = shopItem.itemInfo as EquipItemInfo;
 				// Equipment is generated fresh on each call, so repeated calls give new objects.
-				EquipItemObject newItem = Singleton<EquipMaker>.Instance.GenerateNewEquipFromSpecificEquip(equipItemInfo, generateAffixes: false, 0f);
+				EquipItemObject newItem = Singleton<EquipMaker>.Instance.GenerateNewEquipFromSpecificEquip(equipItemInfo, canBeUniqueLegendary: false, 0f);
 				list.Add(newItem);
 			}
 			else

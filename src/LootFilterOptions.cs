@@ -221,7 +221,7 @@ public class LootFilterOptions
 		XmlHelper.LoadStringList(element, filteredRarities, "rarities");
 		XmlHelper.LoadIntList(element, filteredTiers, "tiers");
 		XmlHelper.LoadEnumList(element, filteredItemTypes, "itemtypes");
-		seeEquippableOnly = XmlHelper.LoadBoolAttribute(element, "seeequippableonly", defaultValue: false);
+		seeEquippableOnly = XmlHelper.LoadBoolAttribute(element, "seeequippableonly", defaultvalue: false);
 		return true;
 	}
 

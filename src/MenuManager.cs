@@ -299,7 +299,7 @@ public class MenuManager : Singleton<MenuManager>
         canMakeMenuInput = enable;
     }
 
-    public void GoToMenu(string menuID, int lastButtonPressed)
+    public void GoToMenu(string menuID, int lastButtonPressed = 0)
     {
         if(!canEnterANewMenu)
         {

@@ -57,7 +57,7 @@ public class QuestInfo : ScriptableObject
         return actualTargetAmount;
     }
 
-    public int GetCurrencyReward(bool showNormalReward)
+    public int GetCurrencyReward(bool showNormalReward = false)
     {
         int rewardAmount = currencyReward;
         if (!showNormalReward && repeatable)

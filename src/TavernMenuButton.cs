@@ -40,7 +40,7 @@ public class TavernMenuButton : MonoBehaviour
         characterRaceIcon.gameObject.SetActive(value: true);
         characterFaceDisplay.GetCharactersFace(tavernCharacter.character);
         characterNameText.text = tavernCharacter.character.characterName;
-        levelText.text = "Lv " + tavernCharacter.character.GetSkillLevel("level", levelModifiers: false).ToString("0");
+        levelText.text = "Lv " + tavernCharacter.character.GetSkillLevel("level").ToString("0");
         costText.text = GetCost().ToString("0") + " Dr";
 
         List<Sprite> bestSkillIconList = tavernCharacter.character.GetBestSkillIcons();
@@ -84,7 +84,7 @@ public class TavernMenuButton : MonoBehaviour
     {
         // Level times 100, reduced by the guild "hireprice" bonus fraction, then rounded. Example:
         // level 7 with a 0.2 bonus gives 7 * 100 * 0.8 = 560. Needs a character on the button.
-        return Mathf.RoundToInt((float)tavernCharacterOnButton.character.GetSkillLevel("level", levelModifiers: false) * 100f * (1f - Singleton<GuildManager>.Instance.GetBonusFromGuildUpgrade("hireprice")));
+        return Mathf.RoundToInt((float)tavernCharacterOnButton.character.GetSkillLevel("level") * 100f * (1f - Singleton<GuildManager>.Instance.GetBonusFromGuildUpgrade("hireprice")));
     }
 
     public void HireCharacter()

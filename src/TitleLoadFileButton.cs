@@ -109,7 +109,7 @@ public class TitleLoadFileButton : MonoBehaviour
 			float num3 = XmlHelper.LoadFloatAttribute(root, "totalplaytimehours", 0f);
 			string text2 = XmlHelper.LoadStringAttribute(root, "guildname", "");
 			saveInfo = "";
-			saveInfo += $"{mainCharacter.GetName()} (Lv {mainCharacter.GetSkillLevel("level",levelModifiers: false)})";
+			saveInfo += $"{mainCharacter.GetName()} (Lv {mainCharacter.GetSkillLevel("level")})";
 			saveInfo = saveInfo + "\n" + text2;
 			// Shown as hours : minutes : seconds with two-digit padding, e.g. 3, 7, 42 gives "03 :
 			// 07 : 42".

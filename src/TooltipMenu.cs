@@ -431,7 +431,7 @@ public class TooltipMenu : Singleton<TooltipMenu>
 			int skillLevelRequirement = perk.GetSkillLevelRequirement();
 			// The requirement counts as met at the required base level, without god boosts, or
 			// once the skill has been ascended at least once; the debug flag below overrides both.
-			bool num = character.GetSkillLevel(perk.belongsToSkill.skillID, includeGodBoost: false) >= skillLevelRequirement || character.GetSkillAscendCount(perk.belongsToSkill.skillID) > 0;
+			bool num = character.GetSkillLevel(perk.belongsToSkill.skillID) >= skillLevelRequirement || character.GetSkillAscendCount(perk.belongsToSkill.skillID) > 0;
 			if (Singleton<GameplayManager>.Instance.ignorePerkRequirements)
 			{
 				num = true;
@@ -482,7 +482,7 @@ public class TooltipMenu : Singleton<TooltipMenu>
 		adventurerStats[0].UpdateStat(LocalizationManager.Localize("StatExpeditionPowerName"), text, 0f, false);
 		for (int i = 0; i < Singleton<StatDatabase>.Instance.statDatabaseList.Count; i++)
 		{
-			if (Singleton<StatDatabase>.Instance.statDatabaseList[i].statGroup == StatGroup.Base && Singleton<StatDatabase>.Instance.statDatabaseList[i].displayInItemDescriptions)
+			if (Singleton<StatDatabase>.Instance.statDatabaseList[i].statGroup == StatInfo.StatGroup.MainStat && Singleton<StatDatabase>.Instance.statDatabaseList[i].displayInItemDescriptions)
 			{
 				StatInfo statInfo = Singleton<StatDatabase>.Instance.statDatabaseList[i];
 				string statAmount = "";
@@ -514,7 +514,7 @@ public class TooltipMenu : Singleton<TooltipMenu>
 		for (int j = 0; j < Singleton<SkillDatabase>.Instance.skillDatabaseList.Count; j++)
 		{
 			SkillInfo skillInfo = Singleton<SkillDatabase>.Instance.skillDatabaseList[j];
-			string skillLevel = $"Lv {character.GetSkillLevel(skillInfo.skillID, includeGodBoost: false)}";
+			string skillLevel = $"Lv {character.GetSkillLevel(skillInfo.skillID)}";
 			int skillExp = character.GetSkillExp(skillInfo.skillID);
 			int skillExpNeeded = character.GetSkillExpNeeded(skillInfo.skillID);
 			// The fill is current exp over the exp needed for the next level, e.g. 30 of 120 gives
@@ -527,7 +527,7 @@ public class TooltipMenu : Singleton<TooltipMenu>
 			Color skillBarColor = adventurerSkillExpBarColor;
 			// At or above max base level the bar is shown full and yellow with no remaining-exp
 			// text.
-			if (character.GetSkillLevel(skillInfo.skillID, includeGodBoost: false) >= skillInfo.maxLevel)
+			if (character.GetSkillLevel(skillInfo.skillID) >= skillInfo.maxLevel)
 			{
 				skillExpText = "";
 				skillBarColor = Color.yellow;
@@ -613,7 +613,7 @@ public class TooltipMenu : Singleton<TooltipMenu>
 		{
 			character2 = Singleton<CharacterMaker>.Instance.CreateMonster(monster, 0);
 		}
-		int totalStatInt = character2.GetSkillLevel("level", includeGodBoost: false);
+		int totalStatInt = character2.GetSkillLevel("level");
 		int totalStatInt2 = character2.GetTotalStatInt("maximumlife");
 		int totalStatInt3 = character2.GetTotalStatInt("maximumbarrier");
 		int totalStatInt4 = character2.GetTotalStatInt("meleeattack");

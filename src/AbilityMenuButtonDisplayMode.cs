@@ -1,0 +1,5 @@
+public enum AbilityMenuButtonDisplayMode
+{
+    ShowReqs,
+    ShowEP
+}

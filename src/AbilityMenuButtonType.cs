@@ -1,0 +1,5 @@
+public enum AbilityMenuButtonType
+{
+    AbilityButton,
+    AbilityEquipButton
+}

@@ -1,0 +1,5 @@
+public enum AbilityMenuState
+{
+    ViewingAbilities,
+    AssigningAbilities
+}

@@ -1,0 +1,10 @@
+public enum AbilityTargetType
+{
+    SingleOpponent,
+    AllOpponents,
+    RandomOpponents,
+    SingleAlly,
+    AllAllies,
+    Self,
+    OnlyTargetTaunter
+}

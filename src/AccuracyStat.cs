@@ -1,0 +1,5 @@
+public enum AccuracyStat
+{
+    MeleeAccuracy,
+    MagicAccuracy
+}

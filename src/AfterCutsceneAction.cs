@@ -1,0 +1,6 @@
+public enum AfterCutsceneAction
+{
+    Close,
+    BackToMainMenu,
+    FinishQuestCutscene
+}

@@ -1,0 +1,5 @@
+public enum BeastiaryMenuState
+{
+    ViewingIndex,
+    ViewingMonsters
+}

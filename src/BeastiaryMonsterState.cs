@@ -1,0 +1,5 @@
+public enum BeastiaryMonsterState
+{
+    DefaultInfo,
+    ExtraInfo
+}

@@ -1,0 +1,10 @@
+public enum ChangeLootFilterMode
+{
+    LootFilter,
+    Equipment,
+    ViewInventory,
+    Barter,
+    SellItems,
+    Dismantling,
+    Upgrading
+}

@@ -1,0 +1,6 @@
+public enum CharacterCardAnimationType
+{
+    Attack,
+    Hurt,
+    Dead
+}

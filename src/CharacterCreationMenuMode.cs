@@ -1,0 +1,6 @@
+public enum CharacterCreationMenuMode
+{
+    CreateNew,
+    EditCharacter,
+    ChangeRace
+}

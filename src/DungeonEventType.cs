@@ -1,0 +1,13 @@
+public enum DungeonEventType
+{
+    Chest,
+    Mimic,
+    Trap,
+    Shrine,
+    GodShrine,
+    GodVein,
+    HealingFountain,
+    RestockUtilitiesFountain,
+    MaterialGatheringSpot,
+    BossBattle
+}

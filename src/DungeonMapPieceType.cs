@@ -1,0 +1,7 @@
+public enum DungeonMapPieceType
+{
+    Normal,
+    Start,
+    End,
+    Boss
+}

@@ -1,0 +1,7 @@
+public enum DungeonPieceStyleType
+{
+    Hall,
+    Turn,
+    End,
+    Boss
+}

@@ -1,0 +1,6 @@
+public enum DungeonState
+{
+    Exploring,
+    Combat,
+    Display
+}

@@ -1,0 +1,6 @@
+public enum ExpGainAmountType
+{
+    Little,
+    Normal,
+    High
+}

@@ -1,0 +1,6 @@
+public enum GodShrinesFavor
+{
+    IncreaseMonsterStrength,
+    GainBeastiaryKills,
+    ChangeRace
+}

@@ -1,0 +1,7 @@
+public enum GroupFilterStatus
+{
+    Unknown,
+    Unfiltered,
+    PartiallyFiltered,
+    Filtered
+}

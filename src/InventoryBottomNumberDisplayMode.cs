@@ -1,0 +1,6 @@
+public enum InventoryBottomNumberDisplayMode
+{
+    None,
+    Value,
+    EP
+}

@@ -1,0 +1,5 @@
+public enum InventoryFilterButtonMode
+{
+    Manual,
+    Groups
+}

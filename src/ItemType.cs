@@ -1,0 +1,7 @@
+public enum ItemType
+{
+    Equipment,
+    Consumable,
+    Material,
+    Currency
+}

@@ -1,0 +1,8 @@
+public enum MessageColor
+{
+    White,
+    Grey,
+    Red,
+    Yellow,
+    Purple
+}

@@ -1,0 +1,7 @@
+public enum NameInputButtonType
+{
+    Character,
+    Space,
+    Backspace,
+    Clear
+}

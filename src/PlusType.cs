@@ -1,0 +1,6 @@
+public enum PlusType
+{
+    None,
+    Plus,
+    PlusPlus
+}

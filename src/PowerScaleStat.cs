@@ -1,0 +1,11 @@
+public enum PowerScaleStat
+{
+    MeleeAttack,
+    MagicPower,
+    MaximumLife,
+    MaximumBarrier,
+    Level,
+    PhysicalDefense,
+    MagicalDefense,
+    Agility
+}

@@ -1,0 +1,7 @@
+public enum RosterButtonDisplayMode
+{
+    GuildRank,
+    ExpeditionPoints,
+    BestSkills,
+    Level
+}

@@ -1,0 +1,5 @@
+public enum SoundMakerMode
+{
+    SingleShot,
+    Looping
+}

@@ -1,0 +1,5 @@
+public enum SpeedBonusStat
+{
+    MeleeSpeedBonus,
+    MagicSpeedBonus
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class StartingAbility
+{
+    public AbilityInfo abilityInfo;
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class StartingEquip
+{
+    public EquipItemInfo equipInfo;
+}

@@ -1,0 +1,5 @@
+public enum StatusEffectResistanceStat
+{
+    AilmentResistance,
+    ControlResistance
+}

@@ -1,0 +1,7 @@
+public enum SubItemTypeGroup
+{
+    Weapons,
+    Armor,
+    Accessories,
+    Utilities
+}

@@ -1,0 +1,9 @@
+public enum WhenReadyAction
+{
+    Nothing,
+    WaitUntilEncounterStarts,
+    WaitUntilAnyAttack,
+    WaitUntilPhysicallyAttacked,
+    WaitUntilMagicallyAttacked,
+    WaitUntilBlocking
+}

@@ -1,0 +1,5 @@
+public enum WorkshopTag
+{
+    Faces,
+    GuildEmblems
+}

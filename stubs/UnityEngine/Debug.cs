@@ -1,0 +1,28 @@
+// Stand-in for Unity (UnityEngine): Debug, log messages printed to standard output.
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static void Log(object message)
+        {
+            Console.WriteLine(Text(message));
+        }
+
+        public static void LogWarning(object message)
+        {
+            Console.WriteLine("Warning: " + Text(message));
+        }
+
+        public static void LogError(object message)
+        {
+            Console.WriteLine("Error: " + Text(message));
+        }
+
+        private static string Text(object message)
+        {
+            return message == null ? "Null" : message.ToString();
+        }
+    }
+}

@@ -1,0 +1,66 @@
+/// <summary>
+/// Races with their faces and racial perks, starting titles, and monsters.
+/// </summary>
+public static class CharacterData
+{
+    static readonly string[] RaceIDs = { "waykin", "drakin", "faekin", "impkin", "kitkin", "purrkin", "squeakin", "woolkin" };
+
+    public static void Add(GameData data)
+    {
+        foreach (string id in RaceIDs)
+        {
+            RaceInfo race = GameData.Asset<RaceInfo>(id);
+            Race(data, race, id);
+            race.maximumLifePerLevel = 10;
+            race.maximumBarrierPerLevel = 5;
+            race.startingAbilities.Add(new StartingAbility { abilityInfo = data.abilities[0] });
+            race.startingAbilities.Add(new StartingAbility { abilityInfo = data.abilities[1 + data.races.Count % (data.abilities.Count - 1)] });
+            for (int i = 1; i <= 2; i++)
+            {
+                PerkInfo perk = GameData.Asset<PerkInfo>(id + i);
+                perk.perkID = id + i;
+                perk.perkName = id + i;
+                perk.racialPerk = true;
+                perk.statUpgradeAmount = 0.1f;
+                race.startingPerks.Add(perk);
+                data.perks.Add(perk);
+            }
+            data.races.Add(race);
+        }
+
+        foreach (string id in new[] { "novice", "wanderer" })
+        {
+            TitleInfo title = GameData.Asset<TitleInfo>(id);
+            title.displayName = id;
+            title.description = id;
+            data.titles.Add(title);
+        }
+
+        foreach (string id in new[] { "Hedgehog", "GhostHedgehog", "Slime", "Bat" })
+        {
+            MonsterInfo monster = GameData.Asset<MonsterInfo>(id);
+            Race(data, monster, id);
+            monster.maximumLifePerLevel = 8;
+            monster.deathcryid = "characterdeath";
+            monster.statDefeatBonus = data.stats[0];
+            monster.statPerDefeatBonus = 1f;
+            data.monsters.Add(monster);
+        }
+    }
+
+    static void Race(GameData data, RaceInfo race, string id)
+    {
+        race.raceID = id;
+        race.raceIcon = data.sprites[0];
+        // Six faces a race: the face buttons and RandomFace wrap at six.
+        for (int i = 0; i < 6; i++)
+        {
+            RaceFaceInfo face = GameData.Asset<RaceFaceInfo>(id + "face" + i);
+            face.faceSprite = data.sprites[i % 2];
+            face.layerSpriteA = data.sprites[i % 2];
+            face.layerSpriteB = data.sprites[i % 2];
+            face.layerSpriteC = data.sprites[i % 2];
+            race.faceIcons.Add(face);
+        }
+    }
+}

@@ -1,0 +1,86 @@
+using UnityEngine;
+
+/// <summary>
+/// Dungeons (normal and boss) with their events, drop lists and styles, and dungeon upgrades.
+/// </summary>
+public static class DungeonData
+{
+    public static void Add(GameData data)
+    {
+        foreach (string id in new[] { "cave", "forest" })
+        {
+            DungeonStyle style = GameData.Asset<DungeonStyle>(id);
+            style.songID = "dungeon";
+            style.lightingColor = Color.white;
+            style.fogColor = Color.grey;
+            style.skyColor = Color.black;
+            data.dungeonStyles.Add(style);
+        }
+
+        DungeonEvent chest = Event(data, "chest", DungeonEventType.Chest, "chest");
+        DungeonEvent trap = Event(data, "trap", DungeonEventType.Trap, "trap");
+        trap.trapDamage = 5;
+        trap.trapAgilityDifficulty = 5;
+        DungeonEvent fountain = Event(data, "fountain", DungeonEventType.HealingFountain, "usepotion");
+        data.bossEvent = Event(data, "bossbattle", DungeonEventType.BossBattle, "hit");
+        data.bossChest = Event(data, "bosschest", DungeonEventType.Chest, "chest");
+
+        ItemDropListInfo drops = GameData.Asset<ItemDropListInfo>("drops");
+        drops.droppableItems.Add(new DroppableItem { itemInfo = data.items[2] });
+        drops.droppableItems.Add(new DroppableItem { itemInfo = data.equipment[1] });
+
+        DungeonInfo previous = null;
+        foreach (string id in new[] { "dungeon1", "dungeon2", "dungeon10", "dungeon11" })
+        {
+            DungeonInfo dungeon = Dungeon(data, id, previous, drops, chest, trap, fountain);
+            data.dungeons.Add(dungeon);
+            previous = dungeon;
+        }
+        foreach (string id in new[] { "bossDungeon1", "bossDungeon10" })
+        {
+            DungeonInfo dungeon = Dungeon(data, id, null, drops, chest, trap, fountain);
+            dungeon.bossDungeon = true;
+            data.bossDungeons.Add(dungeon);
+        }
+
+        foreach (string id in new[] { "droprate", "elitespawnrate", "encounterrate", "exprate", "mimicspawnchance", "treasurefloorchance" })
+        {
+            DungeonUpgradeInfo upgrade = GameData.Asset<DungeonUpgradeInfo>(id);
+            upgrade.upgradeID = id;
+            upgrade.amountPerPoint = 0.1f;
+            upgrade.maxPoints = 5;
+            data.dungeonUpgrades.Add(upgrade);
+        }
+    }
+
+    static DungeonInfo Dungeon(GameData data, string id, DungeonInfo required, ItemDropListInfo drops, params DungeonEvent[] events)
+    {
+        DungeonInfo dungeon = GameData.Asset<DungeonInfo>(id);
+        dungeon.dungeonID = id;
+        dungeon.displayName = id;
+        dungeon.dungeonIcon = data.sprites[0];
+        dungeon.dungeonMenuBackground = data.sprites[1];
+        dungeon.dungeonTier = data.dungeons.Count + 1;
+        dungeon.floors = 3;
+        dungeon.requiredDungeon = required;
+        dungeon.itemDropList = drops;
+        dungeon.events.AddRange(events);
+        dungeon.treasureFloorEvents.Add(events[0]);
+        dungeon.monsters.Add(data.monsters[0]);
+        dungeon.monsters.Add(data.monsters[2]);
+        dungeon.bossMonsters.Add(data.monsters[3]);
+        dungeon.currencyDropRange = new Vector2(10, 20);
+        dungeon.dungeonStyle = data.dungeonStyles[data.dungeons.Count % 2];
+        return dungeon;
+    }
+
+    static DungeonEvent Event(GameData data, string id, DungeonEventType type, string soundID)
+    {
+        DungeonEvent dungeonEvent = GameData.Asset<DungeonEvent>(id);
+        dungeonEvent.eventType = type;
+        dungeonEvent.eventSprite = data.sprites[0];
+        dungeonEvent.eventSpriteTriggered = data.sprites[1];
+        dungeonEvent.soundID = soundID;
+        return dungeonEvent;
+    }
+}

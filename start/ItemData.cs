@@ -1,0 +1,88 @@
+using UnityEngine;
+
+/// <summary>
+/// Materials, equipment (two tiers of each kind), equipment types, utilities and rarities.
+/// </summary>
+public static class ItemData
+{
+    public static void Add(GameData data)
+    {
+        foreach (string id in new[] { "chromaticdust", "goldenacorn", "ore", "hide", "leaf" })
+        {
+            ItemInfo item = GameData.Asset<ItemInfo>(id);
+            item.itemID = id;
+            item.displayName = id;
+            item.itemType = ItemType.Material;
+            item.tier = 1;
+            item.canStack = true;
+            item.baseValueMultiplier = 1f;
+            data.items.Add(item);
+        }
+
+        Equip(data, "sword", EquipSlot.Weapon, SubItemType.Sword);
+        Equip(data, "axe", EquipSlot.Weapon, SubItemType.Axe);
+        Equip(data, "dagger", EquipSlot.Weapon, SubItemType.Dagger);
+        Equip(data, "staff", EquipSlot.Weapon, SubItemType.Staff);
+        Equip(data, "shield", EquipSlot.Offhand, SubItemType.Shield);
+        Equip(data, "lighthead", EquipSlot.Head, SubItemType.LightArmorHead);
+        Equip(data, "lightbody", EquipSlot.Body, SubItemType.LightArmorBody);
+        Equip(data, "lighthands", EquipSlot.Hands, SubItemType.LightArmorHands);
+        Equip(data, "lightfeet", EquipSlot.Feet, SubItemType.LightArmorFeet);
+        Equip(data, "cape", EquipSlot.Back, SubItemType.QuickCape);
+        Equip(data, "goldring", EquipSlot.Accessory, SubItemType.GoldRing);
+        data.startingUtilities.Add(Equip(data, "restorationpotion", EquipSlot.Utility, SubItemType.RestorationPotion));
+        data.startingUtilities.Add(Equip(data, "firebombs", EquipSlot.Utility, SubItemType.Firebombs));
+        data.startingUtilities.Add(Equip(data, "regenerationpotion", EquipSlot.Utility, SubItemType.RegenerationPotion));
+        data.startingUtilities.Add(Equip(data, "icebombs", EquipSlot.Utility, SubItemType.Icebombs));
+        data.startingUtilities.Add(Equip(data, "throwingknives", EquipSlot.Utility, SubItemType.ThrowingKnives));
+
+        string[] rarityIDs = { "common", "uncommon", "rare", "extraordinary", "epic", "legendary" };
+        for (int i = 0; i < rarityIDs.Length; i++)
+        {
+            data.rarities.Add(new EquipRarity
+            {
+                rarityID = rarityIDs[i], rarityName = rarityIDs[i], rarityColor = new Color32(255, 255, 255, 255), rarityColorTag = "#FFFFFF",
+                statBonuses = i, bonusMultiplier = 1f + i * 0.1f, valueMultiplier = 1f + i, rarity = 60f / (i + 1),
+                nextRarityID = i + 1 < rarityIDs.Length ? rarityIDs[i + 1] : "",
+            });
+        }
+        data.uniqueLegendaryRarity = new EquipRarity { rarityID = "uniquelegendary", rarityName = "uniquelegendary", statBonuses = 5, bonusMultiplier = 2f, valueMultiplier = 10f };
+        data.plusModifiers.Add(new EquipPlusModifier { plusValue = 1, rarity = 20f });
+        data.plusModifiers.Add(new EquipPlusModifier { plusValue = 2, rarity = 5f });
+        for (int tier = 0; tier <= 14; tier++)
+        {
+            data.valuesPerTier.Add(10 * (tier + 1) * (tier + 1));
+        }
+    }
+
+    /// <summary>
+    /// An equipment type and its item in tiers 1 and 2, the first leading to the second.
+    /// </summary>
+    static EquipItemInfo Equip(GameData data, string id, EquipSlot slot, SubItemType subItemType)
+    {
+        EquipTypeInfo equipType = GameData.Asset<EquipTypeInfo>(id + "type");
+        equipType.displayName = id;
+        equipType.subItemType = subItemType;
+        equipType.equippableOnCharacter = true;
+        equipType.gamblePrice = 100;
+        data.equipTypes.Add(equipType);
+        EquipItemInfo next = null;
+        for (int tier = 2; tier >= 1; tier--)
+        {
+            EquipItemInfo equip = GameData.Asset<EquipItemInfo>(id + tier);
+            equip.itemID = id + tier;
+            equip.displayName = id;
+            equip.itemType = ItemType.Equipment;
+            equip.subItemType = subItemType;
+            equip.equipSlot = slot;
+            equip.equipType = equipType;
+            equip.tier = tier;
+            equip.baseValueMultiplier = 1f;
+            equip.canStack = slot == EquipSlot.Utility;
+            equip.nextTierEquip = next;
+            data.equipment.Add(equip);
+            next = equip;
+        }
+        return next;
+    }
+}

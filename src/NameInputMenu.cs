@@ -107,9 +107,7 @@ public class NameInputMenu : Singleton<NameInputMenu> {
 		if(nameInputField.text.Length <= 0){ 
 			return;
 		}
-        // This checks the change-character menu, not the character-creation menu that TurnOnMenu
-        // and UpdateMenu check.
-        if(Singleton<MenuManager>.Instance.changeCharacterMenu.gameObject.activeInHierarchy){
+        if(Singleton<MenuManager>.Instance.characterCreationMenu.gameObject.activeInHierarchy){
             Singleton<MenuManager>.Instance.characterCreationMenu.ChangeName();
         }
         if(Singleton<MenuManager>.Instance.guildCreationMenu.gameObject.activeInHierarchy){

@@ -13,6 +13,16 @@ public static class CharacterData
             Race(data, race, id);
             race.maximumLifePerLevel = 10;
             race.maximumBarrierPerLevel = 5;
+            // 45 racial skill points over five skills: a new adventurer's level sum starts just
+            // past the 44 that RecalculateLevel takes off, at level 1.
+            for (int s = 0; s < 5; s++)
+            {
+                SkillInfo skill = data.skills[1 + (data.races.Count * 3 + s) % (data.skills.Count - 1)];
+                race.skillIncreases.Add(new SkillIncrease { skillThatIncreases = skill, increaseAmount = 9, bonusExpRate = 0.1f });
+            }
+            // A tier 1 sword and light body armour to start with.
+            race.startingEquipment.Add(new StartingEquip { equipInfo = data.equipment[1] });
+            race.startingEquipment.Add(new StartingEquip { equipInfo = data.equipment[13] });
             race.startingAbilities.Add(new StartingAbility { abilityInfo = data.abilities[0] });
             race.startingAbilities.Add(new StartingAbility { abilityInfo = data.abilities[1 + data.races.Count % (data.abilities.Count - 1)] });
             for (int i = 1; i <= 2; i++)

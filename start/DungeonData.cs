@@ -36,6 +36,8 @@ public static class DungeonData
             data.dungeons.Add(dungeon);
             previous = dungeon;
         }
+        // The quest "clearfirstdungeon" (made with the other quests in WorldData) names the first dungeon.
+        data.quests[1].dungeonToComplete = data.dungeons[0];
         foreach (string id in new[] { "bossDungeon1", "bossDungeon10" })
         {
             DungeonInfo dungeon = Dungeon(data, id, null, drops, chest, trap, fountain);

@@ -40,6 +40,7 @@ public class GameData
     public List<TextCutsceneInfo> cutscenes = new List<TextCutsceneInfo>();
     public List<DungeonInfo> dungeons = new List<DungeonInfo>();
     public List<DungeonInfo> bossDungeons = new List<DungeonInfo>();
+    public List<DungeonInfo> postgameDungeons = new List<DungeonInfo>();
     public List<DungeonStyle> dungeonStyles = new List<DungeonStyle>();
     public List<DungeonUpgradeInfo> dungeonUpgrades = new List<DungeonUpgradeInfo>();
     public DungeonEvent bossEvent;
@@ -74,6 +75,11 @@ public class GameData
         data.colors.Add(Color.white);
         data.colors.Add(Color.red);
         data.colors.Add(Color.green);
+        // Sixteen colours: CreateRandomFace draws most races' main face colour from the first 13.
+        for (int i = 3; i < 16; i++)
+        {
+            data.colors.Add(new Color(i / 16f, 1f - i / 16f, 0.5f));
+        }
         StatData.Add(data);
         ItemData.Add(data);
         CharacterData.Add(data);

@@ -65,6 +65,9 @@ public static class ItemData
         equipType.subItemType = subItemType;
         equipType.equippableOnCharacter = true;
         equipType.gamblePrice = 100;
+        // Ore upgrades and comes from tier 1, hide from tier 2.
+        equipType.upgradeMaterialList = GameData.Asset<UpgradeMaterialListInfo>(id + "materials");
+        equipType.upgradeMaterialList.upgradeMaterials.AddRange(new[] { data.items[2], data.items[3] });
         data.equipTypes.Add(equipType);
         EquipItemInfo next = null;
         for (int tier = 2; tier >= 1; tier--)
@@ -80,6 +83,22 @@ public static class ItemData
             equip.baseValueMultiplier = 1f;
             equip.canStack = slot == EquipSlot.Utility;
             equip.nextTierEquip = next;
+            // Weapons give melee attack, the rest physical defense, more at tier 2, which asks for
+            // item lore 20: a new character can't use it.
+            if (slot != EquipSlot.Utility)
+            {
+                equip.equipBaseStats.Add(new EquipBaseStat { stat = data.stats[slot == EquipSlot.Weapon ? 8 : 18], statAmount = 5f, multipliesByTier = true });
+            }
+            // A weapon first asks for its own skill, the one its use trains (the code reads the
+            // first requirement as the weapon's skill).
+            if (slot == EquipSlot.Weapon)
+            {
+                equip.skillRequirements.Add(new SkillRequirement { requiredSkill = data.skills.Find(skill => skill.skillID == (id == "staff" ? "staves" : id + "s")), requiredAmount = 1 });
+            }
+            if (tier == 2)
+            {
+                equip.skillRequirements.Add(new SkillRequirement { requiredSkill = data.skills[20], requiredAmount = 20 });
+            }
             data.equipment.Add(equip);
             next = equip;
         }

@@ -20,6 +20,10 @@ public static class MainScene
         { "AchievementMenu.categoryButtonImages", 6 },
         { "AchievementMenu.dataStatsNumberTexts", 40 },
         { "AbilityMenu.sortButtonImages", 4 },
+        { "AbilityMenu.abilityEquipButtons", 5 },
+        { "AbilityMenu.abilityButtons", 12 },
+        { "AbilityMenu.abilityCategoryButtonIcons", 15 },
+        { "AbilityMenu.stats", 22 },
         { "BeastiaryMenu.monsterStatNameTexts", 21 },
         { "BeastiaryMenu.monsterStatNumberTexts", 21 },
         { "ChangeLootFilterMenu.filterButtonSymbols", 8 },
@@ -28,11 +32,14 @@ public static class MainScene
         { "CharacterCreationMenu.colorButtonImages", 3 },
         { "CharacterCreationMenu.raceInfoAbilityIcons", 3 },
         { "CharacterCreationMenu.raceInfoAbilityDescriptions", 3 },
+        { "CharacterCreationMenu.skills", 21 },
+        { "CharacterCreationMenu.stats", 41 },
+        { "CharacterCreationMenu.customizationColorButtons", 3 },
         { "CharacterStatsMenu.raceInfoAbilityIcons", 3 },
         { "CharacterStatsMenu.raceInfoAbilityDescriptions", 3 },
         { "CharacterStatsMenu.dataAmounts", 22 },
-        { "CharacterStatsMenu.statSections", 2 },
-        { "CharacterStatsMenu.categoryButtons", 2 },
+        { "CharacterStatsMenu.statSections", 6 },
+        { "CharacterStatsMenu.categoryButtons", 6 },
         { "DescriptionMenu.characterDescriptionPerkIcons", 3 },
         { "DescriptionMenu.characterDescriptionPerkDescriptions", 3 },
         { "DescriptionMenu.monsterStatNameTexts", 21 },
@@ -57,21 +64,93 @@ public static class MainScene
         { "DungeoningMenu.speedButtonIcons", 5 },
         { "DungeoningMenu.speedButtonImages", 5 },
         { "DungeoningMenu.speedButtonLevelRequirementIcons", 5 },
+        { "DungeoningMenu.dungeoningPartyCards", 3 },
+        { "DungeoningMenu.bossingPartyCards", 9 },
+        { "DungeoningMenu.itemLootGainedIcons", 12 },
+        { "DungeoningMenu.questLogObjectives", 4 },
+        { "DungeoningMenu.dungeoningUtilityBeltItem", 5 },
+        { "DungeoningMenu.bossingUtilityBeltItem", 5 },
+        { "DungeoningMenu.godExpStatuses", 5 },
+        { "DungeonSelectMenu.dungeonSelectButtons", 4 },
+        { "DungeonSelectMenu.bossDungeonSelectButtons", 2 },
+        { "DungeonSelectMenu.postgameDungeonSelectButtons", 2 },
+        { "DungeonViewMenu.dungeoningPartyCards", 3 },
+        { "DungeonViewMenu.dungeoningPartyCardsOverview", 3 },
+        { "DungeonViewMenu.bossingPartyCards", 9 },
+        { "DungeonViewMenu.bossingPartyCardsOverview", 9 },
+        { "DungeonViewMenu.bossingPartyTexts", 3 },
+        { "DungeonViewMenu.utilityLoadoutDisplays", 5 },
+        { "DungeonViewMenu.utilityLoadoutDisplaysBoss", 5 },
+        { "DungeonViewMenu.utilityLoadoutDisplaysOverview", 5 },
+        { "DungeonViewMenu.utilityLoadoutDisplaysBossOverview", 5 },
+        { "DungeonViewMenu.dungeonViewItemButtons", 8 },
+        { "DungeonViewMenu.monsterViewButtons", 8 },
+        { "DungeonViewMenu.endlessDungeonFloorButtonGroups", 1 },
+        { "CharacterCard.abilityCards", 5 },
+        { "DungeonResultsMenu.characterCards", 9 },
+        { "DungeonResultsMenu.dpsFaces", 9 },
+        { "DungeonResultsMenu.dpsTexts", 9 },
+        { "DungeonResultsMenu.partyPages", 3 },
+        { "DungeonResultsMenu.monsterViewButtons", 8 },
         { "EquipmentMenu.statsCategoryButtonImages", 4 },
+        { "EquipmentMenu.equipButtons", 8 },
+        { "EquipmentMenu.stats", 41 },
+        { "EquipmentMenu.equipBestSettingButtons", 10 },
+        { "EquipmentMenu.equipBestStatButtonTexts", 8 },
+        { "ItemUtilityEquipMenu.equipButtons", 5 },
+        { "ChangeUtilityPackMenu.utilityLoadoutButtons", 10 },
+        { "ChangeUtilityPackButton.utilityItemDisplays", 5 },
+        { "InventoryMenu.inventoryButtons", 30 },
+        { "MaterialsInventoryPanel.inventoryButtons", 20 },
+        { "UpgradingEquipmentMenu.equipButtons", 8 },
+        { "UpgradingEquipmentMenu.utilityButtons", 5 },
+        { "DismantlingMenu.itemsGained", 3 },
         { "GodsShrineMenu.favorButtons", 3 },
+        { "GodsShrineMenu.godShrineButtons", 5 },
+        { "GodsShrineMenu.godShrineWorldObjects", 5 },
+        { "GodsShrineMenu.upgradeBars", 2 },
+        { "GodShrineWorldObject.statuePedestalStates", 3 },
+        { "GuildChessboardMenu.upgradeButtons", 34 },
         { "GuildCreationMenu.guildEmblemImages", 3 },
         { "GuildCreationMenu.colorButtonImages", 3 },
+        { "GuildCreationMenu.customizationColorButtons", 3 },
+        { "GuildCreationMenu.customizationGuildEmblemButtons", 12 },
         { "InventoryClickModeButton.buttonIcons", 3 },
         { "LocationWindowMenu.upgradeCostsTexts", 3 },
+        { "OptionsMenu.categoryButtonImages", 4 },
+        { "OptionsMenu.categoryPanels", 4 },
         { "LocationWindowMenu.upgradeCostsIcons", 3 },
         { "LocationWindowMenu.materialCostIconButtons", 2 },
+        { "MenuManager.godShrineLookatTargets", 5 },
         { "PerksMenuButton.availablePips", 5 },
+        { "PerksMenu.equippedPerkButtons", 6 },
+        { "PerksMenu.categoryPerkButtons", 22 },
+        { "PerksMenu.perksPerkButtons", 5 },
+        { "RosterMenu.partyButtons", 3 },
+        { "RosterMenu.rosterMenuButtons", 20 },
+        { "RosterMenuButton.bestSkillIcons", 6 },
+        { "CharacterStatsMenu.characterStatsSkills", 21 },
+        { "CharacterStatsMenu.stats", 41 },
         { "PipsSelectionIndicator.pipImages", 8 },
         { "QuestMenu.questMenuButtonNotifications", 4 },
+        { "QuestMenu.rankLetterDisplays", 13 },
+        { "AchievementMenu.achievementButtons", 12 },
+        { "BeastiaryMenu.monsterViewButtons", 8 },
+        { "BeastiaryMenu.monsterDefeatThresholdPips", 10 },
+        { "BeastiaryMenu.monsterAbilityButtons", 5 },
+        { "ExpeditionMenu.expeditionSelectButtons", 4 },
+        { "ExpeditionMenu.partyPanels", 8 },
+        { "ExpeditionMenu.cancelExpeditionFaceDisplays", 9 },
+        { "ExpeditionPartyPanel.faceDisplays", 3 },
+        { "ExpeditionPartyPanel.characterInfoTexts", 3 },
+        { "ExpeditionPartyPanel.faceDisplaysBoss", 9 },
+        { "ExpeditionPartyPanel.characterInfoTextsBoss", 9 },
+        { "ExpeditionSelectButton.featuredItemImages", 4 },
         { "SkillTrainingUpgradeButton.costs", 3 },
         { "TooltipMenu.adventurerStats", 12 },
         { "TooltipMenu.monsterStatNameTexts", 21 },
         { "TooltipMenu.monsterStatNumberTexts", 21 },
+        { "TutorialMenu.tutorialScreenImages", 3 },
         { "UpgradeEquipmentButton.upgradeCostsTexts", 3 },
         { "UpgradeEquipmentButton.upgradeCostsIcons", 3 },
         { "UpgradingEquipmentMenu.upgradeButtons", 14 },
@@ -146,6 +225,7 @@ public static class MainScene
         GameplayManager gameplayManager = SceneLinker.Create<GameplayManager>();
         SceneLinker.LinkAll();
         Prefabs.Add(data, gameplayManager, battleManager, dungeonManager);
+        Prefabs.AddQuestBoards(menuManager.questMenu, data.quests, data.questRankDisplays.Count);
 
         // The data assets the inspector holds.
         menuManager.menusDatabaseList = data.menus;
@@ -184,10 +264,11 @@ public static class MainScene
         questManager.questRankDisplays = data.questRankDisplays;
         achievementManager.achievementDatabase = data.achievements;
         tutorialManager.tutorialDatabase = data.tutorials;
+        menuManager.characterStatsMenu.LeavingDragaeaEnd = data.cutscenes[2];
         masteryManager.masteryColors = data.colors;
         dungeonManager.dungeonDatabase = data.dungeons;
         dungeonManager.bossDungeonDatabase = data.bossDungeons;
-        dungeonManager.postgameDungeonDatabase = new List<DungeonInfo>();
+        dungeonManager.postgameDungeonDatabase = data.postgameDungeons;
         dungeonManager.expeditionDungeonDatabase = data.dungeons;
         dungeonManager.dungeonStyleDatabase = data.dungeonStyles;
         dungeonManager.dungeonUpgrades = data.dungeonUpgrades;
@@ -199,6 +280,12 @@ public static class MainScene
         dungeonManager.endlessDungeonMonsters = data.monsters;
         dungeonManager.endlessDungeonMonsterAbilities = data.abilities;
         dungeonManager.endlessDungeonMonsterPerks = data.perks;
+        menuManager.dungeonViewMenu.dungeonVisitChoices = new List<int> { 1, 3, 10, 999 };
+        menuManager.dungeonViewMenu.dungeonExpeditionTimeChoices = new List<int> { 600, 1800, 3600, 36000 };
+        // The speeds unlock with the dungeon's mastery level: speed 1 and 2 at once, then 2, 4, 6.
+        menuManager.dungeoningMenu.speedButtonLevelUnlocks = new List<int> { 0, 0, 2, 4, 6 };
+        menuManager.dungeoningMenu.speedButtonIconSprites = new List<Sprite> { new Sprite(), new Sprite(), new Sprite(), new Sprite(), new Sprite() };
+        menuManager.dungeonResultsMenu.levelUpColors = data.colors;
         selectionCursor.cursorSprites = data.sprites;
         audioManager.soundList = Sounds(audioManager.transform, data.soundIDs);
         audioManager.songList = data.songs;
@@ -207,9 +294,60 @@ public static class MainScene
         // The loading text shows on the mod loader's panel, hidden with it.
         modLoader.Pane.loadingText.transform.SetParent(modLoader.Pane.panel.transform);
 
+        // The name input menu types into the name field of the creation menu it was opened from.
+        menuManager.nameInputMenu.characterCreationNameInputText = menuManager.characterCreationMenu.inputNameInput;
+        menuManager.nameInputMenu.characterGuildNameInputText = menuManager.guildCreationMenu.nameInput;
+        foreach (CustomizationColorButton colorButton in menuManager.guildCreationMenu.customizationColorButtons)
+        {
+            colorButton.guildCreationColorButton = true;
+        }
+        // The title's slot settings and delete confirmation texts sit on their panels.
+        TitleMenu titleMenu = menuManager.titleMenu;
+        foreach (Component part in new Component[] { titleMenu.importSaveButtonText, titleMenu.importSaveDescriptionText,
+            titleMenu.exportSaveDescriptionText, titleMenu.saveFileSettingsSaveInfoText, titleMenu.saveFilSettingsWorldSettingsText })
+        {
+            part.transform.SetParent(titleMenu.saveFileSettingsPanel.transform);
+        }
+        titleMenu.saveFileSettingsExportButton.transform.SetParent(titleMenu.saveFileSettingsPanel.transform);
+        titleMenu.deleteFileInfoText.transform.SetParent(titleMenu.deleteConfirmationPanel.transform);
+        titleMenu.saveFileSettingsPanel.SetActive(false);
+
+        // The cutscene's fade-out animation ends on its background, which hands closing back.
+        menuManager.textCutsceneMenu.backgroundAnimator.gameObject.AddComponent<TextCutsceneBackground>();
+        // So does the credits' scroll, on the credits text.
+        menuManager.creditsMenu.creditsTextAnimator.gameObject.AddComponent<CreditsMenuAnimListener>().creditsMenu = menuManager.creditsMenu;
+
         // The lists that the code indexes, as long as it indexes them.
         SceneLinker.FillList(audioManager, "soundEffectAudioSources", 100);
         SceneLinker.FillList(menuManager.titleMenu, "loadFileButtons", 5, menuManager.titleMenu.menuPanel.transform);
+
+        // The language menu on the options screen, a button a language of the table.
+        LanguageMenu languageMenu = SceneLinker.Create<LanguageMenu>(menuManager.optionsMenu.transform);
+        SceneLinker.FillList(languageMenu, "languageButtons", 2);
+        languageMenu.languageButtons[0].languageID = "English";
+        languageMenu.languageButtons[1].languageID = "Spanish";
+        TownScene.Add(data, menuManager, townManager);
+        CharacterScene.Add(data, menuManager);
+        // The custom face and emblem buttons sit on the creation menus' custom panels.
+        ModdingUIManager moddingUIManager = Object.FindObjectOfType<ModdingUIManager>(true);
+        SceneLinker.FillList(moddingUIManager, "customFaceButtons", 4, menuManager.characterCreationMenu.customFacePanel.transform);
+        SceneLinker.FillList(moddingUIManager, "customGuildButtons", 4, menuManager.guildCreationMenu.customGuildPanel.transform);
+        ResultsSkillIncreaseLists(menuManager.dungeonResultsMenu);
+        // The opponents' cards sit on their panels, hidden until a battle opens them.
+        SceneLinker.FillList(battleManager, "dungeoningCharacterCards", 3, battleManager.dungeoningOpponentCardsPanel.transform);
+        SceneLinker.FillList(battleManager, "bossingCharacterCards", 5, battleManager.bossingOpponentCardsPanel.transform);
+        battleManager.dungeoningOpponentCardsPanel.SetActive(false);
+        battleManager.bossingOpponentCardsPanel.SetActive(false);
+
+        // Each shrine bar shows its own stat upgrade; the board opens on its middle cell, the one
+        // that needs no neighbour.
+        for (int i = 0; i < menuManager.godsShrineMenu.upgradeBars.Count; i++)
+        {
+            menuManager.godsShrineMenu.upgradeBars[i].upgradeNumber = i;
+        }
+        Object.DestroyImmediate(menuManager.guildChessboardMenu.firstUpgradeButton.gameObject);
+        menuManager.guildChessboardMenu.firstUpgradeButton = menuManager.guildChessboardMenu.upgradeButtons[17];
+        menuManager.guildChessboardMenu.firstUpgradeButton.noRequirements = true;
 
         // Menus and popups start closed; MenuManager opens them. Managers wake in scene order,
         // GameplayManager last so that its Start opens the title menu.
@@ -235,6 +373,27 @@ public static class MainScene
         foreach (GameObject manager in managers)
         {
             manager.SetActive(true);
+        }
+    }
+
+    /// <summary>
+    /// The results menu's skill rows: one list a party member (three parties of three), six rows
+    /// each.
+    /// </summary>
+    static void ResultsSkillIncreaseLists(DungeonResultsMenu resultsMenu)
+    {
+        for (int i = 0; i < 9; i++)
+        {
+            ResultsMenuSkillIncreaseList list = new ResultsMenuSkillIncreaseList { skillIncreases = new List<ResultsMenuSkillIncrease>() };
+            for (int j = 0; j < 6; j++)
+            {
+                GameObject row = new GameObject("skillIncrease (" + i + ", " + j + ")");
+                row.transform.SetParent(resultsMenu.characterCards[i].transform);
+                ResultsMenuSkillIncrease skillIncrease = row.AddComponent<ResultsMenuSkillIncrease>();
+                SceneLinker.Link(skillIncrease);
+                list.skillIncreases.Add(skillIncrease);
+            }
+            resultsMenu.skillIncreaseLists.Add(list);
         }
     }
 

@@ -40,6 +40,21 @@ public static class Prefabs
         };
     }
 
+    /// <summary>
+    /// The quest menu's boards, one a rank in rank order, each with a ticket for every quest of
+    /// its rank.
+    /// </summary>
+    public static void AddQuestBoards(QuestMenu questMenu, List<QuestInfo> quests, int ranks)
+    {
+        for (int rank = 0; rank < ranks; rank++)
+        {
+            QuestMenuBoard board = Make("QuestBoard" + rank, typeof(QuestMenuBoard)).GetComponent<QuestMenuBoard>();
+            board.questRank = (QuestRank)rank;
+            SceneLinker.FillList(board, "questTicketButtons", quests.FindAll(quest => (int)quest.questRank == rank).Count, board.transform);
+            questMenu.questBoardObjects.Add(board.gameObject);
+        }
+    }
+
     static GameObject Make(string name, params Type[] components)
     {
         GameObject prefab = new GameObject(name);

@@ -39,6 +39,10 @@ public static class StatData
         {
             data.stats.Add(Stat(id));
         }
+        // Maximum life, melee attack and physical defense count toward expedition points.
+        data.stats[0].amountPerEP = 10f;
+        data.stats[8].amountPerEP = 1f;
+        data.stats[18].amountPerEP = 1f;
         foreach (string id in PotionStatIDs)
         {
             data.potionStats.Add(Stat(id));
@@ -83,6 +87,10 @@ public static class StatData
             ability.abilityID = id;
             ability.soundEffectID = "hit";
             ability.skillCategory = data.skills[data.abilities.Count + 1];
+            // Half to three times the power stat every two seconds: each ability adds its own
+            // expedition points.
+            ability.basePower = 0.5f * (data.abilities.Count + 1);
+            ability.baseDelay = 2f;
             data.abilities.Add(ability);
         }
     }

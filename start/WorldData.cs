@@ -52,26 +52,49 @@ public static class WorldData
 
     public static void Add(GameData data)
     {
-        foreach (string id in new[] { "guildhouse", "storehouse", "tavern", "adventurerguild", "equipupgrade", "market" })
+        // The overview panel's order: five home locations (0..4), then five market ones (5..9).
+        string[] locationIDs = { "guildhouse", "storehouse", "adventurerguild", "archives", "guildboard", "tavern", "shopitems", "market", "equipupgrade", "skilltrainer" };
+        foreach (string id in locationIDs)
         {
             LocationInfo location = GameData.Asset<LocationInfo>(id);
             location.locationID = id;
             location.displayName = id;
             location.description = id;
-            location.townBuilding = true;
-            location.marketBuilding = id == "market" || id == "equipupgrade";
-            location.locationSprites.Add(data.sprites[0]);
-            location.locationOverviewSprites.Add(data.sprites[0]);
+            location.marketBuilding = data.locations.Count >= 5;
+            location.townBuilding = !location.marketBuilding;
+            // One picture a level, from the empty plot (0) to the last upgrade (4). Building
+            // (level 1) costs currency only; each upgrade after it ore and hide too.
+            for (int level = 0; level <= 4; level++)
+            {
+                location.locationSprites.Add(data.sprites[0]);
+                location.locationOverviewSprites.Add(data.sprites[0]);
+            }
             for (int level = 1; level <= 4; level++)
             {
-                location.locationUpgradeCosts.Add(new LocationUpgradeCost { material1 = data.items[2], material2 = data.items[3], material1Cost = level, material2Cost = level, currencyCost = 100 * level, upgradeDescriptions = new List<string> { id + level } });
+                location.locationUpgradeCosts.Add(new LocationUpgradeCost { material1 = level > 1 ? data.items[2] : null, material2 = level > 1 ? data.items[3] : null, material1Cost = level, material2Cost = level, currencyCost = 100 * level, upgradeDescriptions = new List<string> { id + level } });
             }
             data.locations.Add(location);
         }
-        data.locations[0].locationMenus.Add(new LocationMenu { menuName = "ExpeditionsMenu", menuID = "ExpeditionsMenu", requiredLevel = 2 });
-        data.locations[5].shopName = "market";
-        data.locations[5].shopItems.Add(new ShopItem { itemInfo = data.items[2], amountInShop = 5 });
-        data.locations[5].shopItems.Add(new ShopItem { itemInfo = data.equipment[1], amountInShop = 1 });
+        LocationMenus(data.locations[0], "RosterMenu", 1, "ExpeditionsMenu", 2);
+        LocationMenus(data.locations[1], "InventoryMenu", 1, "EquipmentMenu", 1, "ItemUtilityEquipMenu", 1);
+        LocationMenus(data.locations[2], "QUESTS", 1, "AbilityMenu", 1, "PerksMenu", 1);
+        LocationMenus(data.locations[3], "ACHIEVEMENTS", 1, "BEASTIARY", 1);
+        LocationMenus(data.locations[4], "GuildChessboardMenu", 1);
+        LocationMenus(data.locations[5], "TAVERN", 1, "SHOPPINGTOWN", 2);
+        LocationMenus(data.locations[6], "SHOPPING", 1);
+        LocationMenus(data.locations[7], "SHOPPING", 1);
+        LocationMenus(data.locations[8], "UpgradeEquipmentMenu", 1, "DismantlingMenu", 1);
+        LocationMenus(data.locations[9], "SKILLTRAINING", 1);
+        data.locations[5].shopName = "tavern";
+        data.locations[5].gambleShop = true;
+        data.locations[6].shopName = "shopitems";
+        for (int i = 0; i < 5; i++)
+        {
+            data.locations[6].shopItems.Add(new ShopItem { itemInfo = data.items[i], amountInShop = 5 });
+        }
+        data.locations[7].shopName = "market";
+        data.locations[7].shopItems.Add(new ShopItem { itemInfo = data.items[2], amountInShop = 5 });
+        data.locations[7].shopItems.Add(new ShopItem { itemInfo = data.equipment[1], amountInShop = 1 });
 
         data.weathers.Add(new TownWeatherData { townWeather = (TownWeather)0, lightingColor = Color.white, outdoorAmbienceID = "town", indoorAmbienceID = "town", rollChances = 3, weatherEffectObjects = new List<GameObject>() });
         data.weathers.Add(new TownWeatherData { townWeather = (TownWeather)1, lightingColor = Color.grey, outdoorAmbienceID = "rain", indoorAmbienceID = "rain", rollChances = 1, weatherEffectObjects = new List<GameObject>() });
@@ -81,12 +104,21 @@ public static class WorldData
             GodInfo god = GameData.Asset<GodInfo>(id);
             god.godID = id;
             god.displayName = id;
-            god.howToGainFavorString = id;
+            god.howToGainFavorString = id + "favor";
             god.icon = data.sprites[0];
             god.iconLong = data.sprites[0];
             god.statUpgrades.Add(new GodStatUpgrade { stat = data.stats[0], amountPerUpgrade = 5f });
             god.statUpgrades.Add(new GodStatUpgrade { stat = data.stats[6], amountPerUpgrade = 1f });
-            god.plusUpgradeCosts.Add(new GodPlusUpgradeCost { material = data.items[0], materialAmount = 1, currencyCost = 100 });
+            // A statue and a pedestal state for each plus level 0..13, a cost for each level below 13.
+            for (int plus = 0; plus <= 13; plus++)
+            {
+                god.statueTextures.Add(new Texture2D(1, 1));
+                god.pedestalUpgradeStates.Add(plus / 5);
+                if (plus < 13)
+                {
+                    god.plusUpgradeCosts.Add(new GodPlusUpgradeCost { material = data.items[0], materialAmount = plus + 1, currencyCost = 100 * (plus + 1) });
+                }
+            }
             GodAbilityInfo ability = GameData.Asset<GodAbilityInfo>(id + "ability");
             ability.abilityID = id + "ability";
             ability.soundEffectID = "abilityhaste";
@@ -98,20 +130,31 @@ public static class WorldData
             data.godAbilities.Add(ability);
         }
 
-        for (int rank = 0; rank < 2; rank++)
+        // A rank display for every guild quest level 0..12; the adventurer guild reveals three boards a level.
+        for (int rank = 0; rank <= 12; rank++)
         {
-            data.questRankDisplays.Add(new QuestRankDisplay { rank = (QuestRank)rank, rankDisplayString = ((QuestRank)rank).ToString(), rankColor = Color.white, questBoardColor = Color.white, revealedOnBuildingLevel = rank });
+            data.questRankDisplays.Add(new QuestRankDisplay { rank = (QuestRank)rank, rankDisplayString = ((QuestRank)rank).ToString(), rankColor = Color.white, questBoardColor = Color.white, revealedOnBuildingLevel = rank / 3 });
         }
-        foreach (string id in new[] { "dispatchhedgehogs", "clearfirstdungeon", "buildstorehouse" })
+        // Rank 0: a repeatable kill quest, a dungeon to clear (linked in DungeonData) and a building
+        // to build; rank 1: a boss hunt. The first completion ranks the guild up.
+        foreach (string id in new[] { "dispatchhedgehogs", "clearfirstdungeon", "buildstorehouse", "huntbat" })
         {
             QuestInfo quest = GameData.Asset<QuestInfo>(id);
             quest.questID = id;
             quest.questIcon = data.sprites[0];
-            quest.targetAmount = 2;
+            quest.targetAmount = 1;
             quest.currencyReward = 100;
-            quest.expReward = 50;
+            quest.expReward = 200;
+            quest.repeatable = false;
             data.quests.Add(quest);
         }
+        data.quests[0].monsterToDispatch = data.monsters[0];
+        data.quests[0].targetAmount = 10;
+        data.quests[0].repeatable = true;
+        data.quests[2].locationToLevel = data.locations[1];
+        data.quests[3].questRank = QuestRank.Rank1;
+        data.quests[3].monsterToDispatch = data.monsters[3];
+        data.quests[3].bossQuest = true;
 
         for (int i = 0; i < AchievementIDs.Length; i++)
         {
@@ -143,17 +186,31 @@ public static class WorldData
             data.tutorials.Add(tutorial);
         }
 
-        foreach (string id in new[] { "cutsceneintro", "cutsceneguild" })
+        foreach (string id in new[] { "cutsceneintro", "cutsceneguild", "cutsceneleavingdragaea" })
         {
             TextCutsceneInfo cutscene = GameData.Asset<TextCutsceneInfo>(id);
             cutscene.cutsceneText.Add(id);
             data.cutscenes.Add(cutscene);
         }
+        // The main character leaving ends the game: its cutscene goes back to the title.
+        data.cutscenes[2].cutsceneText.Add(data.cutscenes[2].name + "2");
+        data.cutscenes[2].afterCutsceneAction = AfterCutsceneAction.BackToMainMenu;
 
         foreach (string id in SongIDs)
         {
             data.songs.Add(new AudioManager.Song { songID = id, songClip = new AudioClip() });
         }
         data.soundIDs.AddRange(SoundIDs);
+    }
+
+    /// <summary>
+    /// The menus a location's window opens, given as pairs of menu ID and the level it needs.
+    /// </summary>
+    static void LocationMenus(LocationInfo location, params object[] menus)
+    {
+        for (int i = 0; i < menus.Length; i += 2)
+        {
+            location.locationMenus.Add(new LocationMenu { menuName = "MenuName" + menus[i], menuID = (string)menus[i], requiredLevel = (int)menus[i + 1] });
+        }
     }
 }

@@ -1,0 +1,65 @@
+using UnityEngine;
+using Xunit;
+
+public class J05RosterCharacterTests
+{
+    /// <summary>
+    /// A new game to the home menu, then the guild house built (its roster holds four) with the
+    /// tutorials skipped.
+    /// </summary>
+    static Character NewGameWithGuildHouse()
+    {
+        GameRun.StartGame();
+        GameRun.Run("call TitleMenu ButtonPressToStart", "call TitleLoadFileButton#0 PressButton", "seconds 1",
+            "call WorldSettingsMenu ButtonConfirm", "seconds 1",
+            "call CharacterCreationMenu ButtonConfirmCharacter", "call CharacterCreationMenu ButtonConfirmYes", "seconds 1",
+            "call GuildCreationMenu ButtonRandomName", "call GuildCreationMenu ButtonConfirmCharacter", "call GuildCreationMenu ButtonConfirmYes", "seconds 2",
+            "call MapLocationButton#0 ButtonPress", "call LocationWindowMenu#0 ButtonUpgradeLocation", "seconds 2",
+            "call TutorialMenu ButtonSkipTutorials");
+        return Singleton<SaveFile>.Instance.characterRoster[0];
+    }
+
+    [Fact]
+    public void RosterLeadsToTheCharacterItsAbilitiesPerksEditAndRace()
+    {
+        Character hero = NewGameWithGuildHouse();
+        MenuManager menus = GameRun.Find<MenuManager>();
+        string roster = GameRun.Run("call HomeButton#0 ButtonPress", "seconds 1", "call RosterMenu ButtonChangeRosterDisplayMode", "screen");
+        Assert.Contains("rosterMenuButtons (0)/characterNameText: \"" + hero.characterName + "\"", roster);
+        Assert.Contains("rosterMenuButtons (0)/epText: \"Ep <size=20><color=purple>" + hero.GetTotalExpeditionPoints() + "\"", roster);
+
+        // Ability slot 2 takes "heal" and gives back its EP when emptied; slot 3 needs level 10.
+        GameRun.Run("call RosterMenuButton#3 ButtonPress", "seconds 1", "call MenuManager GoToMenu AbilityMenu", "seconds 1");
+        int ep = hero.GetTotalExpeditionPoints();
+        GameRun.Run("call AbilityMenuButton#2 ButtonPress", "call AbilityMenuButton#9 ButtonPress", "call AbilityMenuButton#3 ButtonPress");
+        Assert.Equal("heal", hero.equippedAbilityIDs[2]);
+        Assert.True(hero.GetTotalExpeditionPoints() > ep);
+        Assert.Equal(AbilityMenuState.ViewingAbilities, menus.abilityMenu.menuState);
+        string description = GameRun.Run("call AbilityMenuButton#2 ButtonPress", "call AbilityMenuButton#2 ButtonPress", "call AbilityMenuButton#6 ButtonPress", "screen");
+        Assert.Equal("none", hero.equippedAbilityIDs[2]);
+        Assert.Equal(ep, hero.GetTotalExpeditionPoints());
+        Assert.Contains("descriptionText: \"<color=yellow>ABILITYNAMESHIELDBLOCK", description);
+
+        // The first swords perk needs swords 20 and its slot level 20: no equip button until both hold.
+        GameRun.Run("call MenuManager GoToMenu PerksMenu", "seconds 1", "call PerksMenuButton#7 ButtonPress", "call PerksMenuButton#28 ButtonPress");
+        Assert.False(menus.perksMenu.equipPerkButton.activeSelf);
+        hero.SetSkillLevel("swords", 20);
+        hero.SetSkillLevel("level", 20);
+        GameRun.Run("call PerksMenuButton#28 ButtonPress");
+        Assert.True(menus.perksMenu.equipPerkButton.activeSelf);
+        GameRun.Run("call PerksMenu ButtonEquipPerk");
+        Assert.True(hero.HasPerkEquipped("swords1"));
+
+        // Editing changes the face and returns to the character; the race changes through its menu.
+        int face = hero.characterFaceNumber;
+        string race = hero.characterRaceID;
+        GameRun.Run("call MenuManager GoToMenu CharacterMenu", "call CharacterStatsMenu ButtonEditCharacter", "seconds 1",
+            "call CharacterCreationMenu ButtonChangeFaceNext", "call CharacterCreationMenu ButtonConfirmCharacter", "seconds 1");
+        Assert.NotEqual(face, hero.characterFaceNumber);
+        Assert.True(menus.characterStatsMenu.gameObject.activeSelf);
+        GameRun.Run("call MenuManager GoToMenu CharacterChangeRaceMenu", "seconds 1", "call CharacterCreationMenu ButtonChangeRaceNext",
+            "call CharacterCreationMenu ButtonConfirmCharacter", "call CharacterCreationMenu ButtonConfirmYes", "seconds 1");
+        Assert.NotEqual(race, hero.characterRaceID);
+        Assert.Equal(0, ConsolePlayer.ExceptionCount);
+    }
+}

@@ -1,0 +1,60 @@
+using UnityEngine;
+using Xunit;
+
+public class J08UpgradeDismantleTests
+{
+    /// <summary>
+    /// A new game to the home menu, the guild house built, the tutorials skipped, the starting
+    /// sword taken off and the equipment upgrader built in the shopping district.
+    /// </summary>
+    static Character NewGameWithUpgrader()
+    {
+        GameRun.StartGame();
+        GameRun.Run("call TitleMenu ButtonPressToStart", "call TitleLoadFileButton#0 PressButton", "seconds 1",
+            "call WorldSettingsMenu ButtonConfirm", "seconds 1",
+            "call CharacterCreationMenu ButtonConfirmCharacter", "call CharacterCreationMenu ButtonConfirmYes", "seconds 1",
+            "call GuildCreationMenu ButtonRandomName", "call GuildCreationMenu ButtonConfirmCharacter", "call GuildCreationMenu ButtonConfirmYes", "seconds 2",
+            "call MapLocationButton#0 ButtonPress", "call LocationWindowMenu#0 ButtonUpgradeLocation", "seconds 2",
+            "call TutorialMenu ButtonSkipTutorials",
+            "call MenuManager GoToMenu EquipmentMenu", "seconds 1", "call EquipmentMenuEquipButton#0 UnequipEquip",
+            "call MenuManager GoToMenu ShoppingDistrictMenu", "seconds 1",
+            "call MapLocationButton#8 ButtonPress", "call LocationWindowMenu#1 ButtonUpgradeLocation", "seconds 1");
+        return Singleton<SaveFile>.Instance.characterRoster[0];
+    }
+
+    [Fact]
+    public void DismantlingGivesOreAndUpgradingSpendsItToRaiseTheTier()
+    {
+        Character hero = NewGameWithUpgrader();
+        Inventory inventory = Singleton<SaveFile>.Instance.inventory;
+        int currency = inventory.GetCurrencyAmount();
+        string dismantled = GameRun.Run("call HomeButton#5 ButtonPress", "seconds 1", "call InventoryMenuManager SetInventoryClickMode BuySellEquip",
+            "call InventoryButton#120 ButtonPress", "call DismantlingMenu ButtonMaterialsInventory", "screen");
+        Assert.Equal(0, inventory.GetTotalAmountOfItems());
+        Assert.Equal(1, inventory.GetTotalAmountOfMaterial("ore"));
+        Assert.True(inventory.GetCurrencyAmount() < currency);
+        Assert.Contains("materialInventoryPanel/inventoryButtons/inventoryButtons (0)/itemQuantityText: \"1\"", dismantled);
+
+        // The tier upgrade shows from upgrader level 3 and costs 5 ore and currency: refused short of either.
+        Singleton<TownManager>.Instance.LevelUpLocation("equipupgrade");
+        Singleton<TownManager>.Instance.LevelUpLocation("equipupgrade");
+        GameRun.Run("call MenuManager GoToMenu UpgradeEquipmentMenu", "seconds 1", "call UpgradingEquipmentMenuEquipButton#3 ButtonPress", "call UpgradeEquipmentButton#0 ButtonPress");
+        EquipItemObject body = hero.equippedEquipment[3];
+        Assert.Equal(1, body.tier);
+        for (int i = 0; i < 4; i++)
+        {
+            inventory.AddToMaterialInventory("ore");
+        }
+        currency = inventory.GetCurrencyAmount();
+        inventory.ChangeCurrencyAmount(-currency);
+        GameRun.Run("call UpgradeEquipmentButton#0 ButtonPress");
+        Assert.Equal(1, body.tier);
+        inventory.ChangeCurrencyAmount(currency);
+        GameRun.Run("call UpgradeEquipmentButton#0 ButtonPress");
+        Assert.Equal(2, body.tier);
+        Assert.Equal("lightbody2", body.itemID);
+        Assert.Equal(0, inventory.GetTotalAmountOfMaterial("ore"));
+        Assert.True(inventory.GetCurrencyAmount() < currency);
+        Assert.Equal(0, ConsolePlayer.ExceptionCount);
+    }
+}

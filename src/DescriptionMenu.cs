@@ -86,7 +86,7 @@ public class DescriptionMenu : MonoBehaviour
 	public TextMeshProUGUI lockButtonText;
 	private ItemObject currentItemObject;
 	private MonsterInfo currentMonsterInfo;
-	private InventoryMode currentInventoryMode;
+	private InventoryMode currentInventoryMode = InventoryMode.Default;
 	private InventoryButton currentInventoryButton;
 	private EquipmentMenuEquipButton currentEquipmentMenuEquipButton;
 	private TavernMenuButton currentTavernMenuButton;

@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Banner across the dungeon screen for what just happened (an encounter, a trap, a shrine...). A
 /// new message replaces the one shown; the banner hides itself after a few seconds of real time,
-/// whatever the dungeon speed.
+/// whatever the dungeon speed, and the dungeon then goes on from what it announced.
 /// </summary>
 public class DungeoningImportantMessagePanel : MonoBehaviour
 {
@@ -39,6 +39,8 @@ public class DungeoningImportantMessagePanel : MonoBehaviour
 
     private float timer;
 
+    private ImportantDungeonMessageType shownMessageType;
+
     /// <summary>
     /// The text is the localization key "DungeoningImportantMessage" plus the type's name, with
     /// {x} replaced by the amount (for example the number of events revealed).
@@ -47,6 +49,7 @@ public class DungeoningImportantMessagePanel : MonoBehaviour
     {
         messageText.text = LocalizationManager.Localize("DungeoningImportantMessage" + messageType.ToString()).Replace("{x}", amount.ToString("0"));
         timer = secondsShown;
+        shownMessageType = messageType;
         gameObject.SetActive(true);
     }
 
@@ -56,6 +59,65 @@ public class DungeoningImportantMessagePanel : MonoBehaviour
         if (timer <= 0f)
         {
             gameObject.SetActive(false);
+            FinishMessage();
+        }
+    }
+
+    /// <summary>
+    /// What follows the message: an announced encounter starts, a won or lost battle closes, a
+    /// trap or lock is tried, a checkpoint is kept, a wiped party leaves, and after the rest the
+    /// party walks on. A hidden event goes on by itself once revealed.
+    /// </summary>
+    private void FinishMessage()
+    {
+        DungeonManager dungeonManager = Singleton<DungeonManager>.Instance;
+        switch (shownMessageType)
+        {
+            case ImportantDungeonMessageType.BattleEncounter:
+                dungeonManager.StartEncounter(BattleManager.BattleType.Normal);
+                break;
+            case ImportantDungeonMessageType.BattleEncounterAdvantage:
+                dungeonManager.StartEncounter(BattleManager.BattleType.Advantage);
+                break;
+            case ImportantDungeonMessageType.BattleEncounterAmbushed:
+                dungeonManager.StartEncounter(BattleManager.BattleType.Ambush);
+                break;
+            case ImportantDungeonMessageType.BattleEncounterWon:
+            case ImportantDungeonMessageType.BattleEncounterLost:
+                Singleton<BattleManager>.Instance.CloseMenu();
+                break;
+            case ImportantDungeonMessageType.BossEncounter:
+                dungeonManager.StartBossEncounter();
+                break;
+            case ImportantDungeonMessageType.MimicEncounter:
+                dungeonManager.StartMimicEncounter();
+                break;
+            case ImportantDungeonMessageType.TrapDisarming:
+                dungeonManager.AttemptTrapDisarming();
+                break;
+            case ImportantDungeonMessageType.TrapDisarmed:
+                dungeonManager.TrapDisarmed();
+                break;
+            case ImportantDungeonMessageType.LockedEventHasTools:
+                dungeonManager.AttemptLockpickChance();
+                break;
+            case ImportantDungeonMessageType.LockedEventUnlockSuccess:
+                dungeonManager.TriggerUnlockedCurrentDungeonEventObject();
+                break;
+            case ImportantDungeonMessageType.AbyssCheckpoint:
+                Singleton<SaveFile>.Instance.SetHighestAbyssCheckpoint();
+                dungeonManager.dungeonRoamer.ResumeRoamer();
+                break;
+            case ImportantDungeonMessageType.PartyWipedOut:
+                Singleton<MenuManager>.Instance.dungeoningMenu.OnEndDungeon();
+                dungeonManager.EndDungeon(true, false);
+                break;
+            case ImportantDungeonMessageType.InvisibleEvent:
+            case ImportantDungeonMessageType.RevealAllHiddenEventsOnFloor:
+                break;
+            default:
+                dungeonManager.dungeonRoamer.ResumeRoamer();
+                break;
         }
     }
 }

@@ -11,7 +11,8 @@ public static class CharacterData
         {
             RaceInfo race = GameData.Asset<RaceInfo>(id);
             Race(data, race, id);
-            race.maximumLifePerLevel = 10;
+            // 50 life a level: a new adventurer (20 + 50) outlasts a floor's first fights.
+            race.maximumLifePerLevel = 50;
             race.maximumBarrierPerLevel = 5;
             // 45 racial skill points over five skills: a new adventurer's level sum starts just
             // past the 44 that RecalculateLevel takes off, at level 1.
@@ -46,11 +47,26 @@ public static class CharacterData
             data.titles.Add(title);
         }
 
-        foreach (string id in new[] { "Hedgehog", "GhostHedgehog", "Slime", "Bat" })
+        foreach (string id in new[] { "Hedgehog", "GhostHedgehog", "Slime", "Bat", "Mimic" })
         {
             MonsterInfo monster = GameData.Asset<MonsterInfo>(id);
             Race(data, monster, id);
-            monster.maximumLifePerLevel = 8;
+            // Levels 1 to 5 in this order; each punches, and the mimic also casts lightning.
+            monster.skillIncreases.Add(new SkillIncrease { skillThatIncreases = data.skills[0], increaseAmount = data.monsters.Count + 1 });
+            monster.startingAbilities.Add(new StartingAbility { abilityInfo = data.abilities[0] });
+            if (id == "Mimic")
+            {
+                monster.startingAbilities.Add(new StartingAbility { abilityInfo = data.abilities[2] });
+            }
+            // A quarter of the usual life, barrier, attack and power a level, so a new
+            // adventurer can win the first floors; a fifth of harms and controls are shrugged off.
+            monster.maximumLifeScale = 0.25f;
+            monster.maximumBarrierScale = 0.25f;
+            monster.meleeAttackScale = 0.25f;
+            monster.magicPowerScale = 0.25f;
+            monster.ailmentResistanceScale = 0.2f;
+            monster.controlResistanceScale = 0.2f;
+            monster.maximumLifePerLevel = 2;
             monster.deathcryid = "characterdeath";
             monster.statDefeatBonus = data.stats[0];
             monster.statPerDefeatBonus = 1f;

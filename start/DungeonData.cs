@@ -14,6 +14,8 @@ public static class DungeonData
             style.lightingColor = Color.white;
             style.fogColor = Color.grey;
             style.skyColor = Color.black;
+            // One material a piece's renderer, its texture and colour given to each piece.
+            style.dungeonMaterials.Add(new Material());
             data.dungeonStyles.Add(style);
         }
 
@@ -22,6 +24,11 @@ public static class DungeonData
         trap.trapDamage = 5;
         trap.trapAgilityDifficulty = 5;
         DungeonEvent fountain = Event(data, "fountain", DungeonEventType.HealingFountain, "usepotion");
+        // A chest may hide a mimic; a shrine hastes the party.
+        chest.canHaveMimic = true;
+        chest.dropChanceBonus = 1f;
+        DungeonEvent shrine = Event(data, "shrine", DungeonEventType.Shrine, "usepotion");
+        shrine.statusEffectGiven = data.statusEffects.Find(effect => effect.effectID == "haste");
         data.bossEvent = Event(data, "bossbattle", DungeonEventType.BossBattle, "hit");
         data.bossChest = Event(data, "bosschest", DungeonEventType.Chest, "chest");
 
@@ -32,7 +39,7 @@ public static class DungeonData
         DungeonInfo previous = null;
         foreach (string id in new[] { "dungeon1", "dungeon2", "dungeon10", "dungeon11" })
         {
-            DungeonInfo dungeon = Dungeon(data, id, previous, drops, chest, trap, fountain);
+            DungeonInfo dungeon = Dungeon(data, id, previous, drops, chest, trap, fountain, shrine);
             data.dungeons.Add(dungeon);
             previous = dungeon;
         }
@@ -40,9 +47,20 @@ public static class DungeonData
         data.quests[1].dungeonToComplete = data.dungeons[0];
         foreach (string id in new[] { "bossDungeon1", "bossDungeon10" })
         {
-            DungeonInfo dungeon = Dungeon(data, id, null, drops, chest, trap, fountain);
+            DungeonInfo dungeon = Dungeon(data, id, null, drops, chest, trap, fountain, shrine);
             dungeon.bossDungeon = true;
             data.bossDungeons.Add(dungeon);
+        }
+        // The postgame: the endless dungeon, a floor deeper each floor, and the abyss, its boss
+        // floors one after another; both go on until the party retreats or falls.
+        foreach (string id in new[] { "endlessdungeon", "abyss" })
+        {
+            DungeonInfo dungeon = Dungeon(data, id, null, drops, chest, trap, fountain, shrine);
+            dungeon.endlessDungeon = true;
+            dungeon.bossDungeon = id == "abyss";
+            dungeon.bossOnlyDungeon = id == "abyss";
+            dungeon.floors = 999;
+            data.postgameDungeons.Add(dungeon);
         }
 
         foreach (string id in new[] { "droprate", "elitespawnrate", "encounterrate", "exprate", "mimicspawnchance", "treasurefloorchance" })
@@ -70,6 +88,8 @@ public static class DungeonData
         dungeon.treasureFloorEvents.Add(events[0]);
         dungeon.monsters.Add(data.monsters[0]);
         dungeon.monsters.Add(data.monsters[2]);
+        // Floor N draws from the first N monsters: one a floor, weakest first.
+        dungeon.monsters.Add(data.monsters[3]);
         dungeon.bossMonsters.Add(data.monsters[3]);
         dungeon.currencyDropRange = new Vector2(10, 20);
         dungeon.dungeonStyle = data.dungeonStyles[data.dungeons.Count % 2];

@@ -7,12 +7,14 @@ public static class ItemData
 {
     public static void Add(GameData data)
     {
+        SubItemType[] materialTypes = { SubItemType.ChromaticDust, SubItemType.GoldenAcorn, SubItemType.Ore, SubItemType.Hide, SubItemType.Leaf };
         foreach (string id in new[] { "chromaticdust", "goldenacorn", "ore", "hide", "leaf" })
         {
             ItemInfo item = GameData.Asset<ItemInfo>(id);
             item.itemID = id;
             item.displayName = id;
             item.itemType = ItemType.Material;
+            item.subItemType = materialTypes[data.items.Count];
             item.tier = 1;
             item.canStack = true;
             item.baseValueMultiplier = 1f;
@@ -41,12 +43,14 @@ public static class ItemData
         {
             data.rarities.Add(new EquipRarity
             {
-                rarityID = rarityIDs[i], rarityName = rarityIDs[i], rarityColor = new Color32(255, 255, 255, 255), rarityColorTag = "#FFFFFF",
+                rarityID = rarityIDs[i], rarityName = rarityIDs[i], rarityColor = new Color32(255, 255, 255, 255), rarityColorTag = "<color=#FFFFFF>",
                 statBonuses = i, bonusMultiplier = 1f + i * 0.1f, valueMultiplier = 1f + i, rarity = 60f / (i + 1),
                 nextRarityID = i + 1 < rarityIDs.Length ? rarityIDs[i + 1] : "",
             });
         }
         data.uniqueLegendaryRarity = new EquipRarity { rarityID = "uniquelegendary", rarityName = "uniquelegendary", statBonuses = 5, bonusMultiplier = 2f, valueMultiplier = 10f };
+        // The loot filter shows it as the seventh rarity; with a chance of 0 no roll gives it.
+        data.rarities.Add(data.uniqueLegendaryRarity);
         data.plusModifiers.Add(new EquipPlusModifier { plusValue = 1, rarity = 20f });
         data.plusModifiers.Add(new EquipPlusModifier { plusValue = 2, rarity = 5f });
         for (int tier = 0; tier <= 14; tier++)

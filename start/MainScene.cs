@@ -42,6 +42,7 @@ public static class MainScene
         { "CharacterStatsMenu.categoryButtons", 6 },
         { "DescriptionMenu.characterDescriptionPerkIcons", 3 },
         { "DescriptionMenu.characterDescriptionPerkDescriptions", 3 },
+        { "DescriptionMenu.characterDescriptionSkills", 22 },
         { "DescriptionMenu.monsterStatNameTexts", 21 },
         { "DescriptionMenu.monsterStatNumberTexts", 21 },
         { "DisplayPopupNumber.numberParents", 6 },
@@ -49,7 +50,7 @@ public static class MainScene
         { "DungeonResultsMenu.partyPageArrows", 2 },
         { "DungeonResultsMenu.sectionButtonImages", 3 },
         { "DungeonResultsMenu.sectionPanels", 3 },
-        { "DungeonSelectMenu.topButtonImages", 3 },
+        { "DungeonSelectMenu.topButtonImages", 5 },
         { "DungeonSelectMenu.mistButtonCrystals", 5 },
         { "DungeonSelectMenu.mistPanelBigCrystals", 5 },
         { "DungeonSelectMenu.mistPanelGodIcons", 5 },
@@ -69,7 +70,7 @@ public static class MainScene
         { "DungeoningMenu.itemLootGainedIcons", 12 },
         { "DungeoningMenu.questLogObjectives", 4 },
         { "DungeoningMenu.dungeoningUtilityBeltItem", 5 },
-        { "DungeoningMenu.bossingUtilityBeltItem", 5 },
+        { "DungeoningMenu.bossingUtilityBeltItem", 10 },
         { "DungeoningMenu.godExpStatuses", 5 },
         { "DungeonSelectMenu.dungeonSelectButtons", 4 },
         { "DungeonSelectMenu.bossDungeonSelectButtons", 2 },
@@ -191,7 +192,7 @@ public static class MainScene
         SaveFile saveFile = SceneLinker.Create<SaveFile>();
         SaveManager saveManager = SceneLinker.Create<SaveManager>();
         SceneLinker.Create<SaveInitializationLinkHelper>();
-        SceneLinker.Create<ButtonMappingManager>();
+        SceneLinker.Create<ButtonMappingManager>().gameObject.AddComponent<InputSettingsDataStore>();
         SceneLinker.Create<LocaleManager>();
         ItemDatabase itemDatabase = SceneLinker.Create<ItemDatabase>();
         SkillDatabase skillDatabase = SceneLinker.Create<SkillDatabase>();
@@ -252,6 +253,9 @@ public static class MainScene
         equipMaker.equipRarities = data.rarities;
         equipMaker.uniqueLegendaryRarity = data.uniqueLegendaryRarity;
         equipMaker.equipPlusModifiers = data.plusModifiers;
+        // Common gear resells for half its value a tier above the first, a quarter a plus level.
+        equipMaker.CommonTierScale = 0.5f;
+        equipMaker.CommonPlusScale = 0.25f;
         guildManager.guildUpgradeDatabaseList = data.guildUpgrades;
         guildManager.guildEmblemLayerA = data.sprites;
         guildManager.guildEmblemLayerB = data.sprites;
@@ -276,14 +280,14 @@ public static class MainScene
         dungeonManager.bossChest1 = data.bossChest;
         dungeonManager.bossChest2 = data.bossChest;
         dungeonManager.abyssCheckpointEvent = data.bossChest;
-        dungeonManager.mimicMonster = data.monsters[0];
+        dungeonManager.mimicMonster = data.monsters[4];
         dungeonManager.endlessDungeonMonsters = data.monsters;
         dungeonManager.endlessDungeonMonsterAbilities = data.abilities;
         dungeonManager.endlessDungeonMonsterPerks = data.perks;
         menuManager.dungeonViewMenu.dungeonVisitChoices = new List<int> { 1, 3, 10, 999 };
         menuManager.dungeonViewMenu.dungeonExpeditionTimeChoices = new List<int> { 600, 1800, 3600, 36000 };
-        // The speeds unlock with the dungeon's mastery level: speed 1 and 2 at once, then 2, 4, 6.
-        menuManager.dungeoningMenu.speedButtonLevelUnlocks = new List<int> { 0, 0, 2, 4, 6 };
+        // The speeds unlock with the dungeon's mastery level, as ChangeSpeed checks them.
+        menuManager.dungeoningMenu.speedButtonLevelUnlocks = new List<int> { 0, 5, 10, 20, 40 };
         menuManager.dungeoningMenu.speedButtonIconSprites = new List<Sprite> { new Sprite(), new Sprite(), new Sprite(), new Sprite(), new Sprite() };
         menuManager.dungeonResultsMenu.levelUpColors = data.colors;
         selectionCursor.cursorSprites = data.sprites;
@@ -326,8 +330,14 @@ public static class MainScene
         SceneLinker.FillList(languageMenu, "languageButtons", 2);
         languageMenu.languageButtons[0].languageID = "English";
         languageMenu.languageButtons[1].languageID = "Spanish";
+        // The options' choosers: a cursor button a cursor sprite, resolution buttons on their panel.
+        SceneLinker.FillList(menuManager.optionsMenu, "cursorChooseButtons", data.sprites.Count, menuManager.optionsMenu.cursorChooserPanel.transform);
+        SceneLinker.FillList(menuManager.optionsMenu, "resolutionChooseButtons", 4, menuManager.optionsMenu.resolutionPanel.transform);
+        menuManager.optionsMenu.cursorChooserPanel.SetActive(false);
+        menuManager.optionsMenu.resolutionPanel.SetActive(false);
         TownScene.Add(data, menuManager, townManager);
         CharacterScene.Add(data, menuManager);
+        InventoryScene.Add(data, menuManager);
         // The custom face and emblem buttons sit on the creation menus' custom panels.
         ModdingUIManager moddingUIManager = Object.FindObjectOfType<ModdingUIManager>(true);
         SceneLinker.FillList(moddingUIManager, "customFaceButtons", 4, menuManager.characterCreationMenu.customFacePanel.transform);
@@ -338,6 +348,7 @@ public static class MainScene
         SceneLinker.FillList(battleManager, "bossingCharacterCards", 5, battleManager.bossingOpponentCardsPanel.transform);
         battleManager.dungeoningOpponentCardsPanel.SetActive(false);
         battleManager.bossingOpponentCardsPanel.SetActive(false);
+        DungeonScene.Add(menuManager, battleManager, dungeonManager);
 
         // Each shrine bar shows its own stat upgrade; the board opens on its middle cell, the one
         // that needs no neighbour.

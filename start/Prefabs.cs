@@ -32,11 +32,14 @@ public static class Prefabs
         dungeonManager.dungeonMapDatabase = new List<GameObject>
         {
             Map("DungeonMap", DungeonPieceStyleType.Hall, DungeonMapPieceType.Start, DungeonPieceStyleType.Hall, DungeonMapPieceType.Normal,
-                DungeonPieceStyleType.Turn, DungeonMapPieceType.Normal, DungeonPieceStyleType.End, DungeonMapPieceType.End),
+                DungeonPieceStyleType.Hall, DungeonMapPieceType.Normal, DungeonPieceStyleType.Turn, DungeonMapPieceType.Normal,
+                DungeonPieceStyleType.Hall, DungeonMapPieceType.Normal, DungeonPieceStyleType.Turn, DungeonMapPieceType.Normal,
+                DungeonPieceStyleType.Boss, DungeonMapPieceType.Boss, DungeonPieceStyleType.End, DungeonMapPieceType.End),
         };
         dungeonManager.bossDungeonMapDatabase = new List<GameObject>
         {
-            Map("BossDungeonMap", DungeonPieceStyleType.Hall, DungeonMapPieceType.Start, DungeonPieceStyleType.Boss, DungeonMapPieceType.Boss),
+            Map("BossDungeonMap", DungeonPieceStyleType.Hall, DungeonMapPieceType.Start, DungeonPieceStyleType.Hall, DungeonMapPieceType.Normal,
+                DungeonPieceStyleType.Boss, DungeonMapPieceType.Boss),
         };
     }
 

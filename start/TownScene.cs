@@ -71,6 +71,15 @@ public static class TownScene
             menuManager.skillTrainingMenu.upgradeButtons.Add(upgradeButton);
         }
 
+        // The shop's sell panel: a button an equipment type to mark for selling.
+        foreach (EquipTypeInfo equipType in data.equipTypes)
+        {
+            InventoryFilterButton filterButton = Child<InventoryFilterButton>(menuManager.barteringMenu.sellItemsPanel.transform, "InventoryFilterButton (" + equipType.subItemType + ")");
+            filterButton.mode = InventoryFilterButtonMode.Manual;
+            filterButton.subItemTypes.Add(equipType.subItemType);
+            menuManager.barteringMenu.sellItemsPanel.inventoryFilterButtons.Add(filterButton);
+        }
+
         // The skies scroll over the town, the market and the world map; rain falls outdoors.
         Child<TownSky>(menuManager.mapObject.transform, "TownSky");
         GameObject rain = Child<Transform>(menuManager.mapObject.transform, "rain").gameObject;

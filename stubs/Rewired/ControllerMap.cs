@@ -36,6 +36,18 @@ namespace Rewired
         }
 
         /// <summary>
+        /// Binds the action's first element map, when it has one, to another element.
+        /// </summary>
+        internal void ReplaceFirstElementMap(string actionName, string elementIdentifierName)
+        {
+            int index = elementMaps.FindIndex(delegate (ActionElementMap elementMap) { return elementMap.actionName == actionName; });
+            if (index >= 0)
+            {
+                elementMaps[index] = new ActionElementMap(actionName, elementIdentifierName);
+            }
+        }
+
+        /// <summary>
         /// The element maps bound to the action.
         /// </summary>
         public IEnumerable<ActionElementMap> ElementMapsWithAction(string actionName)

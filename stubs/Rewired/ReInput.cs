@@ -20,6 +20,14 @@ namespace Rewired
         }
 
         /// <summary>
+        /// The scene's data store, or null when it has none.
+        /// </summary>
+        public static Rewired.Data.UserDataStore userDataStore
+        {
+            get { return UnityEngine.Object.FindObjectOfType<Rewired.Data.UserDataStore>(true); }
+        }
+
+        /// <summary>
         /// Puts every player's controller maps back to the defaults, dropping changes and maps
         /// loaded since. The player objects stay the same, so references to them remain valid.
         /// </summary>

@@ -1,8 +1,10 @@
 // Stand-in for Unity (UnityEngine): Animator without pictures. It remembers the state last played
 // on each layer and its start time, the last trigger, the bools and the speed. Without a controller
 // there are no transitions: a trigger or bool does not change the state, and a clip is named after
-// the state that plays it.
+// the state that plays it. With a controller, the clip of the state played on the first layer runs
+// in scaled time and sends its events to the behaviours on the Animator's object.
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -15,6 +17,14 @@ namespace UnityEngine
         private bool playbackStopped;
 
         public float speed { get; set; } = 1f;
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+        // The clip playing on the first layer, its time, and whether its events from that time on
+        // are still to be sent.
+        private AnimationClip playingClip;
+        private float clipTime;
+        private bool clipStarted;
 
         public void Play(string stateName)
         {
@@ -41,6 +51,82 @@ namespace UnityEngine
                 normalizedTimeOnLayer[layer] = 0f;
             }
             playbackStopped = false;
+            if (layer == 0)
+            {
+                StartClip(stateName, samestate && float.IsNegativeInfinity(normalizedTime));
+            }
+        }
+
+        // A state asked again without a time goes on with its clip.
+        private void StartClip(string stateName, bool goOn)
+        {
+            if (goOn && playingClip != null)
+            {
+                return;
+            }
+            playingClip = null;
+            if (runtimeAnimatorController == null)
+            {
+                return;
+            }
+            foreach (AnimationClip clip in runtimeAnimatorController.animationClips)
+            {
+                if (clip.name == stateName)
+                {
+                    playingClip = clip;
+                }
+            }
+            clipTime = playingClip == null ? 0f : normalizedTimeOnLayer[0] * playingClip.length;
+            clipStarted = false;
+        }
+
+        // Runs the playing clip on by the frame's scaled time and sends the events it passes.
+        private void Update()
+        {
+            if (playingClip == null || playbackStopped)
+            {
+                return;
+            }
+            AnimationClip clip = playingClip;
+            float from = clipTime;
+            float to = clipTime + Time.deltaTime * speed;
+            bool first = !clipStarted;
+            clipStarted = true;
+            clipTime = to;
+            if (to >= clip.length)
+            {
+                playingClip = null;
+            }
+            foreach (AnimationEvent animationEvent in clip.events)
+            {
+                if ((animationEvent.time > from || (first && animationEvent.time >= from)) && animationEvent.time <= to)
+                {
+                    SendEvent(animationEvent.functionName);
+                }
+            }
+        }
+
+        private void SendEvent(string functionName)
+        {
+            foreach (Component component in gameObject.GetComponents<Component>())
+            {
+                if (!(component is MonoBehaviour))
+                {
+                    continue;
+                }
+                MethodInfo method = component.GetType().GetMethod(functionName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null);
+                if (method != null)
+                {
+                    try
+                    {
+                        method.Invoke(component, BindingFlags.DoNotWrapExceptions, null, null, null);
+                    }
+                    catch (System.Exception e)
+                    {
+                        ConsolePlayer.ReportException(e, EngineLoop.Describe(component) + "." + functionName);
+                    }
+                }
+            }
         }
 
         public void SetTrigger(string name)

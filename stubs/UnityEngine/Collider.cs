@@ -1,7 +1,8 @@
-// Stand-in for Unity (UnityEngine): Collider, a physics shape; no physics runs, so trigger calls come only from the console.
+// Stand-in for Unity (UnityEngine): Collider, a physics shape; a trigger sends its messages when shapes overlap (TriggerContacts).
 namespace UnityEngine
 {
     public class Collider : Component
     {
+        public bool isTrigger { get; set; }
     }
 }

@@ -37,6 +37,7 @@ namespace UnityEngine
 
         internal static void RegisterComponent(Component component)
         {
+            TriggerContacts.Register(component as Collider);
             MethodInfo[] methods = Methods(component.GetType());
             if (methods[Start] != null || methods[Update] != null || methods[LateUpdate] != null)
             {
@@ -577,6 +578,7 @@ namespace UnityEngine
                         Call(component, Methods(component.GetType())[Start]);
                     }
                 }
+                TriggerContacts.Run();
                 foreach (Component component in s_Looped.ToArray())
                 {
                     if (!component.destroyed && component.startCalled && component.enableCalled)
@@ -643,6 +645,7 @@ namespace UnityEngine
             s_DestroyQueue.Clear();
             s_DelayedDestroys.Clear();
             s_PendingScene = null;
+            TriggerContacts.Reset();
             time = 0;
             unscaledTime = 0;
             frameCount = 0;

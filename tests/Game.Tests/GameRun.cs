@@ -17,6 +17,8 @@ public static class GameRun
     {
         DataDir = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+        // Every run is seeded, so a test sees the same dice each time.
+        Environment.SetEnvironmentVariable("GAME_SEED", Environment.GetEnvironmentVariable("GAME_SEED") ?? "1");
         return Restart();
     }
 

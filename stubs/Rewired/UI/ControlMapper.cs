@@ -15,12 +15,29 @@ namespace Rewired.UI.ControlMapper
         }
 
         /// <summary>
-        /// Hides the screen. The maps are changed in place, so save has nothing more to keep.
+        /// The player's choice on the screen: the action's first key on the keyboard map becomes
+        /// the key named (for example "Space").
+        /// </summary>
+        public void AssignKey(string actionName, string elementIdentifierName)
+        {
+            foreach (ControllerMap map in ReInput.players.GetPlayer(0).controllers.maps.GetAllMaps(ControllerType.Keyboard))
+            {
+                map.ReplaceFirstElementMap(actionName, elementIdentifierName);
+            }
+        }
+
+        /// <summary>
+        /// Hides the screen. The maps are changed in place; with save, the scene's data store
+        /// keeps them.
         /// </summary>
         public void Close(bool save)
         {
             isOpen = false;
             gameObject.SetActive(false);
+            if (save && ReInput.userDataStore != null)
+            {
+                ReInput.userDataStore.Save();
+            }
         }
     }
 }

@@ -1,0 +1,60 @@
+using System.Linq;
+using Assets.SimpleLocalization.Scripts;
+using Rewired;
+using UnityEngine;
+using Xunit;
+
+public class J04OptionsTests
+{
+    [Fact]
+    public void OptionsAndControlsComeBackAfterARestartAndTheLanguageSwitches()
+    {
+        GameRun.StartGame();
+        SaveFile save = GameRun.Find<SaveFile>();
+        bool damageNumbers = save.seeDamageNumbersOption;
+        bool stalemates = save.autoLoseStalematesOption;
+        int musicVolume = save.musicVolumeOption;
+        GameRun.Run("call OptionsMenu TurnOnMenu",
+            "call OptionsMenu ChangeOption \"seeDamageNumbersOption\"",
+            "call OptionsMenu ChangeOption \"autoLoseStalematesOption\"",
+            "call OptionsMenu ChangeOption \"partyTargetAiOption3\"",
+            "call OptionsMenu ChangeOption \"fpsLimitOption2\"",
+            "call OptionsMenu ButtonMusicVolumeDown",
+            "call OptionsMenu ChangeOption \"soundEffectsEnabledOption\"",
+            "call OptionsMenu ButtonUIScaleUp",
+            "call OptionsMenu TurnOnResolutionChooserPanel",
+            "call ResolutionChooserButton#2 ButtonPress",
+            "call OptionsMenu ButtonTurnOnControlMapper",
+            "call ControlMapper AssignKey \"MenuConfirm\" \"Space\"",
+            "call ControlMapper Close true",
+            "call OptionsMenu TurnOffMenuButton");
+
+        try
+        {
+            // A new run starts from Rewired's default maps.
+            ReInput.Reset();
+            GameRun.Restart();
+            save = GameRun.Find<SaveFile>();
+            Assert.Equal(!damageNumbers, save.seeDamageNumbersOption);
+            Assert.Equal(!stalemates, save.autoLoseStalematesOption);
+            Assert.Equal(3, save.partyTargetAiOption);
+            Assert.Equal(30, Application.targetFrameRate);
+            Assert.Equal(musicVolume - 5, save.musicVolumeOption);
+            Assert.False(save.soundEffectAudioOption);
+            Assert.Contains("Interface scale\\nx1.1", GameRun.Run("call OptionsMenu TurnOnMenu", "screen"));
+            Assert.Equal(1280, save.resolutionWidthOption);
+            ControllerMap keyboard = ReInput.players.GetPlayer(0).controllers.maps.GetAllMaps(ControllerType.Keyboard).First();
+            Assert.Equal("Space", keyboard.ElementMapsWithAction("MenuConfirm").First().elementIdentifierName);
+
+            GameRun.Run("call LanguageMenu OpenMenu", "call LanguageButton#1 ButtonPress", "call LanguageMenu CloseMenu", "call OptionsMenu TurnOffMenuButton");
+            Assert.Contains("fileDescriptionText: \"Nueva partida\"", GameRun.Run("call TitleMenu ButtonPressToStart", "screen"));
+            Assert.Equal(0, ConsolePlayer.ExceptionCount);
+        }
+        finally
+        {
+            LocalizationManager.Language = "English";
+            ReInput.Reset();
+            InputSettings.InputData = new Databank();
+        }
+    }
+}

@@ -1,0 +1,89 @@
+using UnityEngine;
+using Xunit;
+
+public class J13DungeonRulesTests
+{
+    private static Character Monster(string id)
+    {
+        return Singleton<CharacterMaker>.Instance.CreateMonster(Singleton<CharacterMaker>.Instance.GetMonsterRace(id), 0);
+    }
+
+    [Fact]
+    public void DefenceHalvesDamagePerWholeAttackAndHidingLowersTheHitChance()
+    {
+        GameRun.StartGame();
+        Character bat = Monster("bat");
+        // Each whole multiple of the attack in defence halves the damage; below one, none.
+        Assert.Equal(100, bat.GetDefenseCalculation(100, 99));
+        Assert.Equal(50, bat.GetDefenseCalculation(100, 150));
+        Assert.Equal(25, bat.GetDefenseCalculation(100, 250));
+
+        AbilityInfo punch = Singleton<AbilityDatabase>.Instance.GetAbility("punch");
+        Character hedgehog = Monster("hedgehog");
+        float hit = Singleton<AbilityDatabase>.Instance.CalculateHitChance(punch, hedgehog, bat);
+        Assert.InRange(hit, 0.05f, 0.99f);
+        bat.AddStatusEffect(Singleton<StatusEffectDatabase>.Instance.GetStatusEffectInfo("hidden"), 0f);
+        Assert.True(Singleton<AbilityDatabase>.Instance.CalculateHitChance(punch, hedgehog, bat) < hit);
+        // Help for an ally always lands.
+        AbilityInfo heal = Singleton<AbilityDatabase>.Instance.GetAbility("heal");
+        Assert.Equal(1f, Singleton<AbilityDatabase>.Instance.CalculateHitChance(heal, hedgehog, bat));
+    }
+
+    [Fact]
+    public void StatusEffectsStackToTheirCapAndFullResistanceRefusesThem()
+    {
+        GameRun.StartGame();
+        StatusEffectInfo burn = Singleton<StatusEffectDatabase>.Instance.GetStatusEffectInfo("burn");
+        Character slime = Monster("slime");
+        for (int i = 0; i < 5; i++)
+        {
+            slime.AddStatusEffect(burn, 0f, 1f, 1);
+        }
+        // Three stacks at most, whatever the number of hits that land.
+        Assert.InRange(slime.GetCurrentStatusEffect("burn").currentStack, 1, 3);
+
+        MonsterInfo batInfo = Singleton<CharacterMaker>.Instance.GetMonsterRace("bat");
+        batInfo.ailmentResistanceScale = 1f;
+        Character bat = Monster("bat");
+        Assert.False(bat.AddStatusEffect(burn, 0f, 1f, 1));
+        Assert.False(bat.HasStatusEffect("burn"));
+        // Help is never resisted.
+        Assert.True(bat.AddStatusEffect(Singleton<StatusEffectDatabase>.Instance.GetStatusEffectInfo("haste"), 0f));
+    }
+
+    [Fact]
+    public void DropsFollowTheWorldRateAndTheLootFilterSellsFilteredRarities()
+    {
+        GameRun.StartGame();
+        DungeonInfo cave = GameRun.Find<DungeonManager>().GetDungeon("dungeon1");
+        Singleton<SaveFile>.Instance.worldDropRate = 0f;
+        Assert.Empty(cave.GetDroppableItems(5f));
+        Singleton<SaveFile>.Instance.worldDropRate = 100f;
+        Assert.Equal(cave.itemDropList.droppableItems.Count, cave.GetDroppableItems(0f).Count);
+
+        EquipItemInfo sword = (EquipItemInfo)cave.itemDropList.droppableItems.Find(drop => drop.itemInfo.itemType == ItemType.Equipment).itemInfo;
+        EquipItemObject common = Singleton<EquipMaker>.Instance.GenerateGenericSpecificEquip(sword);
+        LootFilterOptions filter = Singleton<SaveFile>.Instance.lootFilterOptions;
+        Assert.False(Singleton<SaveFile>.Instance.CheckEquipFilter(common));
+        filter.SetRarityFilter("common", true);
+        Assert.True(Singleton<SaveFile>.Instance.CheckEquipFilter(common));
+    }
+
+    [Fact]
+    public void ExperienceCurvesRiseWithTheLevel()
+    {
+        GameRun.StartGame();
+        SkillInfo swords = Singleton<SkillDatabase>.Instance.GetSkill("swords");
+        Assert.Equal(480, swords.GetExpNeeded(10));
+        Assert.Equal(8000, swords.GetExpNeeded(100));
+        Assert.Equal(10, Singleton<SkillDatabase>.Instance.GetSkill("level").GetExpNeeded(50));
+
+        // Dungeon mastery: level L needs 50 (L + 1); what is left over carries into the next.
+        DungeonManager dungeons = GameRun.Find<DungeonManager>();
+        Assert.Equal(50, dungeons.GetDungeonExpNeeded("dungeon1"));
+        dungeons.GainDungeonExp("dungeon1", ExpGainAmountType.Normal, 60);
+        Assert.Equal(1, dungeons.GetDungeonLevel("dungeon1"));
+        Assert.Equal(10, dungeons.GetDungeonExp("dungeon1"));
+        Assert.Equal(100, dungeons.GetDungeonExpNeeded("dungeon1"));
+    }
+}

@@ -1,0 +1,78 @@
+using UnityEngine;
+using Xunit;
+
+public class J13DungeonRunTests
+{
+    /// <summary>
+    /// A new game at home, its storehouse built (so loot has room), tutorials skipped, on the
+    /// world map.
+    /// </summary>
+    private static void NewGameOnTheWorldMap()
+    {
+        // A seeded run: the same floors, fights and drops each time.
+        System.Environment.SetEnvironmentVariable("GAME_SEED", "1");
+        GameRun.StartGame();
+        System.Environment.SetEnvironmentVariable("GAME_SEED", null);
+        GameRun.Run("call TitleMenu ButtonPressToStart", "call TitleLoadFileButton#0 PressButton", "frames 2",
+            "call WorldSettingsMenu ButtonConfirm", "frames 2",
+            "call CharacterCreationMenu ButtonRandomName", "call CharacterCreationMenu ButtonConfirmCharacter", "call CharacterCreationMenu ButtonConfirmYes", "frames 2",
+            "call GuildCreationMenu ButtonRandomName", "call GuildCreationMenu ButtonConfirmCharacter", "call GuildCreationMenu ButtonConfirmYes", "seconds 1",
+            "call MapLocationButton#1 ButtonPress", "call LocationWindowMenu#0 ButtonUpgradeLocation", "seconds 2",
+            "call TutorialMenu ButtonSkipTutorials", "call OverviewPanel ButtonLocation 10", "frames 2");
+    }
+
+    [Fact]
+    public void PartyWalksTheFloorsFightsAndBeatsTheBoss()
+    {
+        NewGameOnTheWorldMap();
+        // The second dungeon stays locked (hidden) until the first is cleared.
+        Assert.False(GameRun.Find<DungeonSelectMenu>().dungeonSelectButtons[1].gameObject.activeSelf);
+
+        string view = GameRun.Run("call DungeonSelectButton#0 ButtonPress", "frames 2", "screen");
+        // The hero's 939 EP against the dungeon's 3,000 (its monsters and boss, to the nearest
+        // thousand): 0.75 x 939 / 3000.
+        Assert.Contains("dungeonRecommendedLevelText: \"DungeonViewMenuRecommendedEP <color=red>3,000\"", view);
+        Assert.Contains("successChanceNumberText: \"23.48%\"", view);
+        Assert.Contains("utilityLoadoutDisplays (4)", view);
+
+        GameRun.Run("call DungeonViewMenu ButtonGoToDungeon", "seconds 1");
+        DungeonManager dungeon = GameRun.Find<DungeonManager>();
+        Assert.Equal(DungeonState.Exploring, dungeon.GetCurrentDungeonState());
+        // Speed 2 waits for mastery level 5; pressing the speed that runs pauses, F5 shows the stats.
+        GameRun.Run("call DungeoningMenu ButtonChangeSpeed 2");
+        Assert.Equal(1f, Time.timeScale);
+        GameRun.Run("call DungeoningMenu ButtonChangeSpeed 1");
+        Assert.Equal(0f, Time.timeScale);
+        GameObject combatStats = GameRun.Find<GameplayManager>().bottomExtraInfo;
+        bool statsShown = combatStats.activeInHierarchy;
+        GameRun.Run("call DungeoningMenu ButtonPauseSpeed", "key F5", "frames 1");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.NotEqual(statsShown, combatStats.activeInHierarchy);
+
+        // The party walks three floors, fights what it meets and the boss at the end.
+        string results = GameRun.Run("seconds 150", "screen");
+        Assert.Contains("DungeonResultsMenuDungeonSuccessesResult\\n<color=green>1", results);
+        Assert.True(dungeon.HasDungeonBeenCleared("dungeon1"));
+        Assert.True(dungeon.GetDungeonLevel("dungeon1") >= 1);
+
+        // Mastery level 40 (shortcut) opens speed 5 (8x) and buys elites (5 points, 50%); the
+        // daggers perk steals on a hit.
+        dungeon.GetDungeonSaveData("dungeon1").dungeonLevel = 40;
+        SaveFile.Instance.characterRoster[0].equippedPerkIDs[2] = "daggers1";
+        GameRun.Run("call DungeonResultsMenu ButtonExit", "frames 2", "call DungeonSelectButton#0 ButtonPress", "frames 2");
+        for (int i = 0; i < 5; i++)
+        {
+            GameRun.Run("call DungeonLevelUpgradeButton#2 ButtonPress");
+        }
+        GameRun.Run("call DungeonViewMenu ButtonGoToDungeon", "seconds 1", "call DungeoningMenu ButtonChangeSpeed 5");
+        Assert.Equal(8f, Time.timeScale);
+        bool eliteMet = false, stole = false;
+        for (int i = 0; i < 120 && !(eliteMet && stole); i++)
+        {
+            stole |= GameRun.Run("frames 30", "screen").Contains("stealText");
+            eliteMet |= GameRun.Find<BattleManager>().dungeoningCharacterCards.Exists(card => card.GetCharacterOnCard() != null && card.GetCharacterOnCard().isElite);
+        }
+        Assert.True(eliteMet && stole);
+        Assert.Equal(0, ConsolePlayer.ExceptionCount);
+    }
+}

@@ -1,0 +1,45 @@
+using UnityEngine;
+using Xunit;
+
+public class J14DungeonResultsTests
+{
+    /// <summary>
+    /// A new game with its storehouse built, through the first dungeon to its results.
+    /// </summary>
+    private static string RunTheFirstDungeon()
+    {
+        // A seeded run: the same floors, fights and drops each time.
+        System.Environment.SetEnvironmentVariable("GAME_SEED", "1");
+        GameRun.StartGame();
+        System.Environment.SetEnvironmentVariable("GAME_SEED", null);
+        GameRun.Run("call TitleMenu ButtonPressToStart", "call TitleLoadFileButton#0 PressButton", "frames 2",
+            "call WorldSettingsMenu ButtonConfirm", "frames 2",
+            "call CharacterCreationMenu ButtonRandomName", "call CharacterCreationMenu ButtonConfirmCharacter", "call CharacterCreationMenu ButtonConfirmYes", "frames 2",
+            "call GuildCreationMenu ButtonRandomName", "call GuildCreationMenu ButtonConfirmCharacter", "call GuildCreationMenu ButtonConfirmYes", "seconds 1",
+            "call MapLocationButton#1 ButtonPress", "call LocationWindowMenu#0 ButtonUpgradeLocation", "seconds 2",
+            "call TutorialMenu ButtonSkipTutorials", "call OverviewPanel ButtonLocation 10", "frames 2",
+            "call DungeonSelectButton#0 ButtonPress", "frames 2", "call DungeonViewMenu ButtonGoToDungeon");
+        return GameRun.Run("seconds 150", "screen");
+    }
+
+    [Fact]
+    public void ResultsCountTheRunAndTheGuildKeepsIt()
+    {
+        int currencyBefore = 700;
+        string results = RunTheFirstDungeon();
+        ExpeditionData run = GameRun.Find<ExpeditionManager>().dungeonExpeditionData;
+        Assert.True(run.GetTotalMonstersKilled() > 0);
+        Assert.True(run.currencyGained > 0);
+        Assert.True(run.dungeonMasteryGained > 0);
+        Assert.Contains("DungeonResultsMenuMonstersDefeatedResult\\n<color=green>" + run.GetTotalMonstersKilled(), results);
+        Assert.Contains("DungeonResultsMenuCurrencyAquiredResult\\n<color=green>" + run.currencyGained, results);
+        // The currency reached the guild; the beastiary counts the kills; skills gained exp.
+        Assert.Equal(currencyBefore + run.currencyGained, Singleton<SaveFile>.Instance.inventory.GetCurrencyAmount());
+        Assert.True(GameRun.Find<GuildManager>().GetAmountOfMonsterDefeated("hedgehog") > 0);
+        Assert.Contains("characterCards (0)/skillIncrease (0, 0)/expGainedText", results);
+
+        GameRun.Run("call DungeonResultsMenu ButtonExit", "frames 2");
+        Assert.True(GameRun.Find<DungeonSelectMenu>().gameObject.activeInHierarchy);
+        Assert.Equal(0, ConsolePlayer.ExceptionCount);
+    }
+}

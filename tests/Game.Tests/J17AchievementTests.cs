@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+public class J17AchievementTests
+{
+    private static void NewGame()
+    {
+        GameRun.StartGame();
+        GameRun.Run("call TitleMenu ButtonPressToStart", "call TitleLoadFileButton#0 PressButton", "frames 5",
+            "call WorldSettingsMenu ButtonConfirm", "frames 5",
+            "call CharacterCreationMenu ButtonRandomName", "call CharacterCreationMenu ButtonConfirmCharacter", "call CharacterCreationMenu ButtonConfirmYes", "frames 5",
+            "call GuildCreationMenu ButtonRandomName", "call GuildCreationMenu ButtonConfirmCharacter", "call GuildCreationMenu ButtonConfirmYes", "seconds 2");
+    }
+
+    [Fact]
+    public void AchievementUnlocksWithNotificationReachesSteamAndPaysOnce()
+    {
+        string steam = Path.Combine(Path.GetTempPath(), "steam-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(steam);
+        Environment.SetEnvironmentVariable("STEAM_STANDIN_DIR", steam);
+        try
+        {
+            NewGame();
+            string unlocked = GameRun.Run("call GuildManager ReportMonsterDefeat \"hedgehog\" 100", "frames 2", "screen");
+            Assert.Contains("achievementNotifications (0)/titleText: \"Monster fan\"", unlocked);
+            Assert.Contains("MonsterFan", File.ReadAllLines(Path.Combine(steam, "achievements.txt")));
+
+            AchievementInfo monsterFan = AchievementManager.Instance.GetAchievement("MonsterFan");
+            GameRun.Run("call MenuManager GoToMenu \"ACHIEVEMENTS\"", "frames 2", "call AchievementMenu ButtonCategory " + (int)monsterFan.achievementCategory);
+            AchievementButton button = UnityEngine.Object.FindObjectsOfType<AchievementButton>(false).First(b => b.achievementNameText.text == "Monster fan");
+            long currency = SaveFile.Instance.inventory.GetCurrencyAmount();
+            button.ButtonPress();
+            button.ButtonPress();
+            Assert.Equal(currency + 100, SaveFile.Instance.inventory.GetCurrencyAmount());
+            Assert.Single(SaveFile.Instance.achievementsRewardsClaimed);
+            Assert.Equal(0, UnityEngine.ConsolePlayer.ExceptionCount);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("STEAM_STANDIN_DIR", null);
+        }
+    }
+
+    [Fact]
+    public void AchievementsCountOnlyInASaveAndOnlyOnce()
+    {
+        GameRun.StartGame();
+        AchievementManager.Instance.CompleteAchievement("SendOff");
+        Assert.False(AchievementManager.Instance.HasCompletedAchievement("SendOff"));
+
+        NewGame();
+        GameRun.Run("call GuildManager ReportMonsterDefeat \"hedgehog\" 99");
+        Assert.False(AchievementManager.Instance.HasCompletedAchievement("MonsterFan"));
+        AchievementManager.Instance.CompleteAchievement("SendOff");
+        AchievementManager.Instance.CompleteAchievement("SendOff");
+        Assert.Single(SaveFile.Instance.achievementsCompleted);
+        Assert.Equal(1, AchievementManager.Instance.GetNumberOfClaimableAchievements());
+        AchievementManager.Instance.ClaimAchievement("SendOff");
+        Assert.Equal(0, AchievementManager.Instance.GetNumberOfClaimableAchievements());
+        Assert.Equal(0, UnityEngine.ConsolePlayer.ExceptionCount);
+    }
+}

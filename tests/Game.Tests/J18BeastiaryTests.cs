@@ -1,0 +1,45 @@
+using Xunit;
+
+public class J18BeastiaryTests
+{
+    private static void NewGame()
+    {
+        GameRun.StartGame();
+        GameRun.Run("call TitleMenu ButtonPressToStart", "call TitleLoadFileButton#0 PressButton", "frames 5",
+            "call WorldSettingsMenu ButtonConfirm", "frames 5",
+            "call CharacterCreationMenu ButtonRandomName", "call CharacterCreationMenu ButtonConfirmCharacter", "call CharacterCreationMenu ButtonConfirmYes", "frames 5",
+            "call GuildCreationMenu ButtonRandomName", "call GuildCreationMenu ButtonConfirmCharacter", "call GuildCreationMenu ButtonConfirmYes", "seconds 2");
+    }
+
+    [Fact]
+    public void DefeatedMonsterPagesRevealMoreWithKills()
+    {
+        NewGame();
+        string index = GameRun.Run("call GuildManager ReportMonsterDefeat \"hedgehog\" 25", "call MenuManager GoToMenu \"BEASTIARY\"", "frames 2", "screen");
+        Assert.Contains("totalMonstersKilledText: \"Monsters defeated\\n25\"", index);
+
+        string page = GameRun.Run("call MonsterViewButton#0 ButtonPress", "screen");
+        Assert.Contains("monsterNameText: \"HEDGEHOG\"", page);
+        Assert.Contains("monstersDefeatedText: \"Defeated 25/100\"", page);
+        Assert.Contains("monsterLocationInfoText: \"Mossy cave\\nFloors 1 To 3\"", page);
+        Assert.Contains("monsterExtraInfoStatsText: \"Mammal\\nCarnivore\\n????????", GameRun.Run("call BeastiaryMenu ButtonChangeMonsterInfoPage", "screen"));
+
+        // The next monster has not been seen.
+        Assert.Contains("monsterNameText: \"??????????\"", GameRun.Run("call BeastiaryMenu ButtonNextPageRight", "screen"));
+        Assert.Equal(0, UnityEngine.ConsolePlayer.ExceptionCount);
+    }
+
+    [Fact]
+    public void DefeatBonusGrowsByThresholdUpToTheMax()
+    {
+        NewGame();
+        Character hero = SaveFile.Instance.characterRoster[0];
+        int life = hero.GetTotalStatInt("maximumlife");
+
+        // Every monster gives maximum life here: 57 kills are 5 steps, 250 stop at the 10 of the max.
+        GameRun.Run("call GuildManager ReportMonsterDefeat \"hedgehog\" 57", "call GuildManager ReportMonsterDefeat \"slime\" 250", "call GuildManager UpdateStatsOfAllGuildMembers");
+        Assert.Equal(15f, GuildManager.Instance.GetStatUpgradeFromDefeatedMonsters("maximumlife"));
+        Assert.Equal(life + 15, hero.GetTotalStatInt("maximumlife"));
+        Assert.Equal(0, UnityEngine.ConsolePlayer.ExceptionCount);
+    }
+}

@@ -2605,7 +2605,7 @@ public class DungeonManager : Singleton<DungeonManager>
             DungeonSaveData dungeonToUse = Singleton<SaveFile>.Instance.dungeonSaveDatas[dungeonID];
 
             dungeonToUse.dungeonLevel += levelAmount;
-            dungeonToUse.dungeonExp = Mathf.Clamp(dungeonToUse.dungeonExp, 0, maxDungeonLevel);
+            dungeonToUse.dungeonLevel = Mathf.Clamp(dungeonToUse.dungeonLevel, 0, maxDungeonLevel);
         }
     }
 

@@ -51,6 +51,31 @@ public static class GameRun
         return output.ToString();
     }
 
+    /// <summary>
+    /// A quick new game in slot 1, from the title screen to the home menu: default world settings
+    /// (or these commands on them), the intro cutscene skipped, random hero and guild names.
+    /// <paramref name="wait"/> follows each menu, <paramref name="homeWait"/> the guild's creation.
+    /// </summary>
+    public static void NewGame(string wait = "seconds 1", string homeWait = "seconds 2", string[] worldSettings = null)
+    {
+        Run("call TitleMenu ButtonPressToStart", "call TitleLoadFileButton#0 PressButton", wait);
+        Run(worldSettings ?? new string[0]);
+        Run("call WorldSettingsMenu ButtonConfirm", wait,
+            "call TextCutsceneMenu ButtonSkip", "call TextCutsceneMenu ButtonSkip", "frames 1", "call TextCutsceneBackground TurnOffMenu",
+            "call CharacterCreationMenu ButtonRandomName", "call CharacterCreationMenu ButtonConfirmCharacter", "call CharacterCreationMenu ButtonConfirmYes", wait,
+            "call GuildCreationMenu ButtonRandomName", "call GuildCreationMenu ButtonConfirmCharacter", "call GuildCreationMenu ButtonConfirmYes", homeWait);
+    }
+
+    /// <summary>
+    /// Builds (or raises) the location of the map's button <paramref name="location"/> through the
+    /// location window's upgrade button <paramref name="window"/>, waits, then skips the tutorials.
+    /// </summary>
+    public static void BuildLocation(int location, int window = 0, string wait = "seconds 2")
+    {
+        Run("call MapLocationButton#" + location + " ButtonPress", "call LocationWindowMenu#" + window + " ButtonUpgradeLocation", wait,
+            "call TutorialMenu ButtonSkipTutorials");
+    }
+
     public static T Find<T>() where T : UnityEngine.Object
     {
         return UnityEngine.Object.FindObjectOfType<T>(true);

@@ -10,12 +10,8 @@ public class J06EquipmentRulesTests
     static Character NewGame()
     {
         GameRun.StartGame();
-        GameRun.Run("call TitleMenu ButtonPressToStart", "call TitleLoadFileButton#0 PressButton", "seconds 1",
-            "call WorldSettingsMenu ButtonConfirm", "seconds 1",
-            "call CharacterCreationMenu ButtonConfirmCharacter", "call CharacterCreationMenu ButtonConfirmYes", "seconds 1",
-            "call GuildCreationMenu ButtonRandomName", "call GuildCreationMenu ButtonConfirmCharacter", "call GuildCreationMenu ButtonConfirmYes", "seconds 2",
-            "call MapLocationButton#0 ButtonPress", "call LocationWindowMenu#0 ButtonUpgradeLocation", "seconds 2",
-            "call TutorialMenu ButtonSkipTutorials");
+        GameRun.NewGame();
+        GameRun.BuildLocation(0);
         return Singleton<SaveFile>.Instance.characterRoster[0];
     }
 

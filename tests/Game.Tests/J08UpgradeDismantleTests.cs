@@ -10,15 +10,11 @@ public class J08UpgradeDismantleTests
     static Character NewGameWithUpgrader()
     {
         GameRun.StartGame();
-        GameRun.Run("call TitleMenu ButtonPressToStart", "call TitleLoadFileButton#0 PressButton", "seconds 1",
-            "call WorldSettingsMenu ButtonConfirm", "seconds 1",
-            "call CharacterCreationMenu ButtonConfirmCharacter", "call CharacterCreationMenu ButtonConfirmYes", "seconds 1",
-            "call GuildCreationMenu ButtonRandomName", "call GuildCreationMenu ButtonConfirmCharacter", "call GuildCreationMenu ButtonConfirmYes", "seconds 2",
-            "call MapLocationButton#0 ButtonPress", "call LocationWindowMenu#0 ButtonUpgradeLocation", "seconds 2",
-            "call TutorialMenu ButtonSkipTutorials",
-            "call MenuManager GoToMenu EquipmentMenu", "seconds 1", "call EquipmentMenuEquipButton#0 UnequipEquip",
-            "call MenuManager GoToMenu ShoppingDistrictMenu", "seconds 1",
-            "call MapLocationButton#8 ButtonPress", "call LocationWindowMenu#1 ButtonUpgradeLocation", "seconds 1");
+        GameRun.NewGame();
+        GameRun.BuildLocation(0);
+        GameRun.Run("call MenuManager GoToMenu EquipmentMenu", "seconds 1", "call EquipmentMenuEquipButton#0 UnequipEquip",
+            "call MenuManager GoToMenu ShoppingDistrictMenu", "seconds 1");
+        GameRun.BuildLocation(8, 1, "seconds 1");
         return Singleton<SaveFile>.Instance.characterRoster[0];
     }
 

@@ -85,5 +85,10 @@ public class J13DungeonRulesTests
         Assert.Equal(1, dungeons.GetDungeonLevel("dungeon1"));
         Assert.Equal(10, dungeons.GetDungeonExp("dungeon1"));
         Assert.Equal(100, dungeons.GetDungeonExpNeeded("dungeon1"));
+
+        // A large grant, as an expedition gives, levels several times at that need and keeps the rest.
+        dungeons.GainDungeonExp("dungeon1", ExpGainAmountType.Normal, 400);
+        Assert.Equal(5, dungeons.GetDungeonLevel("dungeon1"));
+        Assert.Equal(10, dungeons.GetDungeonExp("dungeon1"));
     }
 }

@@ -12,12 +12,9 @@ public class J14DungeonResultsTests
         System.Environment.SetEnvironmentVariable("GAME_SEED", "1");
         GameRun.StartGame();
         System.Environment.SetEnvironmentVariable("GAME_SEED", null);
-        GameRun.Run("call TitleMenu ButtonPressToStart", "call TitleLoadFileButton#0 PressButton", "frames 2",
-            "call WorldSettingsMenu ButtonConfirm", "frames 2",
-            "call CharacterCreationMenu ButtonRandomName", "call CharacterCreationMenu ButtonConfirmCharacter", "call CharacterCreationMenu ButtonConfirmYes", "frames 2",
-            "call GuildCreationMenu ButtonRandomName", "call GuildCreationMenu ButtonConfirmCharacter", "call GuildCreationMenu ButtonConfirmYes", "seconds 1",
-            "call MapLocationButton#1 ButtonPress", "call LocationWindowMenu#0 ButtonUpgradeLocation", "seconds 2",
-            "call TutorialMenu ButtonSkipTutorials", "call OverviewPanel ButtonLocation 10", "frames 2",
+        GameRun.NewGame("frames 2", "seconds 1");
+        GameRun.BuildLocation(1);
+        GameRun.Run("call OverviewPanel ButtonLocation 10", "frames 2",
             "call DungeonSelectButton#0 ButtonPress", "frames 2", "call DungeonViewMenu ButtonGoToDungeon");
         return GameRun.Run("seconds 150", "screen");
     }

@@ -10,11 +10,8 @@ public class J15ExpeditionTests
     private static void NewGameWithExpeditions()
     {
         GameRun.StartGame();
-        GameRun.Run("call TitleMenu ButtonPressToStart", "call TitleLoadFileButton#0 PressButton", "frames 5",
-            "call WorldSettingsMenu ButtonConfirm", "frames 5",
-            "call CharacterCreationMenu ButtonRandomName", "call CharacterCreationMenu ButtonConfirmCharacter", "call CharacterCreationMenu ButtonConfirmYes", "frames 5",
-            "call GuildCreationMenu ButtonRandomName", "call GuildCreationMenu ButtonConfirmCharacter", "call GuildCreationMenu ButtonConfirmYes", "seconds 2",
-            "call TownManager LevelUpLocation \"guildhouse\"", "call TownManager LevelUpLocation \"guildhouse\"", "call TownManager LevelUpLocation \"storehouse\"");
+        GameRun.NewGame();
+        GameRun.Run("call TownManager LevelUpLocation \"guildhouse\"", "call TownManager LevelUpLocation \"guildhouse\"", "call TownManager LevelUpLocation \"storehouse\"");
     }
 
     [Fact]

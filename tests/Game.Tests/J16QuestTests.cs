@@ -3,15 +3,6 @@ using Xunit;
 
 public class J16QuestTests
 {
-    private static void NewGame()
-    {
-        GameRun.StartGame();
-        GameRun.Run("call TitleMenu ButtonPressToStart", "call TitleLoadFileButton#0 PressButton", "frames 5",
-            "call WorldSettingsMenu ButtonConfirm", "frames 5",
-            "call CharacterCreationMenu ButtonRandomName", "call CharacterCreationMenu ButtonConfirmCharacter", "call CharacterCreationMenu ButtonConfirmYes", "frames 5",
-            "call GuildCreationMenu ButtonRandomName", "call GuildCreationMenu ButtonConfirmCharacter", "call GuildCreationMenu ButtonConfirmYes", "seconds 2");
-    }
-
     /// <summary>The live ticket on the board showing the quest, pressed the way its button is.</summary>
     private static void PressTicket(string questName)
     {
@@ -23,7 +14,8 @@ public class J16QuestTests
     [Fact]
     public void QuestAcceptedByRankCompletedWithRewardsRanksTheGuildUp()
     {
-        NewGame();
+        GameRun.StartGame();
+        GameRun.NewGame();
         GameRun.Run("call MenuManager GoToMenu \"QUESTS\"", "frames 2");
 
         // The rank 1 board shows the boss hunt, but a rank 0 guild can't take it.
@@ -48,7 +40,8 @@ public class J16QuestTests
     [Fact]
     public void QuestRequirementsAndRepeatsFollowTheirRules()
     {
-        NewGame();
+        GameRun.StartGame();
+        GameRun.NewGame();
         QuestManager quests = QuestManager.Instance;
         QuestInfo dispatch = quests.GetQuestInfo("dispatchhedgehogs");
         QuestInfo build = quests.GetQuestInfo("buildstorehouse");

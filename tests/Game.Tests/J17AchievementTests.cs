@@ -5,15 +5,6 @@ using Xunit;
 
 public class J17AchievementTests
 {
-    private static void NewGame()
-    {
-        GameRun.StartGame();
-        GameRun.Run("call TitleMenu ButtonPressToStart", "call TitleLoadFileButton#0 PressButton", "frames 5",
-            "call WorldSettingsMenu ButtonConfirm", "frames 5",
-            "call CharacterCreationMenu ButtonRandomName", "call CharacterCreationMenu ButtonConfirmCharacter", "call CharacterCreationMenu ButtonConfirmYes", "frames 5",
-            "call GuildCreationMenu ButtonRandomName", "call GuildCreationMenu ButtonConfirmCharacter", "call GuildCreationMenu ButtonConfirmYes", "seconds 2");
-    }
-
     [Fact]
     public void AchievementUnlocksWithNotificationReachesSteamAndPaysOnce()
     {
@@ -22,7 +13,8 @@ public class J17AchievementTests
         Environment.SetEnvironmentVariable("STEAM_STANDIN_DIR", steam);
         try
         {
-            NewGame();
+            GameRun.StartGame();
+            GameRun.NewGame();
             string unlocked = GameRun.Run("call GuildManager ReportMonsterDefeat \"hedgehog\" 100", "frames 2", "screen");
             Assert.Contains("achievementNotifications (0)/titleText: \"Monster fan\"", unlocked);
             Assert.Contains("MonsterFan", File.ReadAllLines(Path.Combine(steam, "achievements.txt")));
@@ -50,7 +42,8 @@ public class J17AchievementTests
         AchievementManager.Instance.CompleteAchievement("SendOff");
         Assert.False(AchievementManager.Instance.HasCompletedAchievement("SendOff"));
 
-        NewGame();
+        GameRun.StartGame();
+        GameRun.NewGame();
         GameRun.Run("call GuildManager ReportMonsterDefeat \"hedgehog\" 99");
         Assert.False(AchievementManager.Instance.HasCompletedAchievement("MonsterFan"));
         AchievementManager.Instance.CompleteAchievement("SendOff");

@@ -2,19 +2,11 @@ using Xunit;
 
 public class J18BeastiaryTests
 {
-    private static void NewGame()
-    {
-        GameRun.StartGame();
-        GameRun.Run("call TitleMenu ButtonPressToStart", "call TitleLoadFileButton#0 PressButton", "frames 5",
-            "call WorldSettingsMenu ButtonConfirm", "frames 5",
-            "call CharacterCreationMenu ButtonRandomName", "call CharacterCreationMenu ButtonConfirmCharacter", "call CharacterCreationMenu ButtonConfirmYes", "frames 5",
-            "call GuildCreationMenu ButtonRandomName", "call GuildCreationMenu ButtonConfirmCharacter", "call GuildCreationMenu ButtonConfirmYes", "seconds 2");
-    }
-
     [Fact]
     public void DefeatedMonsterPagesRevealMoreWithKills()
     {
-        NewGame();
+        GameRun.StartGame();
+        GameRun.NewGame();
         string index = GameRun.Run("call GuildManager ReportMonsterDefeat \"hedgehog\" 25", "call MenuManager GoToMenu \"BEASTIARY\"", "frames 2", "screen");
         Assert.Contains("totalMonstersKilledText: \"Monsters defeated\\n25\"", index);
 
@@ -32,7 +24,8 @@ public class J18BeastiaryTests
     [Fact]
     public void DefeatBonusGrowsByThresholdUpToTheMax()
     {
-        NewGame();
+        GameRun.StartGame();
+        GameRun.NewGame();
         Character hero = SaveFile.Instance.characterRoster[0];
         int life = hero.GetTotalStatInt("maximumlife");
 

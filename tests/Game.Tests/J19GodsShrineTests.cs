@@ -10,12 +10,8 @@ public class J19GodsShrineTests
     static void NewGame()
     {
         GameRun.StartGame();
-        GameRun.Run("call TitleMenu ButtonPressToStart", "call TitleLoadFileButton#0 PressButton", "seconds 1",
-            "call WorldSettingsMenu ButtonConfirm", "seconds 1",
-            "call CharacterCreationMenu ButtonRandomName", "call CharacterCreationMenu ButtonConfirmCharacter", "call CharacterCreationMenu ButtonConfirmYes", "seconds 1",
-            "call GuildCreationMenu ButtonRandomName", "call GuildCreationMenu ButtonConfirmCharacter", "call GuildCreationMenu ButtonConfirmYes", "seconds 2",
-            "call TutorialMenu ButtonSkipTutorials",
-            "call MapLocationButton#1 ButtonPress", "call LocationWindowMenu#0 ButtonUpgradeLocation", "seconds 1");
+        GameRun.NewGame();
+        GameRun.BuildLocation(1);
     }
 
     [Fact]

@@ -11,14 +11,9 @@ public class J20GuildChessboardTests
     static void NewGameAtTheBoard(params string[] worldSettings)
     {
         GameRun.StartGame();
-        GameRun.Run("call TitleMenu ButtonPressToStart", "call TitleLoadFileButton#0 PressButton", "seconds 1");
-        GameRun.Run(worldSettings);
-        GameRun.Run("call WorldSettingsMenu ButtonConfirm", "seconds 1",
-            "call CharacterCreationMenu ButtonRandomName", "call CharacterCreationMenu ButtonConfirmCharacter", "call CharacterCreationMenu ButtonConfirmYes", "seconds 1",
-            "call GuildCreationMenu ButtonRandomName", "call GuildCreationMenu ButtonConfirmCharacter", "call GuildCreationMenu ButtonConfirmYes", "seconds 2",
-            "call TutorialMenu ButtonSkipTutorials",
-            "call MapLocationButton#4 ButtonPress", "call LocationWindowMenu#0 ButtonUpgradeLocation", "seconds 1",
-            "call HomeButton#0 ButtonPress", "seconds 1");
+        GameRun.NewGame(worldSettings: worldSettings);
+        GameRun.BuildLocation(4, 0, "seconds 1");
+        GameRun.Run("call HomeButton#0 ButtonPress", "seconds 1");
     }
 
     static string Buy(int cell)

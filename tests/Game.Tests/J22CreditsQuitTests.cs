@@ -4,6 +4,10 @@ using Xunit;
 
 public class J22CreditsQuitTests
 {
+    /// <summary>
+    /// A new game from the title already pressed to start, names as offered. Not GameRun.NewGame:
+    /// its extra steps change the seeded dice, and the last boss fight below rests on them.
+    /// </summary>
     static void NewGame()
     {
         GameRun.Run("call TitleLoadFileButton#0 PressButton", "seconds 1", "call WorldSettingsMenu ButtonConfirm", "seconds 1",
@@ -41,8 +45,8 @@ public class J22CreditsQuitTests
             hero.SetSkillLevel(skill, 60);
         }
         hero.UpdateStats();
-        GameRun.Run("call MapLocationButton#1 ButtonPress", "call LocationWindowMenu#0 ButtonUpgradeLocation", "seconds 2", "call TutorialMenu ButtonSkipTutorials",
-            "call MenuManager GoToMenu DungeonSelectMenu", "frames 2", "call DungeonSelectMenu ButtonViewBosses", "frames 2",
+        GameRun.BuildLocation(1);
+        GameRun.Run("call MenuManager GoToMenu DungeonSelectMenu", "frames 2", "call DungeonSelectMenu ButtonViewBosses", "frames 2",
             "call DungeonSelectButton#5 ButtonPress", "frames 2", "call DungeonViewMenu ButtonGoToDungeon", "seconds 180");
         Assert.True(GameRun.Find<DungeonResultsMenu>().gameObject.activeInHierarchy);
         Assert.True(Singleton<AchievementManager>.Instance.HasCompletedAchievement("LegendsOfDragaea"));

@@ -7,10 +7,7 @@ public class J24DebugHotkeysTests
     public void CheatKeysDoNothingInThePlayerBuild()
     {
         GameRun.StartGame();
-        GameRun.Run("call TitleMenu ButtonPressToStart", "call TitleLoadFileButton#0 PressButton", "seconds 1", "call WorldSettingsMenu ButtonConfirm",
-            "seconds 1", "call TextCutsceneMenu ButtonSkip", "call TextCutsceneMenu ButtonSkip", "frames 1", "call TextCutsceneBackground TurnOffMenu",
-            "call CharacterCreationMenu ButtonConfirmCharacter", "call CharacterCreationMenu ButtonConfirmYes", "seconds 1",
-            "call GuildCreationMenu ButtonConfirmCharacter", "call GuildCreationMenu ButtonConfirmYes", "seconds 1");
+        GameRun.NewGame();
         CheatManager cheats = GameRun.Find<CheatManager>();
         Assert.NotNull(cheats);
         Assert.False(cheats.gameObject.activeSelf);

@@ -1,3 +1,5 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class J01TitleTests
@@ -14,6 +16,22 @@ public class J01TitleTests
 
         Assert.Contains("fileNumberText: \"46\"", GameRun.Run("call TitleMenu ButtonFilePageBack", "screen"));
         Assert.Contains("fileNumberText: \"01\"", GameRun.Run("call TitleMenu ButtonFilePageNext", "screen"));
-        Assert.Equal(0, UnityEngine.ConsolePlayer.ExceptionCount);
+        Assert.Equal(0, ConsolePlayer.ExceptionCount);
+    }
+
+    [Fact]
+    public void SplashMovesOnAtAKeyOnlyAfterItsShortDelay()
+    {
+        GameRun.StartGame();
+        ConsolePlayer.Reset();
+        MainScene.RegisterScenes();
+        SceneManager.LoadScene(0);
+
+        // A key in the first 0.2 s (one still held from before) is ignored; a later one moves on
+        // long before the timer would.
+        GameRun.Run("key Space", "frames 2");
+        Assert.Null(GameRun.Find<TitleMenu>());
+        GameRun.Run("frames 12", "key Space", "frames 2");
+        Assert.NotNull(GameRun.Find<TitleMenu>());
     }
 }

@@ -72,4 +72,26 @@ public class J13DungeonRunTests
         Assert.True(eliteMet && stole);
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
     }
+
+    [Fact]
+    public void ABattlePastItsStalemateTimeIsLostOnlyWhenTheOptionIsOn()
+    {
+        NewGameOnTheWorldMap();
+        BattleManager battle = GameRun.Find<BattleManager>();
+        battle.stalemateTime = 0;
+        SaveFile.Instance.autoLoseStalematesOption = false;
+        GameRun.Run("call DungeonSelectButton#0 ButtonPress", "frames 2", "call DungeonViewMenu ButtonGoToDungeon");
+        for (int i = 0; i < 200 && !battle.IsBattleHappening(); i++)
+        {
+            GameRun.Run("frames 30");
+        }
+        GameRun.Run("frames 5");
+        Assert.True(battle.IsBattleHappening());
+        Assert.True(battle.GetPartyCharacterCards().Exists(card => card.ExistsAndIsAlive()));
+
+        SaveFile.Instance.autoLoseStalematesOption = true;
+        GameRun.Run("frames 2");
+        Assert.False(battle.GetPartyCharacterCards().Exists(card => card.ExistsAndIsAlive()));
+        Assert.Contains("DungeonLogStalemateMessage", GameRun.Find<DungeonManager>().GetDungeonLogString());
+    }
 }

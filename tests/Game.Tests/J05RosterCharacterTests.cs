@@ -7,7 +7,7 @@ public class J05RosterCharacterTests
     /// A new game to the home menu, then the guild house built (its roster holds four) with the
     /// tutorials skipped.
     /// </summary>
-    static Character NewGameWithGuildHouse()
+    internal static Character NewGameWithGuildHouse()
     {
         GameRun.StartGame();
         GameRun.NewGame();

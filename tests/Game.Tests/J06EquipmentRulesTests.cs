@@ -4,17 +4,6 @@ using Xunit;
 
 public class J06EquipmentRulesTests
 {
-    /// <summary>
-    /// A new game to the home menu with the guild house built and the tutorials skipped.
-    /// </summary>
-    static Character NewGame()
-    {
-        GameRun.StartGame();
-        GameRun.NewGame();
-        GameRun.BuildLocation(0);
-        return Singleton<SaveFile>.Instance.characterRoster[0];
-    }
-
     static EquipItemObject Make(string itemID)
     {
         return Singleton<EquipMaker>.Instance.GenerateGenericSpecificEquip(Singleton<ItemDatabase>.Instance.GetEquipItemInfo(itemID));
@@ -23,7 +12,7 @@ public class J06EquipmentRulesTests
     [Fact]
     public void StatTotalsAddTierScaledGearAndPerksThenClampAndCountTowardEP()
     {
-        Character hero = NewGame();
+        Character hero = J05RosterCharacterTests.NewGameWithGuildHouse();
         StatInfo attack = Singleton<StatDatabase>.Instance.GetStat("meleeattack");
         hero.RemoveEquipment(0);
         float bare = hero.GetTotalStatFloat("meleeattack");
@@ -61,7 +50,7 @@ public class J06EquipmentRulesTests
     [Fact]
     public void EquipRulesFollowSkillRequirementsAscendsAndEquipBestTypes()
     {
-        Character hero = NewGame();
+        Character hero = J05RosterCharacterTests.NewGameWithGuildHouse();
         // Tier 2 needs item lore 20: refused at level 1, allowed at 20 or once the skill is ascended.
         EquipItemObject sword2 = Make("sword2");
         Assert.False(sword2.MeetsRequirementsToEquip(hero));

@@ -4,21 +4,10 @@ using Xunit;
 
 public class J06EquipmentTests
 {
-    /// <summary>
-    /// A new game to the home menu with the guild house built and the tutorials skipped.
-    /// </summary>
-    static Character NewGameWithGuildHouse()
-    {
-        GameRun.StartGame();
-        GameRun.NewGame();
-        GameRun.BuildLocation(0);
-        return Singleton<SaveFile>.Instance.characterRoster[0];
-    }
-
     [Fact]
     public void UnequippedSwordGoesToTheInventoryAndBackWhileTierTwoIsRefused()
     {
-        Character hero = NewGameWithGuildHouse();
+        Character hero = J05RosterCharacterTests.NewGameWithGuildHouse();
         EquipItemObject sword = hero.equippedEquipment[0];
         int attack = hero.GetTotalStatInt("meleeattack");
         int ep = hero.GetTotalExpeditionPoints();
@@ -43,7 +32,7 @@ public class J06EquipmentTests
     [Fact]
     public void EquipBestFollowsItsSettingsAndUtilitiesMoveBetweenSlotsAndLoadouts()
     {
-        Character hero = NewGameWithGuildHouse();
+        Character hero = J05RosterCharacterTests.NewGameWithGuildHouse();
         List<UtilityLoadout> loadouts = Singleton<SaveFile>.Instance.utilityLoadouts;
         // A second sword, selected, shows beside the one worn.
         Singleton<SaveFile>.Instance.inventory.AddItem(Singleton<EquipMaker>.Instance.GenerateGenericSpecificEquip(Singleton<ItemDatabase>.Instance.GetEquipItemInfo("sword1")), 1);

@@ -84,26 +84,34 @@ public class SaveManager : Singleton<SaveManager>
     }
 
     /// <summary>
-    /// Reads the slot's save, or its backup when the save itself is missing, into SaveFile.
+    /// Reads the slot's save, or its backup when the save itself is missing, into SaveFile; the
+    /// expeditions catch up on the time away, and the first of the roster is the current character,
+    /// as after a new game.
     /// </summary>
     public void LoadGame()
     {
-        string path = GetSpecificSaveFile(saveFileNumber);
-        if (!File.Exists(GetFullPath(path)))
-        {
-            path = GetBackupSaveFile(path);
-        }
+        string path = GetSaveOrBackup(GetSpecificSaveFile(saveFileNumber));
 
         SetEnglishLocale();
         try
         {
             string data = ES3.Load<string>("data", path);
             LoadFromXml(Singleton<SaveFile>.Instance, XDocument.Parse(data).Root);
+            Singleton<SaveFile>.Instance.UpdateExpeditionsAfterLoad();
+            Singleton<MenuManager>.Instance.SetCurrentCharacter(Singleton<SaveFile>.Instance.characterRoster[0]);
         }
         finally
         {
             RestorePreviousLocale();
         }
+    }
+
+    /// <summary>
+    /// The save file, or its backup when the save itself is missing.
+    /// </summary>
+    private string GetSaveOrBackup(string saveFile)
+    {
+        return File.Exists(GetFullPath(saveFile)) ? saveFile : GetBackupSaveFile(saveFile);
     }
 
     /// <summary>
@@ -203,11 +211,12 @@ public class SaveManager : Singleton<SaveManager>
     }
 
     /// <summary>
-    /// Puts the save's XML on the clipboard, compressed (GZip, then Base64) when compress is true.
+    /// Puts the save's XML (its backup's when the save is missing, as LoadGame reads it) on the
+    /// clipboard, compressed (GZip, then Base64) when compress is true.
     /// </summary>
     public void ExportToClipboard(string saveFile, bool compress)
     {
-        string data = ES3.Load<string>("data", saveFile);
+        string data = ES3.Load<string>("data", GetSaveOrBackup(saveFile));
         GUIUtility.systemCopyBuffer = compress ? RunCompression(data) : data;
     }
 

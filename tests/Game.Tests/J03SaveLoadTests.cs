@@ -74,4 +74,25 @@ public class J03SaveLoadTests
         Assert.Equal(800, GameRun.Find<SaveFile>().inventory.GetCurrencyAmount());
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
     }
+
+    /// <summary>
+    /// A load makes the roster's first the current character, as a new game does, so the menus
+    /// that show it open; a slot left with only its backup exports the backup.
+    /// </summary>
+    [Fact]
+    public void LoadedGameShowsTheHerosMenusAndABackupOnlySlotExports()
+    {
+        J02NewGameTests.NewGame();
+        GameRun.Run("call TownManager LevelUpLocation \"storehouse\"", "call TownManager LevelUpLocation \"skilltrainer\"",
+            "call OverviewPanel ButtonSaveGame", "call OverviewPanel ButtonSaveGame");
+        File.Delete(SavePath("SaveFile1.es3"));
+
+        GameRun.Restart();
+        GameRun.Run("call TitleMenu ButtonPressToStart", "call ViewWorldSettingsButton#0 ButtonPress", "call TitleMenu ButtonExportSaveFile");
+        Assert.Contains("charactername=\"Rob\"", GameRun.Find<SaveManager>().RunDecompression(GUIUtility.systemCopyBuffer));
+        GameRun.Run("call TitleMenu ButtonCloseSaveFileSettings", "call TitleLoadFileButton#0 PressButton", "seconds 1");
+        Assert.Contains("equipmentMenu/characterDisplayPanel/characterNameText: \"Rob\"", GameRun.Run("call MenuManager GoToMenu \"EquipmentMenu\"", "frames 2", "screen"));
+        Assert.Contains("skillTrainingMenu/characterDisplayPanel/characterNameText: \"Rob\"", GameRun.Run("call MenuManager GoToMenu \"SKILLTRAINING\"", "frames 2", "screen"));
+        Assert.Equal(0, ConsolePlayer.ExceptionCount);
+    }
 }

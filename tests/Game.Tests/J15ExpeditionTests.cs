@@ -1,4 +1,7 @@
 using System;
+using System.Globalization;
+using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class J15ExpeditionTests
@@ -37,6 +40,28 @@ public class J15ExpeditionTests
         Assert.NotEmpty(results.itemsGained);
         Assert.True(results.GetTotalMonstersKilled() > 0);
         Assert.Contains(results.partyData[0].skillExpTotals.Values, exp => exp > 0);
+        Assert.Equal(0, UnityEngine.ConsolePlayer.ExceptionCount);
+    }
+
+    /// <summary>
+    /// A game saved with a party away is loaded after the expedition's time has passed: the
+    /// time away counts, and the party is back.
+    /// </summary>
+    [Fact]
+    public void ExpeditionLoadedAfterItsTimeHasPassedHasReturned()
+    {
+        NewGameWithExpeditions();
+        GameRun.Run("call MenuManager GoToMenu \"ExpeditionsMenu\"", "frames 2", "call ExpeditionSelectButton#0 ButtonPress", "seconds 2",
+            "call TutorialMenu CloseMenu", "call DungeonViewMenu ButtonSendOnExpedition", "call OverviewPanel ButtonSaveGame");
+        // The save was made 15 minutes ago.
+        string path = Path.Combine(GameRun.DataDir, "SaveFile1.es3");
+        string fifteenMinutesAgo = DateTime.Now.AddMinutes(-15).ToString(CultureInfo.GetCultureInfo("en-US"));
+        File.WriteAllText(path, Regex.Replace(File.ReadAllText(path), @"(timesaved=\\"").*?(\\"")", "${1}" + fifteenMinutesAgo + "${2}"));
+
+        GameRun.Restart();
+        GameRun.Run("call TitleMenu ButtonPressToStart", "call TitleLoadFileButton#0 PressButton", "seconds 1");
+        Assert.True(Assert.Single(SaveFile.Instance.expeditions).finished);
+        Assert.Contains("Welcome them home", GameRun.Run("call MenuManager GoToMenu \"ExpeditionsMenu\"", "frames 2", "call ExpeditionMenu ButtonMenuState 1", "screen"));
         Assert.Equal(0, UnityEngine.ConsolePlayer.ExceptionCount);
     }
 

@@ -90,6 +90,18 @@ public class J02NewGameTests
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
     }
 
+    [Fact]
+    public void TheConfirmationNamesTheHeroAndTheRace()
+    {
+        GameRun.StartGame();
+        GameRun.Run(WorldSettings);
+        string confirmation = GameRun.Run("call CharacterCreationMenu ButtonChangeRace \"kitkin\"", "call CharacterCreationMenu ButtonOpenNameInputMenu",
+            "call NameInputMenu ClearNameInput", "call NameInputMenu AddCharacterToNameInput \"Rob\"", "call NameInputMenu ButtonCloseMenu",
+            "call CharacterCreationMenu ButtonConfirmCharacter", "screen");
+        Assert.Contains("confirmationInfoText: \"Create this adventurer?\\nRob the Kitkin\"", confirmation);
+        Assert.Equal(0, ConsolePlayer.ExceptionCount);
+    }
+
     /// <summary>
     /// Each setting stops at both ends of its list, a value off the list steps to the first
     /// entry, and editing a running save leaves monster strength alone.

@@ -34,7 +34,7 @@ public class J05RosterCharacterTests
         string description = GameRun.Run("call AbilityMenuButton#2 ButtonPress", "call AbilityMenuButton#2 ButtonPress", "call AbilityMenuButton#6 ButtonPress", "screen");
         Assert.Equal("none", hero.equippedAbilityIDs[2]);
         Assert.Equal(ep, hero.GetTotalExpeditionPoints());
-        Assert.Contains("descriptionText: \"<color=yellow>ABILITYNAMESHIELDBLOCK", description);
+        Assert.Contains("descriptionText: \"<color=yellow>SHIELD BLOCK", description);
 
         // The first swords perk needs swords 20 and its slot level 20: no equip button until both hold.
         GameRun.Run("call MenuManager GoToMenu PerksMenu", "seconds 1", "call PerksMenuButton#7 ButtonPress", "call PerksMenuButton#28 ButtonPress");

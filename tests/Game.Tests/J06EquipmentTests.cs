@@ -65,7 +65,7 @@ public class J06EquipmentTests
         // The loadout in use becomes the second of ten; the second loadout (the boss party's) the fifth.
         string changed = GameRun.Run("call ItemUtilityEquipMenu ButtonChangeLoadout", "call ChangeUtilityPackButton#1 ButtonPress",
             "call DungeonViewMenu ButtonChangeUtilityLoadout 1", "call ChangeUtilityPackButton#4 ButtonPress", "screen");
-        Assert.Contains("currentUtilityLoadoutText: \"UtilityLoadoutMenuTitle 2 / 10\"", changed);
+        Assert.Contains("currentUtilityLoadoutText: \"Utility loadout 2 / 10\"", changed);
         Assert.Same(loadouts[1], GameRun.Find<MenuManager>().GetCurrentUtilityLoadout());
         Assert.Same(loadouts[4], GameRun.Find<MenuManager>().GetSecondUtilityLoadout());
         Assert.Equal(0, ConsolePlayer.ExceptionCount);

@@ -58,7 +58,7 @@ public class J07InventoryTests
         string locked = GameRun.Run("call InventoryClickModeButton#2 ButtonPress", "call InventoryClickModeButton#2 ButtonPress",
             "call InventoryButton#60 ButtonPress", "call InventoryViewMenu ButtonMaterialsInventory", "screen");
         Assert.True(sword.isLocked);
-        Assert.Contains("inventoryClickModeButton/buttonText: \"InventoryMenuClickMode InventoryMenuClickModeLock\"", locked);
+        Assert.Contains("inventoryClickModeButton/buttonText: \"Click mode: Lock\"", locked);
         Assert.Contains("materialInventoryPanel/inventoryButtons/inventoryButtons (0)/itemQuantityText: \"3\"", locked);
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
     }

@@ -28,7 +28,7 @@ public class J13DungeonRunTests
         string view = GameRun.Run("call DungeonSelectButton#0 ButtonPress", "frames 2", "screen");
         // The hero's 939 EP against the dungeon's 3,000 (its monsters and boss, to the nearest
         // thousand): 0.75 x 939 / 3000.
-        Assert.Contains("dungeonRecommendedLevelText: \"DungeonViewMenuRecommendedEP <color=red>3,000\"", view);
+        Assert.Contains("dungeonRecommendedLevelText: \"Recommended EP <color=red>3,000\"", view);
         Assert.Contains("successChanceNumberText: \"23.48%\"", view);
         Assert.Contains("utilityLoadoutDisplays (4)", view);
 
@@ -48,7 +48,7 @@ public class J13DungeonRunTests
 
         // The party walks three floors, fights what it meets and the boss at the end.
         string results = GameRun.Run("seconds 150", "screen");
-        Assert.Contains("DungeonResultsMenuDungeonSuccessesResult\\n<color=green>1", results);
+        Assert.Contains("Successes\\n<color=green>1", results);
         Assert.True(dungeon.HasDungeonBeenCleared("dungeon1"));
         Assert.True(dungeon.GetDungeonLevel("dungeon1") >= 1);
 
@@ -92,6 +92,6 @@ public class J13DungeonRunTests
         SaveFile.Instance.autoLoseStalematesOption = true;
         GameRun.Run("frames 2");
         Assert.False(battle.GetPartyCharacterCards().Exists(card => card.ExistsAndIsAlive()));
-        Assert.Contains("DungeonLogStalemateMessage", GameRun.Find<DungeonManager>().GetDungeonLogString());
+        Assert.Contains("Stalemate: the battle is lost.", GameRun.Find<DungeonManager>().GetDungeonLogString());
     }
 }

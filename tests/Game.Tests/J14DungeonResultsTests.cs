@@ -28,8 +28,8 @@ public class J14DungeonResultsTests
         Assert.True(run.GetTotalMonstersKilled() > 0);
         Assert.True(run.currencyGained > 0);
         Assert.True(run.dungeonMasteryGained > 0);
-        Assert.Contains("DungeonResultsMenuMonstersDefeatedResult\\n<color=green>" + run.GetTotalMonstersKilled(), results);
-        Assert.Contains("DungeonResultsMenuCurrencyAquiredResult\\n<color=green>" + run.currencyGained, results);
+        Assert.Contains("Monsters defeated\\n<color=green>" + run.GetTotalMonstersKilled(), results);
+        Assert.Contains("Currency gained\\n<color=green>" + run.currencyGained, results);
         // The currency reached the guild; the beastiary counts the kills; skills gained exp.
         Assert.Equal(currencyBefore + run.currencyGained, Singleton<SaveFile>.Instance.inventory.GetCurrencyAmount());
         Assert.True(GameRun.Find<GuildManager>().GetAmountOfMonsterDefeated("hedgehog") > 0);

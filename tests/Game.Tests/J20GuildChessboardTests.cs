@@ -37,7 +37,7 @@ public class J20GuildChessboardTests
         Buy(17);
         board = Buy(24);
         Assert.Contains("pointsLeftText: \"Guild points left: 3\"", board);
-        Assert.Contains("selectedUpgradeText: \"<color=green>questgoldrewards</color>", board);
+        Assert.Contains("selectedUpgradeText: \"<color=green>Quest currency rewards</color>", board);
 
         // Each point of quest gold rewards adds 5% where quests pay out.
         Assert.Equal(0.05f, guild.GetBonusFromGuildUpgrade("questgoldrewards"), 3);

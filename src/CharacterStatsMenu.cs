@@ -117,7 +117,7 @@ public class CharacterStatsMenu : MainMenu
             LocalizationManager.Localize("CharacterCreationMenuConfirmationInfo2") + "\n" +
             LocalizationManager.Localize("CharacterStatsMenuLetGoEquipsReturned");
 
-        s = s.Replace("{charName}", currentCharacter.GetName());
+        s = s.Replace("{characterName}", currentCharacter.GetName());
         s = s.Replace("{raceName}", Singleton<CharacterMaker>.Instance.GetRace(currentCharacter.characterRaceID).GetName());
 
         deleteCharacterMessageText.text = s;

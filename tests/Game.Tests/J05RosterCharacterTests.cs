@@ -58,4 +58,16 @@ public class J05RosterCharacterTests
         Assert.NotEqual(race, hero.characterRaceID);
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
     }
+
+    [Fact]
+    public void LettingACharacterGoNamesItAndItsRace()
+    {
+        GameRun.StartGame();
+        GameRun.NewGame();
+        Character hero = Singleton<SaveFile>.Instance.characterRoster[0];
+        string race = Singleton<CharacterMaker>.Instance.GetRace(hero.characterRaceID).GetName();
+        string panel = GameRun.Run("call MenuManager GoToMenu CharacterMenu", "seconds 1", "call CharacterStatsMenu ButtonDeleteCharacter", "screen");
+        Assert.Contains("deleteCharacterMessageText: \"Let this adventurer go?\\n" + hero.characterName + " the " + race + "\\n", panel);
+        Assert.Equal(0, ConsolePlayer.ExceptionCount);
+    }
 }

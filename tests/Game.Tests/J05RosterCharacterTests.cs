@@ -34,7 +34,7 @@ public class J05RosterCharacterTests
         string description = GameRun.Run("call AbilityMenuButton#2 ButtonPress", "call AbilityMenuButton#2 ButtonPress", "call AbilityMenuButton#6 ButtonPress", "screen");
         Assert.Equal("none", hero.equippedAbilityIDs[2]);
         Assert.Equal(ep, hero.GetTotalExpeditionPoints());
-        Assert.Contains("descriptionText: \"<color=yellow>ABILITYNAMESHIELDBLOCK", description);
+        Assert.Contains("descriptionText: \"<color=yellow>SHIELD BLOCK", description);
 
         // The first swords perk needs swords 20 and its slot level 20: no equip button until both hold.
         GameRun.Run("call MenuManager GoToMenu PerksMenu", "seconds 1", "call PerksMenuButton#7 ButtonPress", "call PerksMenuButton#28 ButtonPress");
@@ -56,6 +56,18 @@ public class J05RosterCharacterTests
         GameRun.Run("call MenuManager GoToMenu CharacterChangeRaceMenu", "seconds 1", "call CharacterCreationMenu ButtonChangeRaceNext",
             "call CharacterCreationMenu ButtonConfirmCharacter", "call CharacterCreationMenu ButtonConfirmYes", "seconds 1");
         Assert.NotEqual(race, hero.characterRaceID);
+        Assert.Equal(0, ConsolePlayer.ExceptionCount);
+    }
+
+    [Fact]
+    public void LettingACharacterGoNamesItAndItsRace()
+    {
+        GameRun.StartGame();
+        GameRun.NewGame();
+        Character hero = Singleton<SaveFile>.Instance.characterRoster[0];
+        string race = Singleton<CharacterMaker>.Instance.GetRace(hero.characterRaceID).GetName();
+        string panel = GameRun.Run("call MenuManager GoToMenu CharacterMenu", "seconds 1", "call CharacterStatsMenu ButtonDeleteCharacter", "screen");
+        Assert.Contains("deleteCharacterMessageText: \"Let this adventurer go?\\n" + hero.characterName + " the " + race + "\\n", panel);
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
     }
 }

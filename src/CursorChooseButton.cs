@@ -11,6 +11,7 @@ public class CursorChooseButton : MonoBehaviour
         Singleton<MenuManager>.Instance.selectionCursor.ChangeCursor(transform.GetSiblingIndex());
 
         Singleton<SaveFile>.Instance.cursorChoiceOption = transform.GetSiblingIndex();
+        Singleton<SaveManager>.Instance.SaveOptions();
 
     }
 

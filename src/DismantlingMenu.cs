@@ -199,6 +199,7 @@ public class DismantlingMenu : MainMenu
     public void DismantleBulk(List<EquipItemObject> itemsToDismantle)
     {
         totalDismantlingCost = 0;
+        itemsGainedAfterDismantle.Clear();
 
         // Each item's cost is added up and its materials are rolled independently, so one item can
         // yield several materials.

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,6 +16,17 @@ public class SelectionCursor : Singleton<SelectionCursor>
     /// In the order of the cursor choose buttons; the index is what the save file stores.
     /// </summary>
     public List<Sprite> cursorSprites;
+
+    /// <summary>
+    /// Puts on the saved cursor and trail a frame in, once GameplayManager's Start has loaded the
+    /// options.
+    /// </summary>
+    private IEnumerator Start()
+    {
+        yield return null;
+        ChangeCursor(Singleton<SaveFile>.Instance.cursorChoiceOption);
+        EnableCursorTrail(Singleton<SaveFile>.Instance.cursorTrailOption);
+    }
 
     public void ChangeCursor(int cursorNumber)
     {

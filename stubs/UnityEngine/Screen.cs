@@ -1,16 +1,44 @@
 // Stand-in for Unity (UnityEngine): Screen, the window's size and mode as plain values that
-// SetResolution changes; the monitor offers a few common sizes at 60 Hz.
+// SetResolution changes; the monitor offers a few common sizes at 60 Hz. As Unity's player, the
+// window comes back at the size it was last set to: the size is kept in the data folder.
+using System.IO;
+
 namespace UnityEngine
 {
     public static class Screen
     {
-        private static Resolution current = MakeResolution(1920, 1080, new RefreshRate { numerator = 60, denominator = 1 });
+        private const string SizeFile = "ScreenSize.txt";
 
-        public static int width { get { return current.width; } }
+        private static Resolution current;
 
-        public static int height { get { return current.height; } }
+        /// <summary>
+        /// The data folder the size was last read from or written to.
+        /// </summary>
+        private static string sizeFolder;
 
-        public static Resolution currentResolution { get { return current; } }
+        public static int width { get { return Current.width; } }
+
+        public static int height { get { return Current.height; } }
+
+        public static Resolution currentResolution { get { return Current; } }
+
+        /// <summary>
+        /// The size last set with this data folder ("width height" in its file), else 1920x1080.
+        /// </summary>
+        private static Resolution Current
+        {
+            get
+            {
+                if (sizeFolder != Application.persistentDataPath)
+                {
+                    sizeFolder = Application.persistentDataPath;
+                    string path = Path.Combine(sizeFolder, SizeFile);
+                    string[] size = File.Exists(path) ? File.ReadAllText(path).Split(' ') : new[] { "1920", "1080" };
+                    current = MakeResolution(int.Parse(size[0]), int.Parse(size[1]), new RefreshRate { numerator = 60, denominator = 1 });
+                }
+                return current;
+            }
+        }
 
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
 
@@ -35,13 +63,16 @@ namespace UnityEngine
 
         public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
         {
-            SetResolution(width, height, fullscreenMode, current.refreshRateRatio);
+            SetResolution(width, height, fullscreenMode, Current.refreshRateRatio);
         }
 
         public static void SetResolution(int width, int height, FullScreenMode fullscreenMode, RefreshRate preferredRefreshRate)
         {
             current = MakeResolution(width, height, preferredRefreshRate);
             fullScreenMode = fullscreenMode;
+            sizeFolder = Application.persistentDataPath;
+            Directory.CreateDirectory(sizeFolder);
+            File.WriteAllText(Path.Combine(sizeFolder, SizeFile), width + " " + height);
         }
 
         private static Resolution MakeResolution(int width, int height, RefreshRate rate)

@@ -24,6 +24,9 @@ public class J04OptionsTests
             "call OptionsMenu ButtonUIScaleUp",
             "call OptionsMenu TurnOnResolutionChooserPanel",
             "call ResolutionChooserButton#2 ButtonPress",
+            "call OptionsMenu TurnOnCursorChooserPanel",
+            "call CursorChooseButton#1 ButtonPress",
+            "call OptionsMenu TurnOffCursorChooserPanel",
             "call OptionsMenu ButtonTurnOnControlMapper",
             "call ControlMapper AssignKey \"MenuConfirm\" \"Space\"",
             "call ControlMapper Close true",
@@ -41,8 +44,15 @@ public class J04OptionsTests
             Assert.Equal(30, Application.targetFrameRate);
             Assert.Equal(musicVolume - 5, save.musicVolumeOption);
             Assert.False(save.soundEffectAudioOption);
-            Assert.Contains("Interface scale\\nx1.1", GameRun.Run("call OptionsMenu TurnOnMenu", "screen"));
+            string options = GameRun.Run("call OptionsMenu TurnOnMenu", "screen");
+            Assert.Contains("Interface scale\\nx1.1", options);
+            Assert.Contains("1280x720", options);
             Assert.Equal(1280, save.resolutionWidthOption);
+            // The pointer wears the chosen cursor, and no trail (its option is off).
+            SelectionCursor cursor = GameRun.Find<SelectionCursor>();
+            Assert.Equal(1, save.cursorChoiceOption);
+            Assert.Same(cursor.cursorSprites[1], cursor.cursorImage.sprite);
+            Assert.False(cursor.cursorTrail.activeSelf);
             ControllerMap keyboard = ReInput.players.GetPlayer(0).controllers.maps.GetAllMaps(ControllerType.Keyboard).First();
             Assert.Equal("Space", keyboard.ElementMapsWithAction("MenuConfirm").First().elementIdentifierName);
 

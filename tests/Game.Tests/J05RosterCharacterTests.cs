@@ -23,6 +23,9 @@ public class J05RosterCharacterTests
         string roster = GameRun.Run("call HomeButton#0 ButtonPress", "seconds 1", "call RosterMenu ButtonChangeRosterDisplayMode", "screen");
         Assert.Contains("rosterMenuButtons (0)/characterNameText: \"" + hero.characterName + "\"", roster);
         Assert.Contains("rosterMenuButtons (0)/epText: \"Ep <size=20><color=purple>" + hero.GetTotalExpeditionPoints() + "\"", roster);
+        // So does the change-character list's button.
+        string changeCharacter = GameRun.Run("call ChangeCharacterMenu TurnOnMenu", "call ChangeCharacterMenu ButtonChangeDisplayMode", "screen", "call ChangeCharacterMenu TurnOffMenu");
+        Assert.Contains("changeCharacterMenu/rosterButtons/rosterButtons (0)/epText: \"Ep <size=20><color=purple>" + hero.GetTotalExpeditionPoints() + "\"", changeCharacter);
 
         // Ability slot 2 takes "heal" and gives back its EP when emptied; slot 3 needs level 10.
         GameRun.Run("call RosterMenuButton#3 ButtonPress", "seconds 1", "call MenuManager GoToMenu AbilityMenu", "seconds 1");

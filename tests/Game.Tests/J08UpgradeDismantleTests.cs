@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -31,13 +32,26 @@ public class J08UpgradeDismantleTests
         Assert.True(inventory.GetCurrencyAmount() < currency);
         Assert.Contains("materialInventoryPanel/inventoryButtons/inventoryButtons (0)/itemQuantityText: \"1\"", dismantled);
 
+        // A bulk dismantle of the marked swords (the second press confirms) after the single one
+        // shows only its own gains.
+        DismantlingMenu dismantling = GameRun.Find<DismantlingMenu>();
+        for (int i = 0; i < 3; i++)
+        {
+            inventory.AddItem(Singleton<EquipMaker>.Instance.GenerateGenericSpecificEquip(Singleton<ItemDatabase>.Instance.GetEquipItemInfo("sword1")), 1);
+        }
+        dismantling.sellItemsPanel.FilterPress(new List<SubItemType> { SubItemType.Sword }, true);
+        inventory.ChangeCurrencyAmount(1000);
+        GameRun.Run("call DismantlingMenu ButtonDismantleAll", "call DismantlingMenu ButtonDismantleAll");
+        Assert.Equal(0, inventory.GetTotalAmountOfItems());
+        Assert.Equal((inventory.GetTotalAmountOfMaterial("ore") - 1).ToString(), dismantling.itemsGained[0].quantityText.text);
+
         // The tier upgrade shows from upgrader level 3 and costs 5 ore and currency: refused short of either.
         Singleton<TownManager>.Instance.LevelUpLocation("equipupgrade");
         Singleton<TownManager>.Instance.LevelUpLocation("equipupgrade");
         GameRun.Run("call MenuManager GoToMenu UpgradeEquipmentMenu", "seconds 1", "call UpgradingEquipmentMenuEquipButton#3 ButtonPress", "call UpgradeEquipmentButton#0 ButtonPress");
         EquipItemObject body = hero.equippedEquipment[3];
         Assert.Equal(1, body.tier);
-        for (int i = 0; i < 4; i++)
+        while (inventory.GetTotalAmountOfMaterial("ore") < 5)
         {
             inventory.AddToMaterialInventory("ore");
         }

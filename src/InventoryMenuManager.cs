@@ -201,7 +201,7 @@ public class InventoryMenuManager : Singleton<InventoryMenuManager>
 		if (itemObject.GetItemType() == ItemType.Equipment)
 		{
 			EquipItemObject equipItemObject = itemObject as EquipItemObject;
-			// Sell, Equipment and Dismantle all use the resale formula. Buy and View use the full
+			// Sell, Equipment and Dismantle all use the resale formula. Buy and Default use the full
 			// value, Gamble uses the gamble value, and any other mode leaves the price at 0.
 			if (inventoryMode != InventoryMode.Sell && inventoryMode != InventoryMode.Equipment && inventoryMode != InventoryMode.Dismantle)
 			{

@@ -167,16 +167,4 @@ public class WorldSettingsMenu : MainMenu
             Singleton<MenuManager>.Instance.GoToMenu("CharacterCreationHomeMenu", 0);
         }
     }
-
-    public void ButtonBack()
-    {
-        if (editMode)
-        {
-            Singleton<MenuManager>.Instance.GoToLastMenuWithOverviewOpen();
-        }
-        else
-        {
-            Singleton<MenuManager>.Instance.GoToMenu("TitleMenu", 0);
-        }
-    }
 }

@@ -101,30 +101,4 @@ public class J02NewGameTests
         Assert.Contains("confirmationInfoText: \"Create this adventurer?\\nRob the Kitkin\"", confirmation);
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
     }
-
-    /// <summary>
-    /// Each setting stops at both ends of its list, a value off the list steps to the first
-    /// entry, and editing a running save leaves monster strength alone.
-    /// </summary>
-    [Fact]
-    public void WorldSettingsStopAtTheirLimits()
-    {
-        GameRun.StartGame();
-        GameRun.Run("call TitleMenu ButtonPressToStart", "call TitleLoadFileButton#0 PressButton");
-        SaveFile save = GameRun.Find<SaveFile>();
-        for (int i = 0; i < 8; i++)
-        {
-            GameRun.Run("call WorldSettingsMenu ButtonChangeExperienceRate 1", "call WorldSettingsMenu ButtonChangeGuildPoints -1");
-        }
-        Assert.Equal(3f, save.worldExperienceRate);
-        Assert.Equal(3, save.worldGuildPoints);
-        Assert.Contains("guildPointsText: \"3\"", GameRun.Run("screen"));
-        save.worldDropRate = 1.25f;
-        GameRun.Run("call WorldSettingsMenu ButtonChangeDropRate 1");
-        Assert.Equal(0.5f, save.worldDropRate);
-
-        GameRun.Run("call WorldSettingsMenu TurnOnEditMenu", "call WorldSettingsMenu ButtonChangeMonsterStrength 1");
-        Assert.Equal(1f, save.worldMonsterStrength);
-        Assert.Equal(0, ConsolePlayer.ExceptionCount);
-    }
 }

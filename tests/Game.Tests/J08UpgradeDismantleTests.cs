@@ -24,7 +24,10 @@ public class J08UpgradeDismantleTests
         Character hero = NewGameWithUpgrader();
         Inventory inventory = Singleton<SaveFile>.Instance.inventory;
         int currency = inventory.GetCurrencyAmount();
-        string dismantled = GameRun.Run("call HomeButton#5 ButtonPress", "seconds 1", "call InventoryMenuManager SetInventoryClickMode BuySellEquip",
+        // Pressed to look at it, the sword shows what dismantling it may give.
+        Assert.Contains("dismantlePossibleItems (0)/quantityText: \"100%\"",
+            GameRun.Run("call HomeButton#5 ButtonPress", "seconds 1", "call InventoryButton#120 ButtonPress", "screen", "call DescriptionMenu ButtonCloseMenu"));
+        string dismantled = GameRun.Run("call InventoryMenuManager SetInventoryClickMode BuySellEquip",
             "call InventoryButton#120 ButtonPress", "call DismantlingMenu ButtonMaterialsInventory", "screen");
         Assert.Equal(0, inventory.GetTotalAmountOfItems());
         Assert.Equal(1, inventory.GetTotalAmountOfMaterial("ore"));

@@ -22,6 +22,19 @@ public class J18BeastiaryTests
     }
 
     [Fact]
+    public void TheDungeonViewOpensAMonsterPageThatTurns()
+    {
+        GameRun.StartGame();
+        GameRun.NewGame();
+        GameRun.BuildLocation(1);
+        GameRun.Run("call GuildManager ReportMonsterDefeat \"hedgehog\" 25", "call OverviewPanel ButtonLocation 10", "frames 2",
+            "call DungeonSelectButton#0 ButtonPress", "frames 2", "call DungeonViewMenu ButtonOpenMonstersPanel");
+        Assert.Contains("monsterNameText: \"HEDGEHOG\"", GameRun.Run("call MonsterViewButton#8 ButtonPress", "screen"));
+        Assert.Contains("monsterStatNameTexts (2): \"Maximum life\\n\"", GameRun.Run("call DescriptionMenu ButtonSwitchMonsterInfoState", "screen"));
+        Assert.Equal(0, UnityEngine.ConsolePlayer.ExceptionCount);
+    }
+
+    [Fact]
     public void DefeatBonusGrowsByThresholdUpToTheMax()
     {
         GameRun.StartGame();

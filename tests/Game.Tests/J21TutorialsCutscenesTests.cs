@@ -85,7 +85,8 @@ public class J21TutorialsCutscenesTests
         GameRun.Run("call TutorialMenu CloseMenu", "call TutorialManager StartTutorial tut4tavern", "seconds 2");
         Assert.False(tutorial.gameObject.activeSelf);
 
-        GameRun.Run("call TutorialManager ForceStartTutorial tut4tavern", "frames 1");
+        Assert.Contains("extraInfoButtons (0)/nameText: \"The tavern\"", GameRun.Run("call OverviewPanel ButtonExtraInfoMenu", "frames 1", "screen"));
+        GameRun.Run("call ExtraInfoButton#0 ButtonPress", "frames 1");
         Assert.True(tutorial.gameObject.activeSelf);
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
     }

@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The roster's, character's and equipment's parts of the main scene, as their inspector sets
 /// them: which roster buttons are party slots or change-character picks, the level each ability
-/// and perk slot needs, the order of the equip-best slots, the acorn that dismantling can give.
+/// and perk slot needs, the stats tabs' shared section, the order of the equip-best slots, the
+/// acorn that dismantling can give.
 /// </summary>
 public static class CharacterScene
 {
@@ -38,6 +39,11 @@ public static class CharacterScene
         {
             button.buttonType = PerksMenuButton.PerksButtonType.perkPerk;
         }
+
+        // The main and bonus stats share one section and one list of rows, as in creation.
+        CharacterStatsMenu statsMenu = menuManager.characterStatsMenu;
+        Object.DestroyImmediate(statsMenu.statSections[3]);
+        statsMenu.statSections[3] = statsMenu.statSections[2];
 
         for (int slot = 0; slot < 8; slot++)
         {

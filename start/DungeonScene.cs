@@ -43,10 +43,15 @@ public static class DungeonScene
             card.animator.runtimeAnimatorController = opponentAnimations;
         }
 
-        // Each layout's cards are among the objects the menu shows with that layout.
+        // Each layout's cards are among the objects the menu shows with that layout, and so are
+        // the boss layout's three party names and second utility loadout.
         DungeonViewMenu viewMenu = menuManager.dungeonViewMenu;
         Layout(viewMenu.dungeoningMenuObjects, viewMenu.dungeoningPartyCards, viewMenu.dungeoningPartyCardsOverview);
         Layout(viewMenu.bossingMenuObjects, viewMenu.bossingPartyCards, viewMenu.bossingPartyCardsOverview);
+        Layout(viewMenu.bossingMenuObjects, viewMenu.bossingPartyTexts, viewMenu.utilityLoadoutDisplaysBoss);
+        viewMenu.bossingMenuObjects.Add(viewMenu.utilityLoadoutDisplaysBossOverview[0].transform.parent.gameObject);
+        viewMenu.bossingMenuObjects.Add(viewMenu.currentUtilityLoadoutText2.gameObject);
+        viewMenu.dungeoningMenuObjects.Add(viewMenu.dungeoningPartyText.gameObject);
         DungeoningMenu dungeoningMenu = menuManager.dungeoningMenu;
         Layout(dungeoningMenu.dungeoningMenuObjects, dungeoningMenu.dungeoningPartyCards, dungeoningMenu.dungeoningUtilityBeltItem);
         Layout(dungeoningMenu.bossingMenuObjects, dungeoningMenu.bossingPartyCards, dungeoningMenu.bossingUtilityBeltItem);

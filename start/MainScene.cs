@@ -167,6 +167,146 @@ public static class MainScene
         { "UpgradingEquipmentMenu.specificModCostsIcons", 3 },
     };
 
+    /// <summary>
+    /// The parts that sit on an object the code shows and hides, as the game's layout has them:
+    /// "Class.object" -> the fields of the same class that are its children (see
+    /// SceneLinker.PlaceParts: a list object takes a list part element by element).
+    /// </summary>
+    static readonly Dictionary<string, string> Parts = new Dictionary<string, string>
+    {
+        { "AbilityMenu.sortAbilitiesPanel", "sortButtonImages" },
+        { "AchievementButton.claimBackground", "claimText" },
+        { "AchievementButton.currencyRewardIcon", "rewardText" },
+        { "AchievementMenu.totalStatsPanel", "dataStatsNumberTexts" },
+        { "BarteringMenu.buyAllButtonObject", "buyAllButtonImage buyAllCostText" },
+        { "BeastiaryMenu.beastiaryIndexPanel", "monsterViewButtons totalMonstersKilledText totalCompletionText noMonstersDefeatedMessage" },
+        { "BeastiaryMenu.beastiaryMonsterPanel", "monsterImageIcon monsterDefeatedAmountBar monsterPageButtonText monsterNameText monstersDefeatedText monsterDefeatedUpgradeText beastiaryMonsterDefaultInfo beastiaryMonsterExtraInfo" },
+        { "BeastiaryMenu.beastiaryMonsterDefaultInfo", "monsterDefeatThresholdPips monsterLocationIconImage monsterLocationInfoText monsterStatNameTexts monsterStatNumberTexts monsterAbilityButtons" },
+        { "BeastiaryMenu.beastiaryMonsterExtraInfo", "monsterExtraInfoNamesText monsterExtraInfoStatsText monsterExtraInfoMonsterSizeImage monsterExtraInfoPartySizeImage" },
+        { "CharacterCard.onExpeditionPanel", "onExpeditionText onExpeditionWelcomeBackButton" },
+        { "CharacterCreationMenu.raceSection", "raceInfoIcon raceInfoDescription raceInfoBonusStatsText raceInfoAbilityIcons raceInfoAbilityDescriptions raceInfoAbilitySkillIcon" },
+        { "CharacterCreationMenu.skillsSection", "skills" },
+        { "CharacterCreationMenu.statsSection", "stats" },
+        { "CharacterCreationMenu.raceButtons", "pipsSelectionIndicatorRaces" },
+        { "CharacterCreationMenu.colorPanel", "colorCharacterFaceDisplay customizationColorButtons" },
+        { "CharacterCreationMenu.customFacePanel", "customCharacterFaceDisplay currentCustomFacePageText" },
+        { "CharacterCreationMenu.confirmationPanel", "confirmationInfoText confirmationCharacterFaceDisplay" },
+        { "CharacterStatsMenu.statSections[0]", "raceInfoDescription raceInfoBonusStatsText raceInfoAbilityIcons raceInfoAbilityDescriptions raceInfoAbilitySkillIcon" },
+        { "CharacterStatsMenu.statSections[1]", "overallLevelSkillInfo characterStatsSkills ascendancyButton ascendAllButton skillsChangeDisplayButton" },
+        { "CharacterStatsMenu.statSections[2]", "stats" },
+        { "CharacterStatsMenu.statSections[4]", "dataAmounts" },
+        { "CharacterStatsMenu.statSections[5]", "notesInputField" },
+        { "CharacterStatsMenu.ascendancyButton", "ascendancyButtonText" },
+        { "CharacterStatsMenu.deleteCharacterPanel", "deleteCharacterMessageText deleteCharacterFace" },
+        { "CurrencyPanel.playerPanel", "playerCurrencyAmountText" },
+        { "CurrencyPanel.dungeonPanel", "dungeonCurrencyAmountText" },
+        { "DescriptionMenu.dismantleDescriptionPanel", "dismantleCurrencyCostText dismantlePossibleItems" },
+        { "DescriptionMenu.equippedDescriptionPanel", "descriptionText2 itemIcon2 rarityBackground2 highQualityIcon2 lockedIcon2" },
+        { "DescriptionMenu.characterDescriptionPanel", "characterDescriptionFaceDisplay characterRaceIcon characterDescriptionText characterDescriptionBonusStatsText characterDescriptionSkills characterDescriptionPerkIcons characterDescriptionPerkDescriptions raceInfoAbilitySkillIcon" },
+        { "DescriptionMenu.monsterDescriptionPanel", "monsterImageIcon monsterNameText monsterPageButtonText beastiaryMonsterDefaultInfo beastiaryMonsterExtraInfo" },
+        { "DescriptionMenu.beastiaryMonsterDefaultInfo", "monsterDefeatedAmountBar monstersDefeatedText monsterDefeatedUpgradeText monsterDefeatThresholdPips monsterLocationIconImage monsterLocationInfoText" },
+        { "DescriptionMenu.beastiaryMonsterExtraInfo", "monsterStatNameTexts monsterStatNumberTexts monsterAbilityButtons" },
+        { "DescriptionMenu.statusEffectPanel", "statusEffectPanelIcon statusEffectPanelTitleText statusEffectPanelDescriptionText statusEffectPanelPageText statusEffectPanelButtonRight statusEffectPanelButtonLeft" },
+        { "DescriptionMenu.utilityLoadoutButtons", "equippedUtilityItemButtonSelected equippedUtilityItemDisplays" },
+        { "DescriptionMenu.bottomButton", "bottomButtonImage bottomButtonIconImage bottomButtonText bottomCurrencyBackground" },
+        { "DescriptionMenu.bottomBuyAndEquipButton", "bottomBuyAndEquipButtonImage bottomBuyAndEquipButtonText bottomBuyAndEquipCurrencyBackground" },
+        { "DescriptionMenu.bottomAscendSkillButton", "bottomAscendSkillButtonImage ascendSkillButtonText" },
+        { "DescriptionMenu.lockButton", "lockButtonImage lockButtonText" },
+        { "DescriptionMenu.quantityMenuPanel", "quantityText quantityBar" },
+        { "DisplayPopupNumber.numberParents", "numberTexts" },
+        { "DisplayPopupNumber.extraCharacterFrontParent", "extraCharacterFrontText" },
+        { "DungeoningMenu.inventoryMenu", "dungeonInventory" },
+        { "DungeoningMenu.quitPanel", "quitPanelMessageText" },
+        { "DungeoningMenu.lootAquiredPanel", "itemLootGainedIcons" },
+        { "DungeoningMenu.questLogPanel", "questLogObjectives" },
+        { "DungeoningMenu.dungeonLogPanel", "dungeonLogText dungeonLogToBottomButtonImage" },
+        { "DungeoningMenu.godExpStats", "godExpStatuses" },
+        { "DungeonResultsMenu.sectionPanels[0]", "partyPages partyNumberText partyPageArrows statsPanelRoot dpsPanelRoot" },
+        { "DungeonResultsMenu.sectionPanels[1]", "statsInventory monsterViewButtons" },
+        { "DungeonResultsMenu.sectionPanels[2]", "dungeonLogText dungeonLogPageText dungeonLogLeftArrow dungeonLogRightArrow" },
+        { "DungeonResultsMenu.partyPages[0]", "characterCards[0] characterCards[1] characterCards[2]" },
+        { "DungeonResultsMenu.partyPages[1]", "characterCards[3] characterCards[4] characterCards[5]" },
+        { "DungeonResultsMenu.partyPages[2]", "characterCards[6] characterCards[7] characterCards[8]" },
+        { "DungeonResultsMenu.statsPanelRoot", "statsText" },
+        { "DungeonResultsMenu.dpsPanelRoot", "dpsText dpsFaces dpsTexts" },
+        { "DungeonSelectMenu.mistPanel", "clearMistsButton mistPanelBigCrystals mistPanelGodIcons mistPanelGodPlusTexts mistPanelTopTinyCrystals mistPanelBottomTinyCrystals" },
+        { "DungeonSelectMenu.mistButton", "mistButtonImage mistButtonCrystals" },
+        { "DungeonViewMenu.dungeonOverviewPanel", "dungeonSuccessChanceDisplay dungeoningPartyCardsOverview bossingPartyCardsOverview utilityLoadoutDisplaysOverview utilityLoadoutDisplaysBossOverview dungeonOverviewGodAbilityChosenPanel" },
+        { "DungeonViewMenu.partySetupPanel", "dungeoningPartyText bossingPartyTexts dungeoningPartyCards bossingPartyCards currentUtilityLoadoutText currentUtilityLoadoutText2 utilityLoadoutDisplays utilityLoadoutDisplaysBoss" },
+        { "DungeonViewMenu.godAbilitySelectPanel", "godAbilitySelectButtons godAbilitySelectGodAbilityChosenPanel godAbilityNameText godAbilityDescriptionText godAbilityDelayText godAbilityEquipButtonImage" },
+        { "DungeonViewMenu.dungeonUpgradesPanel", "dungeonUpgradeButtons resetPointsButtonCostText dungeonUpgradePointsText2" },
+        { "DungeonViewMenu.itemDropsPanel", "dungeonViewItemButtons currentItemDropsPageText" },
+        { "DungeonViewMenu.monstersPanel", "monsterViewButtons" },
+        { "DungeonViewMenu.expeditionPanel", "expeditionSentText" },
+        { "DungeonViewMenu.endlessDungeonFloorPanel", "endlessDungeonFloorButtonGroups endlessDungeonFloorPageText" },
+        { "DungeonViewMenu.endlessDungeonFloorButtonGroups[0]", "endlessDungeonFloorButtons" },
+        { "DungeonViewMenu.enterDungeonButtonSmall", "enterDungeonButtonText" },
+        { "DungeonViewMenu.enterDungeonButtonLarge", "enterDungeonButtonText2" },
+        { "DungeonViewMenu.sendOnExpeditionButtonSmall", "sendOnExpeditionButtonText" },
+        { "DungeonViewMenu.sendOnExpeditionButtonLarge", "sendOnExpeditionButtonText2" },
+        { "DungeonViewMenu.abyssFloorButton", "abyssFloorButtonImage abyssFloorButtonText" },
+        { "EquipmentMenu.calculatingPanel", "calculatingPanelCharacterName calculatingPanelCharacterFace" },
+        { "EquipmentMenu.equipBestSettingStatPanel", "equipBestSettingButtons currentEquipBestSettingText currentEquipBestSettingPageText" },
+        { "EquipmentMenu.equipBestPanel", "equipBestStatButtonTexts equipBestEquipTypeSettingButtons" },
+        { "ExpeditionMenu.cancelExpeditionPanel", "cancelExpeditionDungeonIconImage cancelExpeditionDungeonNameText cancelExpeditionReturnsInText cancelExpeditionFaceDisplays" },
+        { "ExpeditionMenu.expeditionDungeonsSection", "expeditionSelectButtons displayFeaturedItemsButtonImage" },
+        { "ExpeditionMenu.ongoingExpeditionsSection", "expeditionsPanelsPage1 expeditionsPanelsPage2" },
+        { "ExpeditionMenu.expeditionsPanelsPage1", "partyPanels[0] partyPanels[1] partyPanels[2] partyPanels[3]" },
+        { "ExpeditionMenu.expeditionsPanelsPage2", "partyPanels[4] partyPanels[5] partyPanels[6] partyPanels[7]" },
+        { "ExpeditionPartyPanel.buttonObject", "buttonImage buttonText cancelButtonObject" },
+        { "ExpeditionSelectButton.featuredItemsPanel", "featuredItemImages" },
+        { "ExpeditionPointsChangePanel.parentMenu", "currentEPText differenceEPText positiveArrow negativeArrow" },
+        { "GodsShrineMenu.godUpgradeScreen", "godUpgradeInfoScreen godAbilityInfoScreen pointsLeftText resetPointsButton resetPointsCostText plusUpgradeButton" },
+        { "GodsShrineMenu.godUpgradeInfoScreen", "upgradeBars ascendancyStatBonusesText bonusesMultiplierText" },
+        { "GodsShrineMenu.godAbilityInfoScreen", "godAbilityIconImage godAbilityNameText godAbilityDescriptionText godAbilityDelayText godAbilityBonusText" },
+        { "GodsShrineMenu.plusUpgradeButton", "plusUpgradeButtonText plusUpgradeButtonImage plusUpgradeMaterialIcon plusUpgradeMaterialCostIconButton plusUpgradeMaterialCostText plusUpgradeCurrencyCostText" },
+        { "GodsShrineMenu.godFavorScreen", "favorButtons characterDisplayPanel" },
+        { "GuildCreationMenu.iconPanel", "iconGuildEmblemDisplay customizationGuildEmblemButtons chooseIconPageText" },
+        { "GuildCreationMenu.colorPanel", "colorInstructionText colorGuildEmblemDisplay customizationColorButtons" },
+        { "GuildCreationMenu.customGuildPanel", "customGuildEmblemDisplay currentCustomEmblemPageText" },
+        { "GuildCreationMenu.confirmationPanel", "confirmationInfoText confirmationGuildEmblemDisplay" },
+        { "ItemLootGainedIcon.currencyIcon", "currencyAmountText" },
+        { "LocationWindowMenu.upgradeBackground", "upgradeCostsIcons" },
+        { "LocationWindowMenu.upgradeCostsIcons", "upgradeCostsTexts" },
+        { "LocationWindowMenu.upgradeButton", "upgradeButtonImage upgradeButtonText" },
+        { "ModLoaderPane.panel", "loadingText" },
+        { "OptionsMenu.categoryPanels[1]", "musicVolumeText soundVolumeText" },
+        { "OptionsMenu.categoryPanels[2]", "cursorChooserPanel cursorChooserImage resolutionButtonText resolutionPanel currentUIScaleText" },
+        { "OptionsMenu.categoryPanels[3]", "controlMapper" },
+        { "OverviewPanel.expeditionsCompleteButton", "expeditionsCompleteText expeditionsCompleteIcon" },
+        { "OverviewPanel.questsToCompleteButton", "questsToCompleteText questsToCompleteIcon" },
+        { "OverviewPanel.questsToAcceptButton", "questsToAcceptText questsToAcceptIcon" },
+        { "OverviewPanel.achievementsToClaimButton", "achievementsToClaimText achievementsToClaimIcon" },
+        { "PerksMenu.equipPerkButton", "equipPerkButtonImage equipPerkButtonText" },
+        { "QuestMenuQuestTicketButton.objectivePanel", "objectiveText" },
+        { "TitleMenu.menuPanel", "deleteButtonImage deleteModeOnTextObject" },
+        { "TitleMenu.saveFileSettingsPanel", "saveFileSettingsExportButton importSaveButtonText importSaveDescriptionText exportSaveDescriptionText saveFileSettingsSaveInfoText saveFilSettingsWorldSettingsText" },
+        { "TitleMenu.deleteConfirmationPanel", "deleteFileInfoText" },
+        { "TooltipMenu.descriptionPanel", "descriptionText bottomDescriptionText itemIcon rarityBackground lockedIcon dismantleDescriptionPanel" },
+        { "TooltipMenu.dismantleDescriptionPanel", "dismantleCurrencyCostText dismantlePossibleItems" },
+        { "TooltipMenu.adventurerDescriptionPanel", "adventurerNameText adventurerRaceIcon adventurerStats adventurerSkills" },
+        { "TooltipMenu.monsterDescriptionPanel", "monsterNameText monsterImageIcon monsterDefeatedAmountBar monstersDefeatedText monsterDefeatedUpgradeText monsterDefeatThresholdPips monsterStatNameTexts monsterStatNumberTexts" },
+        { "UpgradeEquipmentButton.upgradeCostsIcons", "upgradeCostsTexts" },
+        { "UpgradingEquipmentMenu.inventoryPanel", "inventoryMenu" },
+        { "UpgradingEquipmentMenu.chooseSpecificModPanel", "specificModUpgradeButtons currentModOnSlotText currentSpecificModListPageText specificModCostsIcons" },
+        { "UpgradingEquipmentMenu.specificModCostsIcons", "specificModCostsTexts" },
+        { "UpgradingEquipmentMenu.rerollModsUpgradeCostsIcons", "rerollModsUpgradeCostsTexts" },
+        { "UpgradingEquipmentMenu.specificModsUpgradeCostsIcons", "specificModsUpgradeCostsTexts" },
+    };
+
+    /// <summary>
+    /// The objects that only a button opens, the code never closing them when their menu opens:
+    /// hidden in the scene until then.
+    /// </summary>
+    static readonly string[] StartHidden =
+    {
+        "AbilityMenu.sortAbilitiesPanel", "DungeoningMenu.questLogPanel", "DungeonViewMenu.monstersPanel",
+        "EquipmentMenu.equipBestSettingStatPanel", "EquipmentMenu.equipBestPanel", "EquipmentMenu.equipBestAllPanel",
+        "ExpeditionPointsChangePanel.parentMenu",
+        "OverviewPanel.menuPanel", "TitleMenu.saveFileSettingsPanel",
+        "UpgradingEquipmentMenu.inventoryPanel", "UpgradingEquipmentMenu.chooseSpecificModPanel",
+    };
+
     public static void RegisterScenes()
     {
         GameData.RegisterResources();
@@ -215,7 +355,7 @@ public static class MainScene
         MasteryManager masteryManager = SceneLinker.Create<MasteryManager>();
         SceneLinker.Create<ModdingManager>();
         SceneLinker.Create<ModdingUIManager>();
-        ModLoader modLoader = SceneLinker.Create<ModLoader>();
+        SceneLinker.Create<ModLoader>();
         AudioManager audioManager = SceneLinker.Create<AudioManager>();
         SceneLinker.Create<CameraController>().gameObject.AddComponent<Camera>();
         DungeonManager dungeonManager = SceneLinker.Create<DungeonManager>();
@@ -299,9 +439,6 @@ public static class MainScene
         audioManager.songList = data.songs;
         audioManager.ambienceList = data.songs;
 
-        // The loading text shows on the mod loader's panel, hidden with it.
-        modLoader.Pane.loadingText.transform.SetParent(modLoader.Pane.panel.transform);
-
         // The name input menu types into the name field of the creation menu it was opened from.
         menuManager.nameInputMenu.characterCreationNameInputText = menuManager.characterCreationMenu.inputNameInput;
         menuManager.nameInputMenu.characterGuildNameInputText = menuManager.guildCreationMenu.nameInput;
@@ -309,17 +446,6 @@ public static class MainScene
         {
             colorButton.guildCreationColorButton = true;
         }
-        // The title's slot settings and delete confirmation texts sit on their panels.
-        TitleMenu titleMenu = menuManager.titleMenu;
-        foreach (Component part in new Component[] { titleMenu.importSaveButtonText, titleMenu.importSaveDescriptionText,
-            titleMenu.exportSaveDescriptionText, titleMenu.saveFileSettingsSaveInfoText, titleMenu.saveFilSettingsWorldSettingsText })
-        {
-            part.transform.SetParent(titleMenu.saveFileSettingsPanel.transform);
-        }
-        titleMenu.saveFileSettingsExportButton.transform.SetParent(titleMenu.saveFileSettingsPanel.transform);
-        titleMenu.deleteFileInfoText.transform.SetParent(titleMenu.deleteConfirmationPanel.transform);
-        titleMenu.saveFileSettingsPanel.SetActive(false);
-
         // The cutscene's fade-out animation ends on its background, which hands closing back.
         menuManager.textCutsceneMenu.backgroundAnimator.gameObject.AddComponent<TextCutsceneBackground>();
         // So does the credits' scroll, on the credits text.
@@ -329,8 +455,8 @@ public static class MainScene
         SceneLinker.FillList(audioManager, "soundEffectAudioSources", 100);
         SceneLinker.FillList(menuManager.titleMenu, "loadFileButtons", 5, menuManager.titleMenu.menuPanel.transform);
 
-        // The language menu on the options screen, a button a language of the table.
-        LanguageMenu languageMenu = SceneLinker.Create<LanguageMenu>(menuManager.optionsMenu.transform);
+        // The language menu on the options' game panel, a button a language of the table.
+        LanguageMenu languageMenu = SceneLinker.Create<LanguageMenu>(menuManager.optionsMenu.categoryPanels[0].transform);
         SceneLinker.FillList(languageMenu, "languageButtons", 2);
         languageMenu.languageButtons[0].languageID = "English";
         languageMenu.languageButtons[1].languageID = "Spanish";
@@ -347,9 +473,18 @@ public static class MainScene
         SceneLinker.FillList(moddingUIManager, "customFaceButtons", 4, menuManager.characterCreationMenu.customFacePanel.transform);
         SceneLinker.FillList(moddingUIManager, "customGuildButtons", 4, menuManager.guildCreationMenu.customGuildPanel.transform);
         ResultsSkillIncreaseLists(menuManager.dungeonResultsMenu);
-        // The opponents' cards sit on their panels, hidden until a battle opens them.
+        // The opponents' cards sit on their panels, hidden until a battle opens them, each in a
+        // slot of its own that the card shows and hides.
         SceneLinker.FillList(battleManager, "dungeoningCharacterCards", 3, battleManager.dungeoningOpponentCardsPanel.transform);
         SceneLinker.FillList(battleManager, "bossingCharacterCards", 5, battleManager.bossingOpponentCardsPanel.transform);
+        List<CharacterCard> opponentCards = new List<CharacterCard>(battleManager.dungeoningCharacterCards);
+        opponentCards.AddRange(battleManager.bossingCharacterCards);
+        foreach (CharacterCard card in opponentCards)
+        {
+            GameObject slot = new GameObject("cardSlot");
+            slot.transform.SetParent(card.transform.parent);
+            card.transform.SetParent(slot.transform);
+        }
         battleManager.dungeoningOpponentCardsPanel.SetActive(false);
         battleManager.bossingOpponentCardsPanel.SetActive(false);
         DungeonScene.Add(menuManager, battleManager, dungeonManager);
@@ -363,6 +498,10 @@ public static class MainScene
         Object.DestroyImmediate(menuManager.guildChessboardMenu.firstUpgradeButton.gameObject);
         menuManager.guildChessboardMenu.firstUpgradeButton = menuManager.guildChessboardMenu.upgradeButtons[17];
         menuManager.guildChessboardMenu.firstUpgradeButton.noRequirements = true;
+
+        // What the code shows and hides holds its parts; what only a button opens starts hidden.
+        SceneLinker.PlaceParts(Parts);
+        SceneLinker.Hide(StartHidden);
 
         // Menus and popups start closed; MenuManager opens them. Managers wake in scene order,
         // GameplayManager last so that its Start opens the title menu.

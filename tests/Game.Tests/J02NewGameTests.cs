@@ -67,7 +67,10 @@ public class J02NewGameTests
         NameInputMenu nameInput = GameRun.Find<NameInputMenu>();
         GameRun.Run("call CharacterCreationMenu ButtonOpenNameInputMenu", "call NameInputMenu ClearNameInput", "call NameInputMenu ButtonCloseMenu");
         Assert.True(nameInput.gameObject.activeSelf);
-        Assert.Contains("A name is required", GameRun.Run("screen"));
+        string refused = GameRun.Run("screen");
+        Assert.Contains("A name is required", refused);
+        // The confirmation shows only once confirming.
+        Assert.DoesNotContain("Create this adventurer?", refused);
 
         GameRun.Run(CharacterCreation);
         GuildCreationMenu guildCreation = GameRun.Find<GuildCreationMenu>();

@@ -41,7 +41,7 @@ public class J04OptionsTests
             Assert.Equal(30, Application.targetFrameRate);
             Assert.Equal(musicVolume - 5, save.musicVolumeOption);
             Assert.False(save.soundEffectAudioOption);
-            Assert.Contains("Interface scale\\nx1.1", GameRun.Run("call OptionsMenu TurnOnMenu", "screen"));
+            Assert.Contains("Interface scale\\nx1.1", GameRun.Run("call OptionsMenu TurnOnMenu", "call OptionsMenu ButtonGoToOptionsCategory 2", "screen"));
             Assert.Equal(1280, save.resolutionWidthOption);
             ControllerMap keyboard = ReInput.players.GetPlayer(0).controllers.maps.GetAllMaps(ControllerType.Keyboard).First();
             Assert.Equal("Space", keyboard.ElementMapsWithAction("MenuConfirm").First().elementIdentifierName);

@@ -37,7 +37,7 @@ public class J06EquipmentTests
         // A second sword, selected, shows beside the one worn.
         Singleton<SaveFile>.Instance.inventory.AddItem(Singleton<EquipMaker>.Instance.GenerateGenericSpecificEquip(Singleton<ItemDatabase>.Instance.GetEquipItemInfo("sword1")), 1);
         string compared = GameRun.Run("call MenuManager GoToMenu EquipmentMenu", "seconds 1", "call InventoryButton#0 ButtonPress", "screen", "call DescriptionMenu ButtonCloseMenu");
-        Assert.Contains("descriptionMenu/descriptionText2: \"<color=#FFFFFF>Sword</color>", compared);
+        Assert.Contains("equippedDescriptionPanel/descriptionText2: \"<color=#FFFFFF>Sword</color>", compared);
 
         // Equip best, everything off: swords switched off leave the hand empty; best magic power
         // for the hand finds none; best melee attack takes a sword.

@@ -27,6 +27,7 @@ public class J09ShoppingDistrictTests
             "call DescriptionMenu ButtonIncreaseQuantity", "frames 20", "call DescriptionMenu ButtonChangeQuantityUp", "screen");
         Assert.Contains("quantityText: \"3 / 5\"", quantity);
         Assert.Contains("bottomButtonText: \"Buy\\n30 Dr\"", quantity);
+        Assert.DoesNotContain("Buy and equip", quantity);
         GameRun.Run("call DescriptionMenu ButtonBottom");
         Assert.Equal(570, inventory.GetCurrencyAmount());
         Assert.Equal(3, inventory.GetTotalAmountOfMaterial("ore"));

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -30,7 +31,7 @@ public class J13DungeonRunTests
         // thousand): 0.75 x 939 / 3000.
         Assert.Contains("dungeonRecommendedLevelText: \"DungeonViewMenuRecommendedEP <color=red>3,000\"", view);
         Assert.Contains("successChanceNumberText: \"23.48%\"", view);
-        Assert.Contains("utilityLoadoutDisplays (4)", view);
+        Assert.Contains("utilityLoadoutDisplaysOverview (4)", view);
 
         GameRun.Run("call DungeonViewMenu ButtonGoToDungeon", "seconds 1");
         DungeonManager dungeon = GameRun.Find<DungeonManager>();
@@ -53,7 +54,7 @@ public class J13DungeonRunTests
         Assert.True(dungeon.GetDungeonLevel("dungeon1") >= 1);
 
         // Mastery level 40 (shortcut) opens speed 5 (8x) and buys elites (5 points, 50%); the
-        // daggers perk steals on a hit.
+        // daggers perk steals on a hit; an opponent slot left empty is not shown.
         dungeon.GetDungeonSaveData("dungeon1").dungeonLevel = 40;
         SaveFile.Instance.characterRoster[0].equippedPerkIDs[2] = "daggers1";
         GameRun.Run("call DungeonResultsMenu ButtonExit", "frames 2", "call DungeonSelectButton#0 ButtonPress", "frames 2");
@@ -64,10 +65,12 @@ public class J13DungeonRunTests
         GameRun.Run("call DungeonViewMenu ButtonGoToDungeon", "seconds 1", "call DungeoningMenu ButtonChangeSpeed 5");
         Assert.Equal(8f, Time.timeScale);
         bool eliteMet = false, stole = false;
+        List<CharacterCard> opponents = GameRun.Find<BattleManager>().dungeoningCharacterCards;
         for (int i = 0; i < 120 && !(eliteMet && stole); i++)
         {
             stole |= GameRun.Run("frames 30", "screen").Contains("stealText");
-            eliteMet |= GameRun.Find<BattleManager>().dungeoningCharacterCards.Exists(card => card.GetCharacterOnCard() != null && card.GetCharacterOnCard().isElite);
+            eliteMet |= opponents.Exists(card => card.GetCharacterOnCard() != null && card.GetCharacterOnCard().isElite);
+            Assert.True(opponents.TrueForAll(card => card.GetCharacterOnCard() != null || !card.gameObject.activeInHierarchy));
         }
         Assert.True(eliteMet && stole);
         Assert.Equal(0, ConsolePlayer.ExceptionCount);

@@ -23,9 +23,11 @@ public class J17AchievementTests
             GameRun.Run("call MenuManager GoToMenu \"ACHIEVEMENTS\"", "frames 2", "call AchievementMenu ButtonCategory " + (int)monsterFan.achievementCategory);
             AchievementButton button = UnityEngine.Object.FindObjectsOfType<AchievementButton>(false).First(b => b.achievementNameText.text == "Monster fan");
             long currency = SaveFile.Instance.inventory.GetCurrencyAmount();
+            Assert.Contains("claimBackground/claimText: \"CLAIM!\"", GameRun.Run("screen"));
             button.ButtonPress();
             button.ButtonPress();
             Assert.Equal(currency + 100, SaveFile.Instance.inventory.GetCurrencyAmount());
+            Assert.DoesNotContain("CLAIM!", GameRun.Run("screen"));
             Assert.Single(SaveFile.Instance.achievementsRewardsClaimed);
             Assert.Equal(0, UnityEngine.ConsolePlayer.ExceptionCount);
         }

@@ -303,8 +303,24 @@ public static class MainScene
         "AbilityMenu.sortAbilitiesPanel", "DungeoningMenu.questLogPanel", "DungeonViewMenu.monstersPanel",
         "EquipmentMenu.equipBestSettingStatPanel", "EquipmentMenu.equipBestPanel", "EquipmentMenu.equipBestAllPanel",
         "ExpeditionPointsChangePanel.parentMenu",
-        "OverviewPanel.menuPanel", "TitleMenu.saveFileSettingsPanel",
+        "MenuManager.fpsCounter", "OverviewPanel.menuPanel", "TitleMenu.saveFileSettingsPanel",
         "UpgradingEquipmentMenu.inventoryPanel", "UpgradingEquipmentMenu.chooseSpecificModPanel",
+    };
+
+    /// <summary>
+    /// The options menu's buttons, an option ID that OptionsMenu.GetOption reads each, by category
+    /// panel: game, audio, graphics (the fourth is the controls).
+    /// </summary>
+    static readonly string[][] OptionIDs =
+    {
+        new[] { "pauseInLootBagOption", "textTypeSpeedOption1", "textTypeSpeedOption2", "textTypeSpeedOption3", "textTypeSpeedOption4",
+            "partyTargetAiOption1", "partyTargetAiOption2", "partyTargetAiOption3", "autosaveOption", "cameraBobInDungeonOption",
+            "autoLockLegendariesOption", "seeBonusStatRangesOption", "seeDamageNumbersOption", "instantWorldCameraOption",
+            "showTooltipsOption", "autoLoseStalematesOption", "characterDungeonAnimationsOption", "flipScreenOption" },
+        new[] { "musicEnabledOption", "soundEffectsEnabledOption", "muteAudioUnfocusedOption", "playEncounterMusicOption" },
+        new[] { "fpsOption", "reduceFPSUnfocusedOption", "fullscreenModeOption", "fpsLimitOption1", "fpsLimitOption5", "fpsLimitOption2",
+            "fpsLimitOption3", "fpsLimitOption4", "flashingEffectsOption", "totalEffectsOption1", "totalEffectsOption2",
+            "totalEffectsOption3", "totalEffectsOption4", "cursorTrailOption" },
     };
 
     public static void RegisterScenes()
@@ -465,6 +481,21 @@ public static class MainScene
         SceneLinker.FillList(menuManager.optionsMenu, "resolutionChooseButtons", 4, menuManager.optionsMenu.resolutionPanel.transform);
         menuManager.optionsMenu.cursorChooserPanel.SetActive(false);
         menuManager.optionsMenu.resolutionPanel.SetActive(false);
+        // The on/off options, each button on its category's panel; flipping the screen is a phone's.
+        for (int category = 0; category < OptionIDs.Length; category++)
+        {
+            foreach (string optionID in OptionIDs[category])
+            {
+                GameObject button = new GameObject("OptionsButton (" + optionID + ")");
+                button.transform.SetParent(menuManager.optionsMenu.categoryPanels[category].transform);
+                OptionsButton optionsButton = button.AddComponent<OptionsButton>();
+                optionsButton.optionID = optionID;
+                optionsButton.mobileOnly = optionID == "flipScreenOption";
+                menuManager.optionsMenu.optionButtons.Add(optionsButton);
+            }
+        }
+        // The FPS counter that the FPS option shows.
+        menuManager.fpsCounter.AddComponent<FPSCounter>();
         TownScene.Add(data, menuManager, townManager);
         CharacterScene.Add(data, menuManager);
         InventoryScene.Add(data, menuManager);

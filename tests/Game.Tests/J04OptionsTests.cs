@@ -7,6 +7,20 @@ using Xunit;
 public class J04OptionsTests
 {
     [Fact]
+    public void AnOptionButtonTurnsItsOptionAndTheFPSCounterShows()
+    {
+        GameRun.StartGame();
+        SaveFile save = GameRun.Find<SaveFile>();
+        Assert.False(save.showFPSOption);
+        // Button 22 is the FPS option's, on the graphics panel.
+        string shown = GameRun.Run("call OptionsMenu TurnOnMenu", "call OptionsMenu ButtonGoToOptionsCategory 2", "call OptionsButton#22 ButtonPress",
+            "call OptionsMenu TurnOffMenuButton", "seconds 2", "screen");
+        Assert.True(save.showFPSOption);
+        Assert.Contains("fpsCounter/fpsText: \"FPS ", shown);
+        Assert.Equal(0, ConsolePlayer.ExceptionCount);
+    }
+
+    [Fact]
     public void OptionsAndControlsComeBackAfterARestartAndTheLanguageSwitches()
     {
         GameRun.StartGame();

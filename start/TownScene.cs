@@ -7,7 +7,8 @@ using TMPro;
 /// The town's parts of the main scene, as its inspector lays them out: a map button a location
 /// (the home ones on the home map, the market ones in the shopping district), each location
 /// window's menu buttons, the overview panel's row a location with a button a location menu, the
-/// tavern's tables with a hire button each, the skill training buttons, the sky and the rain.
+/// tavern's tables with a hire button each, the skill training buttons, the sky and the rain, the
+/// buttons into the gods shrine.
 /// </summary>
 public static class TownScene
 {
@@ -86,6 +87,15 @@ public static class TownScene
         rain.SetActive(false);
         townManager.weatherEffectObjects.Add(rain);
         data.weathers[1].weatherEffectObjects.Add(rain);
+
+        // The way into the gods shrine from the home map and the world map, shown once the
+        // shrines open.
+        foreach (MainMenu map in new MainMenu[] { menuManager.homeMenu, menuManager.dungeonSelectMenu })
+        {
+            HomeButton shrineButton = Child<HomeButton>(map.transform, "GodShrineTownButton");
+            shrineButton.menuID = "GodsShrineMenu";
+            menuManager.godShrineTownButtons.Add(shrineButton.gameObject);
+        }
     }
 
     /// <summary>

@@ -59,6 +59,20 @@ public class J19GodsShrineTests
     }
 
     [Fact]
+    public void TheTownLeadsIntoTheShrineOnceItOpens()
+    {
+        NewGame();
+        GameObject shrineButton = GameRun.Find<MenuManager>().godShrineTownButtons[0];
+        GameRun.Run("call MenuManager GoToMenu HomeMenu", "seconds 1");
+        Assert.False(shrineButton.activeInHierarchy);
+        GameRun.Run("call DungeonManager ClearDungeon \"dungeon2\"", "call MenuManager GoToMenu HomeMenu", "seconds 1");
+        Assert.True(shrineButton.activeInHierarchy);
+        GameRun.Run("call HomeButton#8 ButtonPress", "seconds 1");
+        Assert.True(GameRun.Find<GodsShrineMenu>().gameObject.activeInHierarchy);
+        Assert.Equal(0, ConsolePlayer.ExceptionCount);
+    }
+
+    [Fact]
     public void GodLevelsFollowTheExperienceNeededAndStopAtTheCaps()
     {
         NewGame();

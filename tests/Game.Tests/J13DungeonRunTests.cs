@@ -54,7 +54,7 @@ public class J13DungeonRunTests
         Assert.True(dungeon.GetDungeonLevel("dungeon1") >= 1);
 
         // Mastery level 40 (shortcut) opens speed 5 (8x) and buys elites (5 points, 50%); the
-        // daggers perk steals on a hit; an opponent slot left empty is not shown.
+        // daggers perk steals on a hit.
         dungeon.GetDungeonSaveData("dungeon1").dungeonLevel = 40;
         SaveFile.Instance.characterRoster[0].equippedPerkIDs[2] = "daggers1";
         GameRun.Run("call DungeonResultsMenu ButtonExit", "frames 2", "call DungeonSelectButton#0 ButtonPress", "frames 2");
@@ -70,9 +70,21 @@ public class J13DungeonRunTests
         {
             stole |= GameRun.Run("frames 30", "screen").Contains("stealText");
             eliteMet |= opponents.Exists(card => card.GetCharacterOnCard() != null && card.GetCharacterOnCard().isElite);
-            Assert.True(opponents.TrueForAll(card => card.GetCharacterOnCard() != null || !card.gameObject.activeInHierarchy));
         }
         Assert.True(eliteMet && stole);
+        Assert.Equal(0, ConsolePlayer.ExceptionCount);
+    }
+
+    [Fact]
+    public void AFightShowsOnlyTheOpponentSlotsItFills()
+    {
+        NewGameOnTheWorldMap();
+        GameRun.Run("call DungeonSelectButton#0 ButtonPress", "frames 2", "call DungeonViewMenu ButtonGoToDungeon", "frames 2");
+        // A fight of one: the two other slots stay hidden.
+        GameRun.Find<BattleManager>().NewBattle(new List<Character> { CharacterMaker.Instance.CreateMonster(CharacterMaker.Instance.GetRace("hedgehog")) });
+        string fight = GameRun.Run("frames 2", "screen");
+        Assert.Contains("dungeoningCharacterCards (0)/characterNameText: \"Hedgehog\"", fight);
+        Assert.DoesNotContain("dungeoningCharacterCards (1)", fight);
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
     }
 

@@ -4,8 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// The dungeon's parts of the main scene, as their inspector sets them: the opponents' cards,
-/// the party cards of the dungeon and boss layouts (each layout's cards shown only with it),
-/// a character card's parts hidden until a character fills them, the number texts on their text.
+/// the party cards of the dungeon and boss layouts (each layout's cards shown only with it), the
+/// plus-five upgrade buttons, a character card's parts hidden until a character fills them, the
+/// number texts on their text.
 /// </summary>
 public static class DungeonScene
 {
@@ -52,6 +53,11 @@ public static class DungeonScene
         viewMenu.bossingMenuObjects.Add(viewMenu.utilityLoadoutDisplaysBossOverview[0].transform.parent.gameObject);
         viewMenu.bossingMenuObjects.Add(viewMenu.currentUtilityLoadoutText2.gameObject);
         viewMenu.dungeoningMenuObjects.Add(viewMenu.dungeoningPartyText.gameObject);
+        // Each upgrade has two buttons: one point a press, and five.
+        for (int i = 1; i < viewMenu.dungeonUpgradeButtons.Count; i += 2)
+        {
+            viewMenu.dungeonUpgradeButtons[i].plusFiveButton = true;
+        }
         DungeoningMenu dungeoningMenu = menuManager.dungeoningMenu;
         Layout(dungeoningMenu.dungeoningMenuObjects, dungeoningMenu.dungeoningPartyCards, dungeoningMenu.dungeoningUtilityBeltItem);
         Layout(dungeoningMenu.bossingMenuObjects, dungeoningMenu.bossingPartyCards, dungeoningMenu.bossingUtilityBeltItem);

@@ -95,6 +95,7 @@ public static class MainScene
         { "DungeonResultsMenu.dpsTexts", 9 },
         { "DungeonResultsMenu.partyPages", 3 },
         { "DungeonResultsMenu.monsterViewButtons", 8 },
+        { "EliteEnemyEffect.effectImages", 2 },
         { "EquipmentMenu.statsCategoryButtonImages", 4 },
         { "EquipmentMenu.equipButtons", 8 },
         { "EquipmentMenu.stats", 41 },

@@ -54,7 +54,7 @@ public class J13DungeonRunTests
         Assert.True(dungeon.GetDungeonLevel("dungeon1") >= 1);
 
         // Mastery level 40 (shortcut) opens speed 5 (8x) and buys elites (5 points, 50%); the
-        // daggers perk steals on a hit.
+        // daggers perk steals on a hit; elites wear their mark.
         dungeon.GetDungeonSaveData("dungeon1").dungeonLevel = 40;
         SaveFile.Instance.characterRoster[0].equippedPerkIDs[2] = "daggers1";
         GameRun.Run("call DungeonResultsMenu ButtonExit", "frames 2", "call DungeonSelectButton#0 ButtonPress", "frames 2");
@@ -69,7 +69,7 @@ public class J13DungeonRunTests
         for (int i = 0; i < 120 && !(eliteMet && stole); i++)
         {
             stole |= GameRun.Run("frames 30", "screen").Contains("stealText");
-            eliteMet |= opponents.Exists(card => card.GetCharacterOnCard() != null && card.GetCharacterOnCard().isElite);
+            eliteMet |= opponents.Exists(card => card.eliteEnemyEffect.gameObject.activeInHierarchy && card.eliteEnemyEffect.effectImages.Exists(mark => mark.sprite != null));
         }
         Assert.True(eliteMet && stole);
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
@@ -85,6 +85,19 @@ public class J13DungeonRunTests
         string fight = GameRun.Run("frames 2", "screen");
         Assert.Contains("dungeoningCharacterCards (0)/characterNameText: \"Hedgehog\"", fight);
         Assert.DoesNotContain("dungeoningCharacterCards (1)", fight);
+        Assert.Equal(0, ConsolePlayer.ExceptionCount);
+    }
+
+    [Fact]
+    public void AnUpgradeHasAOnePointButtonAndAFivePointOne()
+    {
+        NewGameOnTheWorldMap();
+        DungeonSaveData dungeon1 = GameRun.Find<DungeonManager>().GetDungeonSaveData("dungeon1");
+        dungeon1.dungeonLevel = 40;
+        GameRun.Run("call DungeonSelectButton#0 ButtonPress", "frames 2", "call DungeonLevelUpgradeButton#3 ButtonPress");
+        Assert.Equal(5, dungeon1.GetTotalPointsSpentOnUpgrades());
+        GameRun.Run("call DungeonLevelUpgradeButton#4 ButtonPress");
+        Assert.Equal(6, dungeon1.GetTotalPointsSpentOnUpgrades());
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
     }
 

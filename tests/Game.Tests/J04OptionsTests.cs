@@ -7,6 +7,20 @@ using Xunit;
 public class J04OptionsTests
 {
     [Fact]
+    public void AnOptionButtonTurnsItsOptionAndTheFPSCounterShows()
+    {
+        GameRun.StartGame();
+        SaveFile save = GameRun.Find<SaveFile>();
+        Assert.False(save.showFPSOption);
+        // Button 22 is the FPS option's, on the graphics panel.
+        string shown = GameRun.Run("call OptionsMenu TurnOnMenu", "call OptionsMenu ButtonGoToOptionsCategory 2", "call OptionsButton#22 ButtonPress",
+            "call OptionsMenu TurnOffMenuButton", "seconds 2", "screen");
+        Assert.True(save.showFPSOption);
+        Assert.Contains("fpsCounter/fpsText: \"FPS ", shown);
+        Assert.Equal(0, ConsolePlayer.ExceptionCount);
+    }
+
+    [Fact]
     public void OptionsAndControlsComeBackAfterARestartAndTheLanguageSwitches()
     {
         GameRun.StartGame();
@@ -44,7 +58,7 @@ public class J04OptionsTests
             Assert.Equal(30, Application.targetFrameRate);
             Assert.Equal(musicVolume - 5, save.musicVolumeOption);
             Assert.False(save.soundEffectAudioOption);
-            string options = GameRun.Run("call OptionsMenu TurnOnMenu", "screen");
+            string options = GameRun.Run("call OptionsMenu TurnOnMenu", "call OptionsMenu ButtonGoToOptionsCategory 2", "screen");
             Assert.Contains("Interface scale\\nx1.1", options);
             Assert.Contains("1280x720", options);
             Assert.Equal(1280, save.resolutionWidthOption);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -30,7 +31,7 @@ public class J13DungeonRunTests
         // thousand): 0.75 x 939 / 3000.
         Assert.Contains("dungeonRecommendedLevelText: \"Recommended EP <color=red>3,000\"", view);
         Assert.Contains("successChanceNumberText: \"23.48%\"", view);
-        Assert.Contains("utilityLoadoutDisplays (4)", view);
+        Assert.Contains("utilityLoadoutDisplaysOverview (4)", view);
 
         GameRun.Run("call DungeonViewMenu ButtonGoToDungeon", "seconds 1");
         DungeonManager dungeon = GameRun.Find<DungeonManager>();
@@ -53,7 +54,7 @@ public class J13DungeonRunTests
         Assert.True(dungeon.GetDungeonLevel("dungeon1") >= 1);
 
         // Mastery level 40 (shortcut) opens speed 5 (8x) and buys elites (5 points, 50%); the
-        // daggers perk steals on a hit.
+        // daggers perk steals on a hit; elites wear their mark.
         dungeon.GetDungeonSaveData("dungeon1").dungeonLevel = 40;
         SaveFile.Instance.characterRoster[0].equippedPerkIDs[2] = "daggers1";
         GameRun.Run("call DungeonResultsMenu ButtonExit", "frames 2", "call DungeonSelectButton#0 ButtonPress", "frames 2");
@@ -64,12 +65,39 @@ public class J13DungeonRunTests
         GameRun.Run("call DungeonViewMenu ButtonGoToDungeon", "seconds 1", "call DungeoningMenu ButtonChangeSpeed 5");
         Assert.Equal(8f, Time.timeScale);
         bool eliteMet = false, stole = false;
+        List<CharacterCard> opponents = GameRun.Find<BattleManager>().dungeoningCharacterCards;
         for (int i = 0; i < 120 && !(eliteMet && stole); i++)
         {
             stole |= GameRun.Run("frames 30", "screen").Contains("stealText");
-            eliteMet |= GameRun.Find<BattleManager>().dungeoningCharacterCards.Exists(card => card.GetCharacterOnCard() != null && card.GetCharacterOnCard().isElite);
+            eliteMet |= opponents.Exists(card => card.eliteEnemyEffect.gameObject.activeInHierarchy && card.eliteEnemyEffect.effectImages.Exists(mark => mark.sprite != null));
         }
         Assert.True(eliteMet && stole);
+        Assert.Equal(0, ConsolePlayer.ExceptionCount);
+    }
+
+    [Fact]
+    public void AFightShowsOnlyTheOpponentSlotsItFills()
+    {
+        NewGameOnTheWorldMap();
+        GameRun.Run("call DungeonSelectButton#0 ButtonPress", "frames 2", "call DungeonViewMenu ButtonGoToDungeon", "frames 2");
+        // A fight of one: the two other slots stay hidden.
+        GameRun.Find<BattleManager>().NewBattle(new List<Character> { CharacterMaker.Instance.CreateMonster(CharacterMaker.Instance.GetRace("hedgehog")) });
+        string fight = GameRun.Run("frames 2", "screen");
+        Assert.Contains("dungeoningCharacterCards (0)/characterNameText: \"Hedgehog\"", fight);
+        Assert.DoesNotContain("dungeoningCharacterCards (1)", fight);
+        Assert.Equal(0, ConsolePlayer.ExceptionCount);
+    }
+
+    [Fact]
+    public void AnUpgradeHasAOnePointButtonAndAFivePointOne()
+    {
+        NewGameOnTheWorldMap();
+        DungeonSaveData dungeon1 = GameRun.Find<DungeonManager>().GetDungeonSaveData("dungeon1");
+        dungeon1.dungeonLevel = 40;
+        GameRun.Run("call DungeonSelectButton#0 ButtonPress", "frames 2", "call DungeonLevelUpgradeButton#3 ButtonPress");
+        Assert.Equal(5, dungeon1.GetTotalPointsSpentOnUpgrades());
+        GameRun.Run("call DungeonLevelUpgradeButton#4 ButtonPress");
+        Assert.Equal(6, dungeon1.GetTotalPointsSpentOnUpgrades());
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
     }
 

@@ -546,6 +546,7 @@ public class OptionsMenu : MonoBehaviour {
     public void InitializeOptionSettings(){ 
         Application.targetFrameRate = Singleton<SaveFile>.Instance.fpsLimitOption;
         UpdateUIScale();
+        Singleton<MenuManager>.Instance.fpsCounter.SetActive(Singleton<SaveFile>.Instance.showFPSOption);
 
         if (Singleton<GameplayManager>.Instance.IsOnMobileDevice()){ 
             Screen.orientation = (Singleton<SaveFile>.Instance.flipScreenOption) ? ScreenOrientation.LandscapeLeft : ScreenOrientation.LandscapeRight;

@@ -7,7 +7,7 @@ using Xunit;
 public class J04OptionsTests
 {
     [Fact]
-    public void AnOptionButtonTurnsItsOptionAndTheFPSCounterShows()
+    public void AnOptionButtonTurnsItsOptionAndTheFPSCounterShowsAfterARestartToo()
     {
         GameRun.StartGame();
         SaveFile save = GameRun.Find<SaveFile>();
@@ -17,6 +17,9 @@ public class J04OptionsTests
             "call OptionsMenu TurnOffMenuButton", "seconds 2", "screen");
         Assert.True(save.showFPSOption);
         Assert.Contains("fpsCounter/fpsText: \"FPS ", shown);
+        // The counter is back after a restart.
+        GameRun.Restart();
+        Assert.Contains("fpsCounter/fpsText: \"FPS ", GameRun.Run("screen"));
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
     }
 

@@ -2,7 +2,8 @@
 // on each layer and its start time, the last trigger, the bools and the speed. Without a controller
 // there are no transitions: a trigger or bool does not change the state, and a clip is named after
 // the state that plays it. With a controller, the clip of the state played on the first layer runs
-// in scaled time and sends its events to the behaviours on the Animator's object.
+// in scaled time and sends its events to the behaviours on the Animator's object; enabling the
+// Animator enters the controller's default state from its start.
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -78,6 +79,14 @@ namespace UnityEngine
             }
             clipTime = playingClip == null ? 0f : normalizedTimeOnLayer[0] * playingClip.length;
             clipStarted = false;
+        }
+
+        private void OnEnable()
+        {
+            if (runtimeAnimatorController != null && runtimeAnimatorController.defaultState != "")
+            {
+                Play(runtimeAnimatorController.defaultState, 0, 0f);
+            }
         }
 
         // Runs the playing clip on by the frame's scaled time and sends the events it passes.

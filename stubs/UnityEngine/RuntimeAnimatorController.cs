@@ -5,5 +5,8 @@ namespace UnityEngine
     public class RuntimeAnimatorController : Object
     {
         public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+
+        // The state an Animator enters when it is enabled (the first layer's default state); none when empty.
+        public string defaultState { get; set; } = "";
     }
 }

@@ -25,7 +25,8 @@ public static class CharacterData
             race.startingEquipment.Add(new StartingEquip { equipInfo = data.equipment[1] });
             race.startingEquipment.Add(new StartingEquip { equipInfo = data.equipment[13] });
             race.startingAbilities.Add(new StartingAbility { abilityInfo = data.abilities[0] });
-            race.startingAbilities.Add(new StartingAbility { abilityInfo = data.abilities[1 + data.races.Count % (data.abilities.Count - 1)] });
+            // Punch, and one of the five abilities after it.
+            race.startingAbilities.Add(new StartingAbility { abilityInfo = data.abilities[1 + data.races.Count % 5] });
             for (int i = 1; i <= 2; i++)
             {
                 PerkInfo perk = GameData.Asset<PerkInfo>(id + i);

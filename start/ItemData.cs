@@ -33,10 +33,12 @@ public static class ItemData
         Equip(data, "cape", EquipSlot.Back, SubItemType.QuickCape);
         Equip(data, "goldring", EquipSlot.Accessory, SubItemType.GoldRing);
         data.startingUtilities.Add(Equip(data, "restorationpotion", EquipSlot.Utility, SubItemType.RestorationPotion));
-        data.startingUtilities.Add(Equip(data, "firebombs", EquipSlot.Utility, SubItemType.Firebombs));
+        data.startingUtilities.Add(Equip(data, "firebombs", EquipSlot.Utility, SubItemType.Firebombs, "firebomb"));
         data.startingUtilities.Add(Equip(data, "regenerationpotion", EquipSlot.Utility, SubItemType.RegenerationPotion));
-        data.startingUtilities.Add(Equip(data, "icebombs", EquipSlot.Utility, SubItemType.Icebombs));
-        data.startingUtilities.Add(Equip(data, "throwingknives", EquipSlot.Utility, SubItemType.ThrowingKnives));
+        data.startingUtilities.Add(Equip(data, "icebombs", EquipSlot.Utility, SubItemType.Icebombs, "icebomb"));
+        data.startingUtilities.Add(Equip(data, "throwingknives", EquipSlot.Utility, SubItemType.ThrowingKnives, "throwingknife"));
+        // Thieves' tools in the loadout try the dungeon's traps and locks (the security skill).
+        Equip(data, "thievestools", EquipSlot.Utility, SubItemType.ThievesTools);
 
         string[] rarityIDs = { "common", "uncommon", "rare", "extraordinary", "epic", "legendary" };
         for (int i = 0; i < rarityIDs.Length; i++)
@@ -60,9 +62,10 @@ public static class ItemData
     }
 
     /// <summary>
-    /// An equipment type and its item in tiers 1 and 2, the first leading to the second.
+    /// An equipment type and its item in tiers 1 and 2, the first leading to the second; an
+    /// offensive utility throws the ability named.
     /// </summary>
-    static EquipItemInfo Equip(GameData data, string id, EquipSlot slot, SubItemType subItemType)
+    static EquipItemInfo Equip(GameData data, string id, EquipSlot slot, SubItemType subItemType, string abilityID = null)
     {
         EquipTypeInfo equipType = GameData.Asset<EquipTypeInfo>(id + "type");
         equipType.displayName = id;
@@ -88,10 +91,19 @@ public static class ItemData
             equip.canStack = slot == EquipSlot.Utility;
             equip.nextTierEquip = next;
             // Weapons give melee attack, the rest physical defense, more at tier 2, which asks for
-            // item lore 20: a new character can't use it.
+            // item lore 20: a new character can't use it. A utility holds three uses, ten seconds
+            // apart (less at a better rarity), of an effect of ten a tier: a potion's regeneration
+            // a second, or a throw's extra power in thousandths.
             if (slot != EquipSlot.Utility)
             {
                 equip.equipBaseStats.Add(new EquipBaseStat { stat = data.stats[slot == EquipSlot.Weapon ? 8 : 18], statAmount = 5f, multipliesByTier = true });
+            }
+            else
+            {
+                equip.equipBaseStats.Add(new EquipBaseStat { stat = data.potionStats.Find(stat => stat.statID == "uses"), statAmount = 3f });
+                equip.equipBaseStats.Add(new EquipBaseStat { stat = data.potionStats.Find(stat => stat.statID == "cooldowntime"), statAmount = 10f, decreasedByQuality = true });
+                equip.equipBaseStats.Add(new EquipBaseStat { stat = data.potionStats.Find(stat => stat.statID == "itemeffectiveness"), statAmount = 10f, multipliesByTier = true });
+                equip.abilityOnEquip = data.abilities.Find(ability => ability.abilityID == abilityID);
             }
             // A weapon first asks for its own skill, the one its use trains (the code reads the
             // first requirement as the weapon's skill).

@@ -16,11 +16,32 @@ public static class Prefabs
         holder.SetActive(false);
 
         gameplayManager.skillIncreasePanelPrefab = Make("SkillIncreasePanel", typeof(SkillIncreasePanel));
-        gameplayManager.expNumberPopupDisplayPrefab = Make("ExpNumberPopup", typeof(DisplayExpNumberPopup));
-        battleManager.numberPopupDisplayPrefab = Make("NumberPopup", typeof(DisplayPopupNumber));
-        battleManager.stealEffectPrefab = Make("StealEffect", typeof(StealUIEffect));
-        battleManager.normalityFailEffectPrefab = Make("NormalityFailEffect");
+        // The number popups end themselves by their clip's last event: a damage number goes back
+        // to its pool (hidden, so a number taken out again is enabled and plays anew).
+        gameplayManager.expNumberPopupDisplayPrefab = Clip(Make("ExpNumberPopup", typeof(DisplayExpNumberPopup)), "popup", 1f, "DestroyDisplay", 1f);
+        battleManager.numberPopupDisplayPrefab = Clip(Make("NumberPopup", typeof(DisplayPopupNumber)), "popup", 1f, "DestroyDisplay", 1f);
+        gameplayManager.effectsParentManager.damageNumberPoolParent.gameObject.SetActive(false);
         dungeonManager.dungeonEventObject = Make("DungeonEventObject", typeof(DungeonEventObject));
+
+        // An ability's or status effect's animation, and the steal popup, join the effects' count:
+        // each is a blank frame that fades, then leaves the count and is gone (the effects in half
+        // a second, the popup, to be read, in five).
+        battleManager.stealEffectPrefab = Effect(data, "StealEffect", 1f, typeof(StealUIEffect));
+        GameObject effect = Effect(data, "EffectAnimation", 10f);
+        battleManager.normalityFailEffectPrefab = effect;
+        foreach (AbilityInfo ability in data.abilities)
+        {
+            ability.AbilityEffectAnimation = effect;
+        }
+        foreach (StatusEffectInfo statusEffect in data.statusEffects)
+        {
+            statusEffect.effectAnimation = effect;
+        }
+        // A god ability's animation sets off its effect halfway and ends at one second.
+        foreach (GodAbilityInfo godAbility in data.godAbilities)
+        {
+            godAbility.animationPrefab = Clip(Make(godAbility.abilityID + "Animation", typeof(GodAbilityAnimation)), "god ability", 1f, "TriggerGodEffect", 0.5f, "FinishAnimation", 1f);
+        }
 
         foreach (DungeonStyle style in data.dungeonStyles)
         {
@@ -66,6 +87,35 @@ public static class Prefabs
         {
             SceneLinker.Link(prefab.AddComponent(type));
         }
+        return prefab;
+    }
+
+    /// <summary>
+    /// A prefab whose sprite animation of one blank frame ends it, at the given frames a second.
+    /// </summary>
+    static GameObject Effect(GameData data, string name, float speed, params Type[] components)
+    {
+        GameObject prefab = Make(name, components);
+        SpriteAnimation animation = prefab.AddComponent<SpriteAnimation>();
+        animation.spriteAnimation.Add(data.sprites[0]);
+        animation.animationSpeed = speed;
+        animation.destroyWhenFinished = true;
+        return prefab;
+    }
+
+    /// <summary>
+    /// Gives the prefab an Animator whose one clip is its default state, played each time the
+    /// object is enabled and sending the given events, as pairs of method name and time.
+    /// </summary>
+    static GameObject Clip(GameObject prefab, string name, float length, params object[] events)
+    {
+        AnimationEvent[] animationEvents = new AnimationEvent[events.Length / 2];
+        for (int i = 0; i < events.Length; i += 2)
+        {
+            animationEvents[i / 2] = new AnimationEvent { functionName = (string)events[i], time = (float)events[i + 1] };
+        }
+        AnimationClip clip = new AnimationClip { name = name, length = length, events = animationEvents };
+        prefab.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { name = name, animationClips = new[] { clip }, defaultState = name };
         return prefab;
     }
 

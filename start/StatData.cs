@@ -15,7 +15,32 @@ public static class StatData
         "blackmagicmastery", "greenmagicmastery", "purplemagicmastery",
     };
 
-    static readonly string[] PotionStatIDs = { "liferestoredonuse", "barrierrestoredonuse", "liferestoredonpartymemberonuse", "barrerrestoredonpartymemberonuse", "cooldowntime", "itemeffectiveness", "uses" };
+    // The character's main stats tab; the rest are bonus stats.
+    static readonly string[] MainStatIDs =
+    {
+        "maximumlife", "maximumbarrier", "meleeattack", "meleeaccuracy", "meleespeedbonus", "meleecritchance", "meleedelay",
+        "magicpower", "magicaccuracy", "magicspeedbonus", "magiccritchance", "agility", "physicaldefense", "magicaldefense",
+        "physicalblockchance", "magicalblockchance",
+    };
+
+    // Chances, ratios and masteries: fractions shown as percentages. Delays and cooldowns are
+    // seconds (decimals); everything else is a whole number.
+    static readonly string[] PercentStatIDs =
+    {
+        "lifebonus", "barrierbonus", "meleespeedbonus", "meleecritchance", "magicspeedbonus", "magiccritchance",
+        "physicalblockchance", "magicalblockchance", "thorns", "reflect", "ailmentresistance", "controlresistance",
+        "experiencebonus", "magicfind", "securitychance", "itemmastery", "axemastery", "clubmastery", "twohandedmastery",
+        "lightarmormastery", "mediumarmormastery", "heavyarmormastery", "blackmagicmastery", "greenmagicmastery",
+        "purplemagicmastery", "effectivenessbonus", "cooldownreduction", "chancetogainuseblock", "chancetogainusecrit",
+        "chancetogainusedamagetaken",
+    };
+
+    static readonly string[] PotionStatIDs =
+    {
+        "liferestoredonuse", "barrierrestoredonuse", "liferestoredonpartymemberonuse", "barrerrestoredonpartymemberonuse", "cooldowntime",
+        "itemeffectiveness", "uses", "effectivenessbonus", "cooldownreduction", "chancetogainuseblock", "chancetogainusecrit",
+        "chancetogainusedamagetaken",
+    };
 
     static readonly string[] StatusEffectIDs =
     {
@@ -30,7 +55,7 @@ public static class StatData
     {
         "level", "swords", "axes", "daggers", "clubs", "lances", "katanas", "staves", "handtohand",
         "twohanding", "block", "dodge", "lightarmor", "mediumarmor", "heavyarmor", "redmagic",
-        "whitemagic", "greenmagic", "purplemagic", "blackmagic", "itemlore", "sense",
+        "whitemagic", "greenmagic", "purplemagic", "blackmagic", "itemlore", "sense", "security",
     };
 
     public static void Add(GameData data)
@@ -64,15 +89,16 @@ public static class StatData
             data.potionStats.Add(Stat(id));
         }
         data.expeditionPowerStat = Stat("expeditionpower");
-        // What a bonus of a stat adds on equipment, a tier at a time: a point a tier, or a
-        // hundredth for the stats that start between zero and one (chances).
+        // What a bonus of a stat adds on equipment, a tier at a time, on its scale: a point, five
+        // for life and barrier (which grow 50 a level), a tenth of a second, or a percent.
         foreach (var stats in new[] { data.stats, data.potionStats })
         {
             foreach (StatInfo stat in stats)
             {
+                float perTier = stat.statDisplayType == StatDisplayType.Percent ? 0.01f : stat.statDisplayType == StatDisplayType.Float ? 0.1f : stat.statID.StartsWith("maximum") ? 5f : 1f;
                 for (int tier = 1; tier <= 15; tier++)
                 {
-                    stat.statAmountPerEquipTier.Add(stat.baseAmount > 0f && stat.baseAmount < 1f ? 0.01f * tier : tier);
+                    stat.statAmountPerEquipTier.Add(perTier * tier);
                 }
             }
         }
@@ -81,6 +107,7 @@ public static class StatData
         {
             StatusEffectInfo effect = GameData.Asset<StatusEffectInfo>(id);
             effect.effectID = id;
+            effect.effectName = id;
             effect.positiveEffect = System.Array.IndexOf(NegativeEffects, id) < 0;
             effect.obtainable = id != "ko" && id != "okay" && id != "elite";
             effect.allowInRandomLists = effect.obtainable;
@@ -143,6 +170,58 @@ public static class StatData
         Kind(data.abilities[4], AbilityType.Heal, AbilityTargetType.SingleAlly, null);
         data.abilities[4].powerScaleStat = PowerScaleStat.MagicPower;
         Kind(data.abilities[5], AbilityType.Buff, AbilityTargetType.AllAllies, Inflicted(data, "haste", mastery, 1f));
+
+        // The abilities the code names by ID, each of the kind its code implies: the thief's steals
+        // (an item, two, currency) and hiding, the finishers against elites and shed foes, the
+        // roar, magic reflection readied until a spell comes, the barrier breaker, the bloodbath.
+        Named(data, "steal", "daggers", AbilityType.MeleeAttack, AbilityTargetType.SingleOpponent, null);
+        Named(data, "stealplus", "daggers", AbilityType.MeleeAttack, AbilityTargetType.SingleOpponent, null);
+        Named(data, "mug", "daggers", AbilityType.MeleeAttack, AbilityTargetType.SingleOpponent, null);
+        Named(data, "hide", "daggers", AbilityType.Buff, AbilityTargetType.Self, Inflicted(data, "hidden", mastery, 1f));
+        Named(data, "hideplus", "daggers", AbilityType.Buff, AbilityTargetType.Self, Inflicted(data, "hidden", mastery, 1f));
+        Named(data, "eliteslash", "swords", AbilityType.MeleeAttack, AbilityTargetType.SingleOpponent, null);
+        Named(data, "eliteslashplus", "swords", AbilityType.MeleeAttack, AbilityTargetType.SingleOpponent, null);
+        Named(data, "execute", "axes", AbilityType.MeleeAttack, AbilityTargetType.SingleOpponent, null);
+        Named(data, "roarplus", "clubs", AbilityType.MeleeAttack, AbilityTargetType.AllOpponents, null);
+        Named(data, "reflectmagic", "block", AbilityType.Buff, AbilityTargetType.Self, null).whenReadyAction = WhenReadyAction.WaitUntilMagicallyAttacked;
+        Named(data, "reflectmagicplus", "block", AbilityType.Buff, AbilityTargetType.Self, null).whenReadyAction = WhenReadyAction.WaitUntilMagicallyAttacked;
+        AbilityInfo barrierEnd = Named(data, "barrierend", "purplemagic", AbilityType.MagicAttack, AbilityTargetType.SingleOpponent, null);
+        barrierEnd.damageType = DamageType.Magical;
+        barrierEnd.powerScaleStat = PowerScaleStat.MagicPower;
+        barrierEnd.accuracyStat = AccuracyStat.MagicAccuracy;
+        barrierEnd.speedBonusStat = SpeedBonusStat.MagicSpeedBonus;
+        barrierEnd.uniqueAbilityEffects.Add(UniqueAbilityEffect.DestroyBarrierComplety);
+        Named(data, "bloodbath", "axes", AbilityType.Heal, AbilityTargetType.SingleAlly, null);
+        Named(data, "bloodbathplus", "axes", AbilityType.Heal, AbilityTargetType.SingleAlly, null);
+
+        // The throws of the offensive utilities (ItemData): kept out of the ability menu, and a
+        // throw sets off no further utility.
+        Named(data, "firebomb", "itemlore", AbilityType.MeleeAttack, AbilityTargetType.SingleOpponent, Inflicted(data, "burn", mastery, 0.5f));
+        Named(data, "icebomb", "itemlore", AbilityType.MeleeAttack, AbilityTargetType.SingleOpponent, Inflicted(data, "slow", mastery, 0.5f));
+        Named(data, "throwingknife", "itemlore", AbilityType.MeleeAttack, AbilityTargetType.SingleOpponent, null);
+        foreach (AbilityInfo ability in data.abilities.GetRange(data.abilities.Count - 3, 3))
+        {
+            ability.AppearsInAbilityMenu = false;
+            ability.cannotUseOffensiveUtilities = true;
+        }
+    }
+
+    /// <summary>
+    /// An ability of the given kind in its skill's category, at half the power stat every two
+    /// seconds.
+    /// </summary>
+    static AbilityInfo Named(GameData data, string id, string skillID, AbilityType type, AbilityTargetType target, StatusEffectInflicted inflicted)
+    {
+        AbilityInfo ability = GameData.Asset<AbilityInfo>(id);
+        ability.abilityID = id;
+        ability.soundEffectID = "hit";
+        ability.skillCategory = data.skills.Find(skill => skill.skillID == skillID);
+        ability.basePower = 0.5f;
+        ability.baseDelay = 2f;
+        ability.baseAccuracy = 1f;
+        Kind(ability, type, target, inflicted);
+        data.abilities.Add(ability);
+        return ability;
     }
 
     static void Kind(AbilityInfo ability, AbilityType type, AbilityTargetType target, StatusEffectInflicted inflicted)
@@ -165,6 +244,8 @@ public static class StatData
         StatInfo stat = GameData.Asset<StatInfo>(id);
         stat.statID = id;
         stat.statName = id;
+        stat.statGroup = System.Array.IndexOf(MainStatIDs, id) >= 0 ? StatInfo.StatGroup.MainStat : StatInfo.StatGroup.BonusStat;
+        stat.statDisplayType = System.Array.IndexOf(PercentStatIDs, id) >= 0 ? StatDisplayType.Percent : id == "meleedelay" || id == "cooldowntime" ? StatDisplayType.Float : StatDisplayType.Normal;
         return stat;
     }
 }

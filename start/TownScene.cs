@@ -44,7 +44,7 @@ public static class TownScene
         WindowButtonsOf(menuManager.shoppingDistrictMenu.locationWindowMenu);
 
         // A table a tavern level, each with its hire button; lower tables seat higher levels.
-        for (int table = 1; table <= 4; table++)
+        for (int table = 1; table <= 5; table++)
         {
             GameObject tavernTable = Child<Transform>(menuManager.tavernMenu.transform, "tavernTable (" + table + ")").gameObject;
             menuManager.tavernMenu.tavernTables.Add(tavernTable);

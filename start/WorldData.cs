@@ -62,14 +62,15 @@ public static class WorldData
             location.description = id;
             location.marketBuilding = data.locations.Count >= 5;
             location.townBuilding = !location.marketBuilding;
-            // One picture a level, from the empty plot (0) to the last upgrade (4). Building
-            // (level 1) costs currency only; each upgrade after it ore and hide too.
-            for (int level = 0; level <= 4; level++)
+            // One picture a level, from the empty plot (0) to the last upgrade (5, the town's
+            // highest level). Building (level 1) costs currency only; each upgrade after it ore
+            // and hide too.
+            for (int level = 0; level <= 5; level++)
             {
                 location.locationSprites.Add(data.sprites[0]);
                 location.locationOverviewSprites.Add(data.sprites[0]);
             }
-            for (int level = 1; level <= 4; level++)
+            for (int level = 1; level <= 5; level++)
             {
                 location.locationUpgradeCosts.Add(new LocationUpgradeCost { material1 = level > 1 ? data.items[2] : null, material2 = level > 1 ? data.items[3] : null, material1Cost = level, material2Cost = level, currencyCost = 100 * level, upgradeDescriptions = new List<string> { id + level } });
             }
@@ -119,16 +120,28 @@ public static class WorldData
                     god.plusUpgradeCosts.Add(new GodPlusUpgradeCost { material = data.items[0], materialAmount = plus + 1, currencyCost = 100 * (plus + 1) });
                 }
             }
-            GodAbilityInfo ability = GameData.Asset<GodAbilityInfo>(id + "ability");
-            ability.abilityID = id + "ability";
+            // Its ability (named as the code names death's), with its animation made in Prefabs.
+            GodAbilityInfo ability = GameData.Asset<GodAbilityInfo>("godability" + id.Substring(3));
+            ability.abilityID = ability.name;
             ability.soundEffectID = "abilityhaste";
             ability.god = god;
-            ability.animationPrefab = new GameObject(id + "animation");
-            ability.animationPrefab.SetActive(false);
+            ability.basePower = 1f;
+            ability.baseAccuracy = 1f;
             god.godAbility = ability;
             data.gods.Add(god);
             data.godAbilities.Add(ability);
         }
+
+        // Life heals the party, warfare and knowledge strike every foe, protection shields the
+        // party; death curses the foes (its code goes by its ID).
+        data.godAbilities[0].abilityType = AbilityType.Heal;
+        data.godAbilities[0].powerScaleStat = PowerScaleStat.MagicPower;
+        data.godAbilities[1].abilityType = AbilityType.Buff;
+        data.godAbilities[3].abilityType = AbilityType.MagicAttack;
+        data.godAbilities[3].damageType = DamageType.Magical;
+        data.godAbilities[3].powerScaleStat = PowerScaleStat.MagicPower;
+        data.godAbilities[4].abilityType = AbilityType.Buff;
+        data.godAbilities[4].statusEffectsInflicted.Add(new StatusEffectInflicted { statusEffect = data.statusEffects.Find(effect => effect.effectID == "shield"), statBonus = data.stats.Find(stat => stat.statID == "blackmagicmastery"), inflictChance = 1f });
 
         // A rank display for every guild quest level 0..12; the adventurer guild reveals three boards a level.
         for (int rank = 0; rank <= 12; rank++)
@@ -175,6 +188,16 @@ public static class WorldData
             upgrade.upgradeDescription = id;
             upgrade.amountPerUpgrade = 0.05f;
             upgrade.totalPoints = 3;
+            // Whole numbers where the code rounds the bonus (a life a step, an item more in stock);
+            // a quarter of the regeneration a point where the code multiplies regeneration by it.
+            if (id == "stepshealindungeon" || id == "shopstock")
+            {
+                upgrade.amountPerUpgrade = 1f;
+            }
+            if (id == "liferegencombat" || id == "barrierregencombat")
+            {
+                upgrade.amountPerUpgrade = 0.25f;
+            }
             data.guildUpgrades.Add(upgrade);
         }
 

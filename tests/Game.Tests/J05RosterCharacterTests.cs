@@ -37,19 +37,26 @@ public class J05RosterCharacterTests
         Assert.Contains("descriptionText: \"<color=yellow>ABILITYNAMESHIELDBLOCK", description);
 
         // The first swords perk needs swords 20 and its slot level 20: no equip button until both hold.
-        GameRun.Run("call MenuManager GoToMenu PerksMenu", "seconds 1", "call PerksMenuButton#7 ButtonPress", "call PerksMenuButton#28 ButtonPress");
+        GameRun.Run("call MenuManager GoToMenu PerksMenu", "seconds 1", "call PerksMenuButton#7 ButtonPress", "call PerksMenuButton#29 ButtonPress");
         Assert.False(menus.perksMenu.equipPerkButton.activeSelf);
         hero.SetSkillLevel("swords", 20);
         hero.SetSkillLevel("level", 20);
-        GameRun.Run("call PerksMenuButton#28 ButtonPress");
+        GameRun.Run("call PerksMenuButton#29 ButtonPress");
         Assert.True(menus.perksMenu.equipPerkButton.activeSelf);
         GameRun.Run("call PerksMenu ButtonEquipPerk");
         Assert.True(hero.HasPerkEquipped("swords1"));
 
+        // The main stats tab lists the main stats (no bonus stat such as the life bonus), chances
+        // as percentages.
+        string mainStats = GameRun.Run("call MenuManager GoToMenu CharacterMenu", "call CharacterStatsMenu ShowMainStats", "screen");
+        Assert.Contains("stats (5)/statNameText: \"meleecritchance\"", mainStats);
+        Assert.Contains("stats (5)/statAmountText: \"5%\"", mainStats);
+        Assert.DoesNotContain("lifebonus", mainStats);
+
         // Editing changes the face and returns to the character; the race changes through its menu.
         int face = hero.characterFaceNumber;
         string race = hero.characterRaceID;
-        GameRun.Run("call MenuManager GoToMenu CharacterMenu", "call CharacterStatsMenu ButtonEditCharacter", "seconds 1",
+        GameRun.Run("call CharacterStatsMenu ButtonEditCharacter", "seconds 1",
             "call CharacterCreationMenu ButtonChangeFaceNext", "call CharacterCreationMenu ButtonConfirmCharacter", "seconds 1");
         Assert.NotEqual(face, hero.characterFaceNumber);
         Assert.True(menus.characterStatsMenu.gameObject.activeSelf);

@@ -21,6 +21,15 @@ public class J06EquipmentRulesTests
         hero.EquipEquipment(Make("sword2"));
         Assert.Equal(bare + 10f, hero.GetTotalStatFloat("meleeattack"));
 
+        // A bonus adds on its stat's scale: melee speed, a percent a tier, not a whole 100%
+        // (that would cut every delay to a hundredth and the EP would soar).
+        int plainEP = hero.GetTotalExpeditionPoints();
+        EquipItemObject quick = Make("sword2");
+        quick.SetStatsOnEquip(new List<StatBonusOnItem> { new StatBonusOnItem { statID = "meleespeedbonus", statRoll = 1f } });
+        hero.EquipEquipment(quick);
+        Assert.Equal(0.02f, hero.GetTotalStatFloat("meleespeedbonus"), 3);
+        Assert.InRange(hero.GetTotalExpeditionPoints(), plainEP, plainEP * 1.1);
+
         // A per-level perk adds its amount times the level; a per-sword perk then raises the
         // total by its amount for each sword worn.
         PerkInfo perLevel = Singleton<SkillDatabase>.Instance.GetPerk("swords1");

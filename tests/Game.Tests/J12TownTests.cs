@@ -60,20 +60,22 @@ public class J12TownTests
         Assert.Equal(9900, inventory.GetCurrencyAmount());
         Assert.Equal(200, inventory.GetMaxInventorySize());
 
-        // Level 2 also takes 2 ore and 2 hide: refused without them, paid with them.
+        // Level 2 also takes 2 ore and 2 hide: refused without them, paid with them, up to the
+        // town's highest level, 5, which completes Architect.
         GameRun.Run("call LocationWindowMenu#0 ButtonUpgradeLocation");
         Assert.Equal(1, town.GetLevelOfLocation(storehouse));
-        inventory.materialsInventory["ore"] = 9;
-        inventory.materialsInventory["hide"] = 9;
+        inventory.materialsInventory["ore"] = 14;
+        inventory.materialsInventory["hide"] = 14;
         GameRun.Run("call LocationWindowMenu#0 ButtonUpgradeLocation", "call LocationWindowMenu#0 ButtonUpgradeLocation",
             "call LocationWindowMenu#0 ButtonUpgradeLocation", "call LocationWindowMenu#0 ButtonUpgradeLocation");
-        Assert.Equal(4, town.GetLevelOfLocation(storehouse));
-        Assert.Equal(9900 - 200 - 300 - 400, inventory.GetCurrencyAmount());
+        Assert.Equal(5, town.GetLevelOfLocation(storehouse));
+        Assert.Equal(9900 - 200 - 300 - 400 - 500, inventory.GetCurrencyAmount());
         Assert.Equal(0, inventory.GetTotalAmountOfMaterial("ore"));
-        Assert.Equal(800, inventory.GetMaxInventorySize());
+        Assert.Equal(1000, inventory.GetMaxInventorySize());
+        Assert.True(Singleton<AchievementManager>.Instance.HasCompletedAchievement("Architect"));
         GameRun.Run("call LocationWindowMenu#0 ButtonUpgradeLocation");
-        Assert.Equal(4, town.GetLevelOfLocation(storehouse));
-        Assert.Equal(9000, inventory.GetCurrencyAmount());
+        Assert.Equal(5, town.GetLevelOfLocation(storehouse));
+        Assert.Equal(8500, inventory.GetCurrencyAmount());
 
         // A restock refills the shops for their level: what was bought comes back.
         Assert.Empty(town.GetInventoryOfLocation("market").itemInventory);

@@ -52,6 +52,25 @@ public class J13DungeonRulesTests
     }
 
     [Fact]
+    public void DamageNumbersEndThemselvesSoTheHundredthStillShowsAndNoneStays()
+    {
+        GameRun.StartGame();
+        BattleManager battle = GameRun.Find<BattleManager>();
+        // A number's clip ends it after a second, back to its hidden pool: with a hit every ten
+        // frames a few show at once, far below the effect limit, however many hits come.
+        for (int i = 0; i < 99; i++)
+        {
+            battle.CreateNumberDisplay(7, battle.transform, DisplayNumberType.Damage);
+            GameRun.Run("frames 10");
+        }
+        int shown = Object.FindObjectsOfType<DisplayPopupNumber>().Length;
+        battle.CreateNumberDisplay(7, battle.transform, DisplayNumberType.Damage);
+        Assert.Equal(shown + 1, Object.FindObjectsOfType<DisplayPopupNumber>().Length);
+        GameRun.Run("seconds 2");
+        Assert.Empty(Object.FindObjectsOfType<DisplayPopupNumber>());
+    }
+
+    [Fact]
     public void DropsFollowTheWorldRateAndTheLootFilterSellsFilteredRarities()
     {
         GameRun.StartGame();

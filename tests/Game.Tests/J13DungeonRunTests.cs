@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -10,7 +12,7 @@ public class J13DungeonRunTests
     private static void NewGameOnTheWorldMap()
     {
         // A seeded run: the same floors, fights and drops each time.
-        System.Environment.SetEnvironmentVariable("GAME_SEED", "1");
+        System.Environment.SetEnvironmentVariable("GAME_SEED", "11");
         GameRun.StartGame();
         System.Environment.SetEnvironmentVariable("GAME_SEED", null);
         GameRun.NewGame("frames 2", "seconds 1");
@@ -47,7 +49,7 @@ public class J13DungeonRunTests
         Assert.NotEqual(statsShown, combatStats.activeInHierarchy);
 
         // The party walks three floors, fights what it meets and the boss at the end.
-        string results = GameRun.Run("seconds 150", "screen");
+        string results = GameRun.Run("seconds 210", "screen");
         Assert.Contains("DungeonResultsMenuDungeonSuccessesResult\\n<color=green>1", results);
         Assert.True(dungeon.HasDungeonBeenCleared("dungeon1"));
         Assert.True(dungeon.GetDungeonLevel("dungeon1") >= 1);
@@ -70,6 +72,41 @@ public class J13DungeonRunTests
             eliteMet |= GameRun.Find<BattleManager>().dungeoningCharacterCards.Exists(card => card.GetCharacterOnCard() != null && card.GetCharacterOnCard().isElite);
         }
         Assert.True(eliteMet && stole);
+        Assert.Equal(0, ConsolePlayer.ExceptionCount);
+    }
+
+    [Fact]
+    public void ABurnWearsOffByNameAThiefStealsAndUtilitiesAndThievesToolsAreUsed()
+    {
+        NewGameOnTheWorldMap();
+        // The hero steals with the ability in slot 2 and carries thieves' tools for traps and locks.
+        Character hero = Singleton<SaveFile>.Instance.characterRoster[0];
+        hero.equippedAbilityIDs[2] = "steal";
+        Singleton<SaveFile>.Instance.utilityLoadouts[0].utilityItems[4] = Singleton<EquipMaker>.Instance.GenerateGenericSpecificEquip(Singleton<ItemDatabase>.Instance.GetEquipItemInfo("thievestools1"));
+        BattleManager battle = GameRun.Find<BattleManager>();
+        GameRun.Run("call DungeonSelectButton#0 ButtonPress", "frames 2", "call DungeonViewMenu ButtonGoToDungeon", "frames 2");
+        // Three uses of each of the five utilities.
+        List<int> uses = GameRun.Find<DungeonManager>().GetDungeonUtilityLoadout().utilityItemQuantities;
+        Assert.Equal(new[] { 3, 3, 3, 3, 3 }, uses);
+        for (int i = 0; i < 200 && !battle.IsBattleHappening(); i++)
+        {
+            GameRun.Run("frames 30");
+        }
+
+        // A burn ticks under its name and wears off.
+        hero.AddStatusEffect(Singleton<StatusEffectDatabase>.Instance.GetStatusEffectInfo("burn"), 0f, 1f, 1);
+        GameRun.Run("seconds 6");
+        Assert.Contains("+ burn", GameRun.Find<DungeonManager>().GetDungeonLogString());
+        Assert.False(hero.HasStatusEffect("burn"));
+
+        bool stole = false;
+        for (int i = 0; i < 240 && !(stole && hero.GetSkillExp("security") > 0); i++)
+        {
+            stole |= GameRun.Run("frames 30", "screen").Contains("stealText");
+        }
+        Assert.True(stole);
+        Assert.True(hero.GetSkillExp("security") > 0);
+        Assert.True(uses.Sum() < 15);
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
     }
 

@@ -34,7 +34,7 @@ public class J19GodsShrineTests
             "call DungeonViewMenu ButtonGoToMenu 2", "call GodAbilitySelectButton#2 ButtonPress", "call DungeonViewMenu ButtonEquipGodAbility");
         Assert.Equal("none", Singleton<SaveFile>.Instance.godAbilityEquipped);
         GameRun.Run("call GodAbilitySelectButton#1 ButtonPress", "call DungeonViewMenu ButtonEquipGodAbility");
-        Assert.Equal("godlifeability", Singleton<SaveFile>.Instance.godAbilityEquipped);
+        Assert.Equal("godabilitylife", Singleton<SaveFile>.Instance.godAbilityEquipped);
 
         // At her shrine: ten points into life, then a plus upgrade once its material is there.
         GameRun.Run("call MenuManager GoToMenu HomeMenu", "seconds 1", "call MenuManager GoToMenu GodsShrineMenu", "seconds 1",
@@ -51,10 +51,14 @@ public class J19GodsShrineTests
 
         // Back in the first dungeon, the hero's attacks please warfare or knowledge. On this seed
         // the rolls for a random encounter (one each 3 s, 1 in 4, none next to an event) all miss
-        // on the first floor, so the first fight comes about a minute in.
+        // on the first floor, so the first fight comes about a minute in. Her ability, charged
+        // but one point, fires in that fight: its animation heals the party and ends.
+        Singleton<SaveFile>.Instance.godAbilityPower = gods.GetGodAbilityMaxPower("godlife") - 1;
         GameRun.Run("call MenuManager GoToMenu DungeonSelectMenu", "seconds 1", "call DungeonSelectButton#0 ButtonPress", "seconds 1",
             "call DungeonViewMenu ButtonGoToDungeon", "seconds 70");
         Assert.True(gods.GetCurrentGodExp("godwarfare") + gods.GetCurrentGodExp("godknowledge") > 0);
+        Assert.Contains("AbilityNamegodabilitylife", Singleton<DungeonManager>.Instance.GetDungeonLogString());
+        Assert.Null(Object.FindObjectOfType<GodAbilityAnimation>());
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
     }
 

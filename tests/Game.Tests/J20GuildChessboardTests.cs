@@ -42,6 +42,21 @@ public class J20GuildChessboardTests
         // Each point of quest gold rewards adds 5% where quests pay out.
         Assert.Equal(0.05f, guild.GetBonusFromGuildUpgrade("questgoldrewards"), 3);
         Assert.Equal(105, quest.GetCurrencyReward());
+
+        // A point of step heal (cell 30, by way of 31) heals a life a step in a dungeon: a step a
+        // second with the camera bob off.
+        Buy(31);
+        Buy(30);
+        Assert.Equal(1f, guild.GetBonusFromGuildUpgrade("stepshealindungeon"));
+        GameRun.BuildLocation(1);
+        GameRun.Run("call OptionsMenu ChangeOption \"cameraBobInDungeonOption\"", "call MenuManager GoToMenu DungeonSelectMenu", "seconds 1",
+            "call DungeonSelectButton#0 ButtonPress", "seconds 1", "call DungeonViewMenu ButtonGoToDungeon", "seconds 1");
+        // Five life short: too little for the regeneration potion, which waits for 40%.
+        Character hero = Singleton<SaveFile>.Instance.characterRoster[0];
+        hero.lifeCurrent -= 5;
+        int life = hero.lifeCurrent;
+        GameRun.Run("seconds 3");
+        Assert.True(hero.lifeCurrent > life);
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
     }
 

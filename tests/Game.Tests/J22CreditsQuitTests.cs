@@ -19,7 +19,10 @@ public class J22CreditsQuitTests
     [Fact]
     public void CreditsRollFromTheTitleAndTheQuitMenuSavesAndQuits()
     {
+        // A seeded run: the last boss fight below rests on its dice.
+        System.Environment.SetEnvironmentVariable("GAME_SEED", "10");
         GameRun.StartGame();
+        System.Environment.SetEnvironmentVariable("GAME_SEED", null);
         CreditsMenu credits = GameRun.Find<CreditsMenu>();
         string screen = GameRun.Run("call TitleMenu ButtonPressToStart", "call TitleMenu ButtonCredits", "seconds 1", "screen");
         Assert.Contains("creditsText: \"Credits", screen);

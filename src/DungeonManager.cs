@@ -2630,6 +2630,7 @@ public class DungeonManager : Singleton<DungeonManager>
     {
         MakeDungeonDataIfNoneExist(dungeonID);
         Singleton<SaveFile>.Instance.dungeonSaveDatas[dungeonID].ClearDungeon();
+        Singleton<QuestManager>.Instance.IncrementQuest(GetDungeon(dungeonID));
     }
 
     public int GetDungeonSpeed()

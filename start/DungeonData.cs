@@ -29,8 +29,15 @@ public static class DungeonData
         chest.dropChanceBonus = 1f;
         DungeonEvent shrine = Event(data, "shrine", DungeonEventType.Shrine, "usepotion");
         shrine.statusEffectGiven = data.statusEffects.Find(effect => effect.effectID == "haste");
+        // The boss, its chest and the abyss checkpoint on a boss floor are never hidden: a missed
+        // boss would leave the dungeon uncleared.
         data.bossEvent = Event(data, "bossbattle", DungeonEventType.BossBattle, "hit");
         data.bossChest = Event(data, "bosschest", DungeonEventType.Chest, "chest");
+        data.abyssCheckpoint = Event(data, "abysscheckpoint", DungeonEventType.GodVein, "secretfound");
+        foreach (DungeonEvent bossFloorEvent in new[] { data.bossEvent, data.bossChest, data.abyssCheckpoint })
+        {
+            bossFloorEvent.invisibleChance = 0f;
+        }
 
         ItemDropListInfo drops = GameData.Asset<ItemDropListInfo>("drops");
         drops.droppableItems.Add(new DroppableItem { itemInfo = data.items[2] });

@@ -45,6 +45,7 @@ public class GameData
     public List<DungeonUpgradeInfo> dungeonUpgrades = new List<DungeonUpgradeInfo>();
     public DungeonEvent bossEvent;
     public DungeonEvent bossChest;
+    public DungeonEvent abyssCheckpoint;
     public List<AudioManager.Song> songs = new List<AudioManager.Song>();
     public List<string> soundIDs = new List<string>();
 

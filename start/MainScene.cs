@@ -411,6 +411,8 @@ public static class MainScene
         characterMaker.powerLevelingScale = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(10f, 2f));
         gameplayManager.playTextCutscenes = true;
         gameplayManager.playTutorials = true;
+        // A build with its postgame: the endless dungeon and the abyss open after the last boss.
+        gameplayManager.enablePostgameContent = true;
         equipMaker.equipRarities = data.rarities;
         equipMaker.uniqueLegendaryRarity = data.uniqueLegendaryRarity;
         equipMaker.equipPlusModifiers = data.plusModifiers;
@@ -440,7 +442,7 @@ public static class MainScene
         dungeonManager.bossEvent = data.bossEvent;
         dungeonManager.bossChest1 = data.bossChest;
         dungeonManager.bossChest2 = data.bossChest;
-        dungeonManager.abyssCheckpointEvent = data.bossChest;
+        dungeonManager.abyssCheckpointEvent = data.abyssCheckpoint;
         dungeonManager.mimicMonster = data.monsters[4];
         dungeonManager.endlessDungeonMonsters = data.monsters;
         dungeonManager.endlessDungeonMonsterAbilities = data.abilities;

@@ -29,6 +29,26 @@ public class J13DungeonRulesTests
         Assert.Equal(1f, Singleton<AbilityDatabase>.Instance.CalculateHitChance(heal, hedgehog, bat));
     }
 
+    /// <summary>
+    /// The boss, its chest and the abyss checkpoint are never hidden: a missed boss would leave
+    /// its dungeon uncleared.
+    /// </summary>
+    [Fact]
+    public void BossFloorEventsAreNeverHidden()
+    {
+        GameRun.StartGame();
+        DungeonManager dungeon = Singleton<DungeonManager>.Instance;
+        DungeonEventObject eventObject = Object.Instantiate(dungeon.dungeonEventObject).GetComponent<DungeonEventObject>();
+        foreach (DungeonEvent bossFloorEvent in new[] { dungeon.bossEvent, dungeon.bossChest1, dungeon.abyssCheckpointEvent })
+        {
+            for (int i = 0; i < 10; i++)
+            {
+                eventObject.InitializeEventObject(bossFloorEvent);
+            }
+        }
+        Assert.False(eventObject.IsAnInvisibleEvent());
+    }
+
     [Fact]
     public void StatusEffectsStackToTheirCapAndFullResistanceRefusesThem()
     {

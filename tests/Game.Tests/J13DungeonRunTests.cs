@@ -9,7 +9,7 @@ public class J13DungeonRunTests
     /// A new game at home, its storehouse built (so loot has room), tutorials skipped, on the
     /// world map.
     /// </summary>
-    private static void NewGameOnTheWorldMap()
+    internal static void NewGameOnTheWorldMap()
     {
         // A seeded run: the same floors, fights and drops each time.
         System.Environment.SetEnvironmentVariable("GAME_SEED", "11");
@@ -73,6 +73,33 @@ public class J13DungeonRunTests
             eliteMet |= opponents.Exists(card => card.eliteEnemyEffect.gameObject.activeInHierarchy && card.eliteEnemyEffect.effectImages.Exists(mark => mark.sprite != null));
         }
         Assert.True(eliteMet && stole);
+        Assert.Equal(0, ConsolePlayer.ExceptionCount);
+    }
+
+    /// <summary>
+    /// The abyss's boss floors each end at a checkpoint; passing one stores the next floor as the
+    /// highest checkpoint in the save. Shortcut: the last boss cleared opens the postgame, and a
+    /// seasoned hero (skills 60) gets past the first floor.
+    /// </summary>
+    [Fact]
+    public void AbyssRunPastACheckpointStoresItInTheSave()
+    {
+        NewGameOnTheWorldMap();
+        Singleton<DungeonManager>.Instance.ClearDungeon("bossDungeon10");
+        Character hero = SaveFile.Instance.characterRoster[0];
+        foreach (string skill in new[] { "handtohand", "dodge", "lightarmor", "redmagic", "block" })
+        {
+            hero.SetSkillLevel(skill, 60);
+        }
+        hero.UpdateStats();
+        GameRun.Run("call MenuManager GoToMenu DungeonSelectMenu", "frames 2", "call DungeonSelectMenu ButtonViewPostgame", "frames 2",
+            "call DungeonSelectButton#7 ButtonPress", "frames 2", "call TutorialMenu ButtonSkipTutorials", "call DungeonViewMenu ButtonGoToDungeon");
+        for (int i = 0; i < 100 && SaveFile.Instance.highestAbyssFloor == 1; i++)
+        {
+            GameRun.Run("seconds 2");
+        }
+        GameRun.Run("call DungeoningMenu ButtonOpenQuitPanel", "call DungeoningMenu ButtonEndDungeon", "seconds 2", "call DungeonResultsMenu ButtonExit", "frames 2", "call OverviewPanel ButtonSaveGame");
+        Assert.Contains("highestabyssfloor=\\\"2\\\"", System.IO.File.ReadAllText(System.IO.Path.Combine(GameRun.DataDir, "SaveFile1.es3")));
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
     }
 

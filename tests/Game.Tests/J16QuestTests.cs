@@ -37,6 +37,28 @@ public class J16QuestTests
         Assert.Equal(0, UnityEngine.ConsolePlayer.ExceptionCount);
     }
 
+    /// <summary>
+    /// A dungeon-clear quest counts the run that clears its dungeon.
+    /// </summary>
+    [Fact]
+    public void ClearingTheDungeonByPlayCompletesItsQuest()
+    {
+        J13DungeonRunTests.NewGameOnTheWorldMap();
+        GameRun.Run("call MenuManager GoToMenu \"QUESTS\"", "frames 2");
+        PressTicket("Clear the mossy cave");
+        Assert.Equal(new[] { "clearfirstdungeon" }, SaveFile.Instance.questsAccepted);
+
+        GameRun.Run("call OverviewPanel ButtonLocation 10", "frames 2", "call DungeonSelectButton#0 ButtonPress", "frames 2",
+            "call DungeonViewMenu ButtonGoToDungeon", "seconds 210", "call DungeonResultsMenu ButtonExit", "frames 2");
+        Assert.True(DungeonManager.Instance.HasDungeonBeenCleared("dungeon1"));
+        long currency = SaveFile.Instance.inventory.GetCurrencyAmount();
+        GameRun.Run("call MenuManager GoToMenu \"QUESTS\"", "frames 2", "call QuestMenu ButtonChangeMenuState 1");
+        PressTicket("Clear the mossy cave");
+        Assert.Contains("clearfirstdungeon", SaveFile.Instance.questsCompleted);
+        Assert.Equal(currency + 100, SaveFile.Instance.inventory.GetCurrencyAmount());
+        Assert.Equal(0, UnityEngine.ConsolePlayer.ExceptionCount);
+    }
+
     [Fact]
     public void QuestRequirementsAndRepeatsFollowTheirRules()
     {

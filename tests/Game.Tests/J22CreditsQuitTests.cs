@@ -56,6 +56,10 @@ public class J22CreditsQuitTests
         Assert.Contains("creditsText: \"And so <color=green>" + guild + "</color> became a legend.", GameRun.Run("call DungeonResultsMenu ButtonExit", "seconds 1", "screen"));
         GameRun.Run("call CreditsMenu ButtonClose", "seconds 1");
         Assert.True(GameRun.Find<HomeMenu>().gameObject.activeInHierarchy);
+        // The last boss beaten opens the postgame tab.
+        GameRun.Run("call MenuManager GoToMenu DungeonSelectMenu", "frames 2");
+        Assert.True(GameRun.Find<DungeonSelectMenu>().postgameButton.activeSelf);
+        GameRun.Run("call MenuManager GoToMenu HomeMenu", "frames 2");
         File.Delete(Path.Combine(GameRun.DataDir, "SaveFile1.es3"));
         GameRun.Run("call QuitMenu StartMenu", "call QuitMenu ButtonConfirmQuitSave", "seconds 1");
         Assert.True(File.Exists(Path.Combine(GameRun.DataDir, "SaveFile1.es3")));

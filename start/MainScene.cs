@@ -153,7 +153,9 @@ public static class MainScene
         { "ExpeditionPartyPanel.characterInfoTextsBoss", 9 },
         { "ExpeditionSelectButton.featuredItemImages", 4 },
         { "SkillTrainingUpgradeButton.costs", 3 },
-        { "TooltipMenu.adventurerStats", 12 },
+        { "TooltipMenu.adventurerStats", 17 },
+        { "TooltipMenu.adventurerSkills", 23 },
+        { "TooltipMenu.dismantlePossibleItems", 3 },
         { "TooltipMenu.monsterStatNameTexts", 21 },
         { "TooltipMenu.monsterStatNumberTexts", 21 },
         { "TutorialMenu.tutorialScreenImages", 3 },
@@ -499,6 +501,25 @@ public static class MainScene
         }
         // The FPS counter that the FPS option shows.
         menuManager.fpsCounter.AddComponent<FPSCounter>();
+        // The popups end themselves by their clip's last event, and the overview's panel opens and
+        // closes on its clips' events.
+        foreach (AchievementNotification notification in achievementManager.achievementNotifications)
+        {
+            notification.animator.gameObject.AddComponent<AchievementNotificationAnimListener>().achievementNotification = notification;
+            notification.animator.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { Prefabs.NewClip("start", 3f, "EndAnimation", 3f) }, defaultState = "start" };
+        }
+        ExpeditionPointsChangePanel epChangePanel = menuManager.epChangePanel;
+        Object.DestroyImmediate(epChangePanel.animator.gameObject);
+        epChangePanel.parentMenu.AddComponent<GenericAnimationListener>();
+        epChangePanel.animator = epChangePanel.parentMenu.AddComponent<Animator>();
+        epChangePanel.animator.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { Prefabs.NewClip("start", 2f, "DeactivateThis", 2f) } };
+        OverviewPanel overviewPanel = menuManager.overviewPanel;
+        Object.DestroyImmediate(overviewPanel.menuAnimator.gameObject);
+        overviewPanel.menuAnimator = overviewPanel.gameObject.AddComponent<Animator>();
+        overviewPanel.menuAnimator.runtimeAnimatorController = new RuntimeAnimatorController
+        {
+            animationClips = new[] { Prefabs.NewClip("turnon", 0.25f, "AnimationTurnOnMenuPanel", 0.25f), Prefabs.NewClip("turnoff", 0.25f, "AnimationTurnOffMenuPanel", 0.25f) },
+        };
         TownScene.Add(data, menuManager, townManager);
         CharacterScene.Add(data, menuManager);
         InventoryScene.Add(data, menuManager);

@@ -109,14 +109,21 @@ public static class Prefabs
     /// </summary>
     static GameObject Clip(GameObject prefab, string name, float length, params object[] events)
     {
+        prefab.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { name = name, animationClips = new[] { NewClip(name, length, events) }, defaultState = name };
+        return prefab;
+    }
+
+    /// <summary>
+    /// A clip of the given length sending the given events, as pairs of method name and time.
+    /// </summary>
+    public static AnimationClip NewClip(string name, float length, params object[] events)
+    {
         AnimationEvent[] animationEvents = new AnimationEvent[events.Length / 2];
         for (int i = 0; i < events.Length; i += 2)
         {
             animationEvents[i / 2] = new AnimationEvent { functionName = (string)events[i], time = (float)events[i + 1] };
         }
-        AnimationClip clip = new AnimationClip { name = name, length = length, events = animationEvents };
-        prefab.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { name = name, animationClips = new[] { clip }, defaultState = name };
-        return prefab;
+        return new AnimationClip { name = name, length = length, events = animationEvents };
     }
 
     /// <summary>

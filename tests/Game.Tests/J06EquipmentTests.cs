@@ -16,6 +16,9 @@ public class J06EquipmentTests
         Assert.Equal(attack - 5, hero.GetTotalStatInt("meleeattack"));
         // The inventory slot compares the sword with the empty hand.
         Assert.Contains("leftInventoryMenu/inventoryButtons/inventoryButtons (0)/valueText: \"+" + (ep - hero.GetTotalExpeditionPoints()) + "\"", unequipped);
+        // The expedition points popup shows the new total, then goes.
+        Assert.Contains("epChangePanel/parentMenu/currentEPText: \"" + hero.GetTotalExpeditionPoints() + "\"", unequipped);
+        Assert.DoesNotContain("currentEPText", GameRun.Run("seconds 3", "screen"));
 
         GameRun.Run("call InventoryMenuManager SetInventoryClickMode BuySellEquip", "call InventoryButton#0 ButtonPress");
         Assert.Same(sword, hero.equippedEquipment[0]);

@@ -25,9 +25,11 @@ public class J08UpgradeDismantleTests
         Character hero = NewGameWithUpgrader();
         Inventory inventory = Singleton<SaveFile>.Instance.inventory;
         int currency = inventory.GetCurrencyAmount();
-        // Pressed to look at it, the sword shows what dismantling it may give.
+        // Pressed to look at it, and its tooltip, the sword shows what dismantling it may give.
         Assert.Contains("dismantlePossibleItems (0)/quantityText: \"100%\"",
             GameRun.Run("call HomeButton#5 ButtonPress", "seconds 1", "call InventoryButton#120 ButtonPress", "screen", "call DescriptionMenu ButtonCloseMenu"));
+        Assert.Contains("TooltipMenu/descriptionPanel/dismantleDescriptionPanel/dismantlePossibleItems/dismantlePossibleItems (0)/quantityText: \"100%\"",
+            GameRun.Run("call InventoryButton#120 OnButtonOver", "screen", "call TooltipMenu TurnOffTooltips"));
         string dismantled = GameRun.Run("call InventoryMenuManager SetInventoryClickMode BuySellEquip",
             "call InventoryButton#120 ButtonPress", "call DismantlingMenu ButtonMaterialsInventory", "screen");
         Assert.Equal(0, inventory.GetTotalAmountOfItems());

@@ -27,8 +27,11 @@ public class J12TownTests
         Assert.Contains("playerCurrencyAmountText: \"700\"", built);
         Assert.Contains("upgradeCostsTexts (0): \"0/2\"", built);
 
-        // The overview's map buttons lead to the shopping district and its tavern's window.
-        GameRun.Run("call OverviewPanel ButtonMainButton", "call OverviewPanel AnimationTurnOnMenuPanel", "call OverviewPanel ButtonLocation 5");
+        // The overview's button opens its panel by its clip, and its map buttons lead to the
+        // shopping district and its tavern's window.
+        GameRun.Run("call OverviewPanel ButtonMainButton", "seconds 0.5");
+        Assert.True(menus.overviewPanel.menuPanel.activeSelf);
+        GameRun.Run("call OverviewPanel ButtonLocation 5");
         Assert.True(menus.shoppingDistrictMenu.gameObject.activeSelf);
         Assert.Contains("locationTitleText: \"Tavern Lv 1\"", GameRun.Run("screen"));
         GameRun.Run("call HomeButton#4 ButtonPress", "seconds 1");

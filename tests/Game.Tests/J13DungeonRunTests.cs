@@ -33,6 +33,9 @@ public class J13DungeonRunTests
         Assert.Contains("dungeonRecommendedLevelText: \"Recommended EP <color=red>3,000\"", view);
         Assert.Contains("successChanceNumberText: \"23.48%\"", view);
         Assert.Contains("utilityLoadoutDisplaysOverview (4)", view);
+        // The hero's card shows the hero's tooltip, every skill to the last.
+        GameRun.Find<DungeonViewMenu>().dungeoningPartyCards[0].OnButtonOver();
+        Assert.Contains("adventurerSkills (22)", GameRun.Run("screen", "call TooltipMenu TurnOffTooltips"));
 
         GameRun.Run("call DungeonViewMenu ButtonGoToDungeon", "seconds 1");
         DungeonManager dungeon = GameRun.Find<DungeonManager>();

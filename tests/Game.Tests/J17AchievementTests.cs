@@ -17,6 +17,7 @@ public class J17AchievementTests
             GameRun.NewGame();
             string unlocked = GameRun.Run("call GuildManager ReportMonsterDefeat \"hedgehog\" 100", "frames 2", "screen");
             Assert.Contains("achievementNotifications (0)/titleText: \"Monster fan\"", unlocked);
+            Assert.DoesNotContain("Monster fan", GameRun.Run("seconds 4", "screen"));
             Assert.Contains("MonsterFan", File.ReadAllLines(Path.Combine(steam, "achievements.txt")));
 
             AchievementInfo monsterFan = AchievementManager.Instance.GetAchievement("MonsterFan");

@@ -31,11 +31,6 @@ namespace UnityEngine
             get { return (float)EngineLoop.unscaledTime; }
         }
 
-        public static float realtimeSinceStartup
-        {
-            get { return (float)EngineLoop.unscaledTime; }
-        }
-
         public static int frameCount
         {
             get { return EngineLoop.frameCount; }

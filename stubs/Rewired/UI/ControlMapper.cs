@@ -6,11 +6,8 @@ namespace Rewired.UI.ControlMapper
 {
     public class ControlMapper : MonoBehaviour
     {
-        public bool isOpen { get; private set; }
-
         public void Open()
         {
-            isOpen = true;
             gameObject.SetActive(true);
         }
 
@@ -32,7 +29,6 @@ namespace Rewired.UI.ControlMapper
         /// </summary>
         public void Close(bool save)
         {
-            isOpen = false;
             gameObject.SetActive(false);
             if (save && ReInput.userDataStore != null)
             {

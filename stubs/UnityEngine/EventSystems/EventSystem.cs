@@ -10,11 +10,6 @@ namespace UnityEngine.EventSystems
 
         public GameObject currentSelectedGameObject { get { return selected; } }
 
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            this.selected = selected;
-        }
-
         private void OnEnable()
         {
             current = this;

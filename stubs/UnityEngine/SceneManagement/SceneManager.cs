@@ -6,12 +6,10 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        private static readonly Dictionary<int, string> s_Names = new Dictionary<int, string>();
         private static readonly Dictionary<int, Action> s_Builders = new Dictionary<int, Action>();
 
         public static void RegisterScene(int buildIndex, string name, Action build)
         {
-            s_Names[buildIndex] = name;
             s_Builders[buildIndex] = build;
         }
 
@@ -25,19 +23,6 @@ namespace UnityEngine.SceneManagement
                 return;
             }
             EngineLoop.LoadScene(build);
-        }
-
-        public static void LoadScene(string sceneName)
-        {
-            foreach (KeyValuePair<int, string> entry in s_Names)
-            {
-                if (entry.Value == sceneName)
-                {
-                    LoadScene(entry.Key);
-                    return;
-                }
-            }
-            Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been registered");
         }
     }
 }

@@ -1,18 +1,7 @@
-// Stand-in for Unity (UnityEngine.UI): Button; onClick calls its listeners when invoked.
-using System;
-using UnityEngine.Events;
-
+// Stand-in for Unity (UnityEngine.UI): Button, a selectable; the console's `call` stands in for its click.
 namespace UnityEngine.UI
 {
     public class Button : Selectable
     {
-        private readonly ButtonClickedEvent clickedEvent = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick { get { return clickedEvent; } }
-
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
     }
 }

@@ -109,7 +109,7 @@ public static class WorldData
             god.icon = data.sprites[0];
             god.iconLong = data.sprites[0];
             god.statUpgrades.Add(new GodStatUpgrade { stat = data.stats[0], amountPerUpgrade = 5f });
-            god.statUpgrades.Add(new GodStatUpgrade { stat = data.stats[6], amountPerUpgrade = 1f });
+            god.statUpgrades.Add(new GodStatUpgrade { stat = id == "goddeath" ? LessMonsterLifeBarrier() : data.stats[6], amountPerUpgrade = 1f });
             // A statue and a pedestal state for each plus level 0..13, a cost for each level below 13.
             for (int plus = 0; plus <= 13; plus++)
             {
@@ -224,6 +224,18 @@ public static class WorldData
             data.songs.Add(new AudioManager.Song { songID = id, songClip = new AudioClip() });
         }
         data.soundIDs.AddRange(SoundIDs);
+    }
+
+    /// <summary>
+    /// The god of death's own upgrade, named by the code: monsters' life and barrier fall by its
+    /// ascendancy bonus. It is no stat of the characters.
+    /// </summary>
+    static StatInfo LessMonsterLifeBarrier()
+    {
+        StatInfo stat = GameData.Asset<StatInfo>("lessmonsterlifebarrier");
+        stat.statID = "lessmonsterlifebarrier";
+        stat.statName = "lessmonsterlifebarrier";
+        return stat;
     }
 
     /// <summary>

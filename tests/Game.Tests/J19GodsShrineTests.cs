@@ -111,6 +111,12 @@ public class J19GodsShrineTests
         Assert.Equal(3.6f, gods.GetGodBonusesMultiplier("goddeath"), 3);
         GameRun.Run("call MenuManager GoToMenu HomeMenu", "seconds 1", "call MenuManager GoToMenu GodsShrineMenu", "seconds 1");
         Assert.False(GameRun.Find<GodsShrineMenu>().plusUpgradeButton.activeSelf);
+        // Death's second upgrade takes life from the monsters.
+        MonsterInfo bat = Singleton<CharacterMaker>.Instance.GetMonsterRace("bat");
+        int batLife = Singleton<CharacterMaker>.Instance.CreateMonster(bat, 0).GetTotalStatInt("maximumlife");
+        GameRun.Run("call GodShrineButton#1 ButtonPress", "call GodShrineUpgradeBar#1 ButtonUpgrade 10");
+        Assert.Equal(10, gods.GetPointsSpentOnUpgrade("goddeath", "lessmonsterlifebarrier"));
+        Assert.True(Singleton<CharacterMaker>.Instance.CreateMonster(bat, 0).GetTotalStatInt("maximumlife") < batLife);
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
     }
 

@@ -98,6 +98,11 @@ public static class ItemData
             {
                 equip.equipBaseStats.Add(new EquipBaseStat { stat = data.stats[slot == EquipSlot.Weapon ? 8 : 18], statAmount = 5f, multipliesByTier = true });
             }
+            // A weapon swings every two seconds, as a bare hand does.
+            if (slot == EquipSlot.Weapon)
+            {
+                equip.equipBaseStats.Add(new EquipBaseStat { stat = data.stats.Find(stat => stat.statID == "meleedelay"), statAmount = 2f });
+            }
             else
             {
                 equip.equipBaseStats.Add(new EquipBaseStat { stat = data.potionStats.Find(stat => stat.statID == "uses"), statAmount = 3f });

@@ -54,6 +54,8 @@ public class J05RosterCharacterTests
         string mainStats = GameRun.Run("call MenuManager GoToMenu CharacterMenu", "call CharacterStatsMenu ShowMainStats", "screen");
         Assert.Contains("stats (5)/statNameText: \"Melee critical chance\"", mainStats);
         Assert.Contains("stats (5)/statAmountText: \"5%\"", mainStats);
+        // The sword in hand swings every two seconds.
+        Assert.Contains("stats (6)/statAmountText: \"2\"", mainStats);
         Assert.DoesNotContain("Life bonus", mainStats);
 
         // Editing changes the face and returns to the character; the race changes through its menu.

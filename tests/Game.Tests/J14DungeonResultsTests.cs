@@ -8,14 +8,8 @@ public class J14DungeonResultsTests
     /// </summary>
     private static string RunTheFirstDungeon()
     {
-        // A seeded run: the same floors, fights and drops each time.
-        System.Environment.SetEnvironmentVariable("GAME_SEED", "11");
-        GameRun.StartGame();
-        System.Environment.SetEnvironmentVariable("GAME_SEED", null);
-        GameRun.NewGame("frames 2", "seconds 1");
-        GameRun.BuildLocation(1);
-        GameRun.Run("call OverviewPanel ButtonLocation 10", "frames 2",
-            "call DungeonSelectButton#0 ButtonPress", "frames 2", "call DungeonViewMenu ButtonGoToDungeon");
+        J13DungeonRunTests.NewGameOnTheWorldMap();
+        GameRun.Run("call DungeonSelectButton#0 ButtonPress", "frames 2", "call DungeonViewMenu ButtonGoToDungeon");
         return GameRun.Run("seconds 210", "screen");
     }
 

@@ -1,14 +1,12 @@
-// Stand-in for Unity (UnityEngine.EventSystems): EventSystem, holds which UI object is selected;
-// current is the one most recently enabled.
+// Stand-in for Unity (UnityEngine.EventSystems): EventSystem; nothing is selected on the console
+// (its `call` presses no UI object); current is the one most recently enabled.
 namespace UnityEngine.EventSystems
 {
     public class EventSystem : UIBehaviour
     {
-        private GameObject selected;
-
         public static EventSystem current { get; private set; }
 
-        public GameObject currentSelectedGameObject { get { return selected; } }
+        public GameObject currentSelectedGameObject { get { return null; } }
 
         private void OnEnable()
         {

@@ -90,6 +90,7 @@ public static class MainScene
         { "DungeonViewMenu.monsterViewButtons", 8 },
         { "DungeonViewMenu.endlessDungeonFloorButtonGroups", 1 },
         { "CharacterCard.abilityCards", 5 },
+        { "StatusEffectSymbol.statusEffectSymbolIcons", 6 },
         { "DungeonResultsMenu.characterCards", 9 },
         { "DungeonResultsMenu.dpsFaces", 9 },
         { "DungeonResultsMenu.dpsTexts", 9 },

@@ -108,6 +108,7 @@ public static class StatData
             StatusEffectInfo effect = GameData.Asset<StatusEffectInfo>(id);
             effect.effectID = id;
             effect.effectName = id;
+            effect.description = id + "Description";
             effect.positiveEffect = System.Array.IndexOf(NegativeEffects, id) < 0;
             effect.obtainable = id != "ko" && id != "okay" && id != "elite";
             effect.allowInRandomLists = effect.obtainable;

@@ -37,6 +37,10 @@ public class J12TownTests
         GameRun.Run("call HomeButton#4 ButtonPress", "seconds 1");
         Assert.True(menus.tavernMenu.gameObject.activeSelf);
 
+        // The extra info menu describes the status effects, their figures filled in.
+        Assert.Contains("descriptionText: \"HASTE\\n\\nAbilities charge 10% faster, at most 50%, for 5 seconds.\"",
+            GameRun.Run("call OverviewPanel ButtonExtraInfoMenu", "frames 1", "call ExtraInfoMenu ButtonCategory 1", "call ExtraInfoButton#0 ButtonPress", "frames 1", "screen"));
+
         // Outdoors the rain falls when it rains.
         GameRun.Run("call MenuManager GoToMenu HomeMenu", "seconds 1");
         TownManager town = GameRun.Find<TownManager>();

@@ -150,11 +150,23 @@ public class J13DungeonRunTests
             GameRun.Run("frames 30");
         }
 
-        // A burn ticks under its name and wears off.
-        hero.AddStatusEffect(Singleton<StatusEffectDatabase>.Instance.GetStatusEffectInfo("burn"), 0f, 1f, 1);
+        // A burn ticks under its name and wears off. Its icon shows on the hero's card, and a
+        // shield of two stacks shows its count; hovering the burn's icon shows its description.
+        StatusEffectInfo burn = Singleton<StatusEffectDatabase>.Instance.GetStatusEffectInfo("burn");
+        StatusEffectInfo shield = Singleton<StatusEffectDatabase>.Instance.GetStatusEffectInfo("shield");
+        hero.AddStatusEffect(burn, 0f, 1f, 1);
+        hero.AddStatusEffect(shield, 0f, 1f, 2);
+        GameRun.Run("frames 31");
+        List<StatusEffectSymbolIcon> icons = GameRun.Find<DungeoningMenu>().dungeoningPartyCards[0].statusEffectSymbol.statusEffectSymbolIcons;
+        StatusEffectSymbolIcon burnIcon = icons.Find(icon => icon.gameObject.activeInHierarchy && icon.statusEffectIcon.sprite == burn.icon);
+        Assert.Equal("", burnIcon.stackSizeText.text);
+        Assert.Contains(icons, icon => icon.gameObject.activeInHierarchy && icon.statusEffectIcon.sprite == shield.icon && icon.stackSizeText.text == "2");
+        burnIcon.OnButtonOver();
+        Assert.Contains("descriptionText: \"Burn\\n\\nTakes 10 damage a second for each stack", GameRun.Run("screen", "call TooltipMenu TurnOffTooltips"));
         GameRun.Run("seconds 6");
         Assert.Contains("+ Burn", GameRun.Find<DungeonManager>().GetDungeonLogString());
         Assert.False(hero.HasStatusEffect("burn"));
+        Assert.DoesNotContain(icons, icon => icon.gameObject.activeInHierarchy && (icon.statusEffectIcon.sprite == burn.icon || icon.statusEffectIcon.sprite == shield.icon));
 
         bool stole = false;
         for (int i = 0; i < 240 && !(stole && hero.GetSkillExp("security") > 0); i++)
@@ -182,6 +194,8 @@ public class J13DungeonRunTests
         GameRun.Run("frames 5");
         Assert.True(battle.IsBattleHappening());
         Assert.True(battle.GetPartyCharacterCards().Exists(card => card.ExistsAndIsAlive()));
+        // Leaving during the fight would end the run as a defeat, and the quit panel says so.
+        Assert.Contains("quitPanelMessageText: \"Leaving during a battle counts as a defeat", GameRun.Run("call DungeoningMenu ButtonOpenQuitPanel", "screen", "call DungeoningMenu ButtonCloseQuitPanel"));
 
         SaveFile.Instance.autoLoseStalematesOption = true;
         GameRun.Run("frames 2");

@@ -32,8 +32,18 @@ public static class CharacterData
                 PerkInfo perk = GameData.Asset<PerkInfo>(id + i);
                 perk.perkID = id + i;
                 perk.perkName = id + i;
+                perk.perkDescription = id + i + "Description";
                 perk.racialPerk = true;
                 perk.statUpgradeAmount = 0.1f;
+                // waykin1 and drakin1, which no code names, raise a stat a character level.
+                if (perk.perkID == "waykin1" || perk.perkID == "drakin1")
+                {
+                    perk.statsToUpgrade.Add(data.stats.Find(stat => stat.statID == (perk.perkID == "waykin1" ? "maximumlife" : "physicaldefense")));
+                    perk.statUpgradeAmount = perk.perkID == "waykin1" ? 5f : 1f;
+                    perk.perCharacterLevel = true;
+                }
+                // {x1}: that stat a level, or as a percent the chance drakin2's code reads.
+                perk.perkDescriptionNumber1 = (perk.perCharacterLevel ? perk.statUpgradeAmount : perk.statUpgradeAmount * 100).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
                 race.startingPerks.Add(perk);
                 data.perks.Add(perk);
             }

@@ -122,6 +122,31 @@ public static class StatData
             data.statusEffects.Add(effect);
         }
 
+        // The perks that no code names by ID (handtohand3 only for a legendary effect) raise one
+        // or two stats: a share of the stat for each equipped item of the weapon sub type or
+        // armor type named, else the amount flat.
+        var perkStats = new (string perkID, string statIDs, float amount, string per)[]
+        {
+            ("level1", "lifebonus", 0.05f, ""), ("level2", "barrierbonus", 0.05f, ""),
+            ("level3", "experiencebonus", 0.05f, ""), ("level4", "ailmentresistance controlresistance", 0.05f, ""),
+            ("swords3", "meleeattack", 0.1f, "Sword"), ("axes3", "meleeattack", 0.1f, "Axe"),
+            ("daggers3", "agility", 0.1f, "Dagger"), ("clubs3", "physicaldefense", 0.1f, "Club"),
+            ("lances3", "meleeattack", 0.1f, "Lance"), ("katanas3", "meleeaccuracy", 0.1f, "Katana"),
+            ("staves3", "magicpower", 0.1f, "Staff"), ("handtohand2", "meleeattack", 0.1f, "Knuckle"),
+            ("handtohand3", "meleeattack", 5f, ""), ("twohanding2", "twohandedmastery", 0.05f, ""),
+            ("twohanding3", "meleecritchance magiccritchance", 0.05f, ""),
+            ("block3", "physicalblockchance magicalblockchance", 0.05f, ""), ("dodge3", "agility", 2f, ""),
+            ("lightarmor1", "agility", 0.05f, "LightArmor"), ("lightarmor2", "magicaldefense", 0.05f, "LightArmor"),
+            ("lightarmor3", "maximumbarrier", 0.05f, "LightArmor"), ("lightarmor4", "magicpower", 0.05f, "LightArmor"),
+            ("mediumarmor1", "physicaldefense", 0.05f, "MediumArmor"), ("mediumarmor2", "magicaldefense", 0.05f, "MediumArmor"),
+            ("mediumarmor3", "maximumlife", 0.05f, "MediumArmor"), ("mediumarmor4", "meleeaccuracy", 0.05f, "MediumArmor"),
+            ("heavyarmor1", "physicaldefense", 0.05f, "HeavyArmor"), ("heavyarmor2", "magicaldefense", 0.05f, "HeavyArmor"),
+            ("heavyarmor3", "maximumlife", 0.05f, "HeavyArmor"), ("heavyarmor4", "meleeattack", 0.05f, "HeavyArmor"),
+            ("redmagic3", "magiccritchance", 0.05f, ""), ("whitemagic3", "lifebonus", 0.05f, ""),
+            ("greenmagic3", "greenmagicmastery", 0.05f, ""), ("purplemagic3", "purplemagicmastery", 0.05f, ""),
+            ("blackmagic3", "blackmagicmastery", 0.05f, ""), ("itemlore3", "itemmastery", 0.05f, ""),
+            ("sense3", "magicfind", 0.05f, ""), ("security3", "securitychance", 0.05f, ""),
+        };
         foreach (string id in SkillIDs)
         {
             SkillInfo skill = GameData.Asset<SkillInfo>(id);
@@ -135,8 +160,24 @@ public static class StatData
                 PerkInfo perk = GameData.Asset<PerkInfo>(id + i);
                 perk.perkID = id + i;
                 perk.perkName = id + i;
+                perk.perkDescription = id + i + "Description";
                 perk.belongsToSkill = skill;
                 perk.statUpgradeAmount = 0.1f;
+                int row = System.Array.FindIndex(perkStats, p => p.perkID == perk.perkID);
+                if (row >= 0)
+                {
+                    var (_, statIDs, amount, per) = perkStats[row];
+                    foreach (string statID in statIDs.Split(' '))
+                    {
+                        perk.statsToUpgrade.Add(data.stats.Find(stat => stat.statID == statID));
+                    }
+                    perk.statUpgradeAmount = amount;
+                    System.Enum.TryParse(per, out perk.perSubType);
+                    System.Enum.TryParse(per, out perk.perArmorType);
+                    // {x1}: a percent for a share per item or a percent stat, else the amount.
+                    bool percent = per != "" || perk.statsToUpgrade[0].statDisplayType == StatDisplayType.Percent;
+                    perk.perkDescriptionNumber1 = (percent ? amount * 100 : amount).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
+                }
                 skill.perksInSkill.Add(perk);
                 data.perks.Add(perk);
             }

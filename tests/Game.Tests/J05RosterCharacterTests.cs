@@ -39,8 +39,10 @@ public class J05RosterCharacterTests
         Assert.Equal(ep, hero.GetTotalExpeditionPoints());
         Assert.Contains("descriptionText: \"<color=yellow>SHIELD BLOCK", description);
 
-        // The first swords perk needs swords 20 and its slot level 20: no equip button until both hold.
-        GameRun.Run("call MenuManager GoToMenu PerksMenu", "seconds 1", "call PerksMenuButton#7 ButtonPress", "call PerksMenuButton#29 ButtonPress");
+        // The first swords perk needs swords 20 and its slot level 20: no equip button until both
+        // hold. Its description says what its code does.
+        string perk = GameRun.Run("call MenuManager GoToMenu PerksMenu", "seconds 1", "call PerksMenuButton#7 ButtonPress", "call PerksMenuButton#29 ButtonPress", "screen");
+        Assert.Contains("perkInfoText: \"SWORDS I\\n\\nAttacks that fail their critical roll on a foe below full life still crit 25% of the time.\"", perk);
         Assert.False(menus.perksMenu.equipPerkButton.activeSelf);
         hero.SetSkillLevel("swords", 20);
         hero.SetSkillLevel("level", 20);
@@ -65,8 +67,11 @@ public class J05RosterCharacterTests
             "call CharacterCreationMenu ButtonChangeFaceNext", "call CharacterCreationMenu ButtonConfirmCharacter", "seconds 1");
         Assert.NotEqual(face, hero.characterFaceNumber);
         Assert.True(menus.characterStatsMenu.gameObject.activeSelf);
-        GameRun.Run("call MenuManager GoToMenu CharacterChangeRaceMenu", "seconds 1", "call CharacterCreationMenu ButtonChangeRaceNext",
-            "call CharacterCreationMenu ButtonConfirmCharacter", "call CharacterCreationMenu ButtonConfirmYes", "seconds 1");
+        // The race panel describes the race's perks, their figures filled in.
+        string races = GameRun.Run("call MenuManager GoToMenu CharacterChangeRaceMenu", "seconds 1", "call CharacterCreationMenu ButtonChangeRaceNext", "screen");
+        Assert.Matches("raceInfoAbilityDescriptions \\(1\\): \"[^\"\\\\]+\\\\n[^\"{]+\"", races);
+        Assert.Matches("raceInfoAbilityDescriptions \\(2\\): \"[^\"\\\\]+\\\\n[^\"{]+\"", races);
+        GameRun.Run("call CharacterCreationMenu ButtonConfirmCharacter", "call CharacterCreationMenu ButtonConfirmYes", "seconds 1");
         Assert.NotEqual(race, hero.characterRaceID);
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
     }

@@ -26,6 +26,15 @@ public static class DungeonScene
         Trigger(dungeonManager.dungeonRoamer.gameObject).isTrigger = false;
         dungeonManager.dungeonRoamer.gameObject.tag = "Player";
         dungeonManager.dungeonPartyMover = dungeonManager.dungeonRoamer.transform;
+        // The camera bob animates the roamer itself: while the party moves, its walk loops a step
+        // a half second; stopped, it stands.
+        AnimationClip walk = Prefabs.NewClip("Walk", 0.5f, "MakeStepSound", 0.25f);
+        walk.isLooping = true;
+        RuntimeAnimatorController bob = new RuntimeAnimatorController { name = "roamer", animationClips = new[] { walk }, defaultState = "Stop" };
+        bob.boolStates[("Move", true)] = "Walk";
+        bob.boolStates[("Move", false)] = "Stop";
+        dungeonManager.dungeonRoamer.animator = dungeonManager.dungeonRoamer.gameObject.AddComponent<Animator>();
+        dungeonManager.dungeonRoamer.animator.runtimeAnimatorController = bob;
         // The loot panel sends the party on when it closes.
         menuManager.dungeoningMenu.lootAquiredPanel.AddComponent<ItemLootPanel>();
         // The loot bag stays shut until its button opens it (open, new loot would pause the run).

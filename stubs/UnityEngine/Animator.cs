@@ -2,8 +2,9 @@
 // on each layer and its start time, the last trigger, the bools and the speed. Without a controller
 // there are no transitions: a trigger or bool does not change the state, and a clip is named after
 // the state that plays it. With a controller, the clip of the state played on the first layer runs
-// in scaled time and sends its events to the behaviours on the Animator's object; enabling the
-// Animator enters the controller's default state from its start.
+// in scaled time and sends its events to the behaviours on the Animator's object, a looping clip
+// again from its start; enabling the Animator enters the controller's default state from its start,
+// and each frame a bool's value enters the state the controller gives it.
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -89,9 +90,21 @@ namespace UnityEngine
             }
         }
 
-        // Runs the playing clip on by the frame's scaled time and sends the events it passes.
+        // Enters the state of each bool's value, then runs the playing clip on by the frame's scaled
+        // time and sends the events it passes; a looping clip goes on from its start.
         private void Update()
         {
+            if (runtimeAnimatorController != null)
+            {
+                foreach (KeyValuePair<string, bool> parameter in bools)
+                {
+                    string state;
+                    if (runtimeAnimatorController.boolStates.TryGetValue((parameter.Key, parameter.Value), out state) && stateOnLayer.GetValueOrDefault(0) != state)
+                    {
+                        Play(state, 0, 0f);
+                    }
+                }
+            }
             if (playingClip == null || playbackStopped)
             {
                 return;
@@ -101,14 +114,24 @@ namespace UnityEngine
             float to = clipTime + Time.deltaTime * speed;
             bool first = !clipStarted;
             clipStarted = true;
+            SendEvents(clip, from, to, first);
+            while (clip.isLooping && clip.length > 0f && to >= clip.length)
+            {
+                to -= clip.length;
+                SendEvents(clip, 0f, to, true);
+            }
             clipTime = to;
             if (to >= clip.length)
             {
                 playingClip = null;
             }
+        }
+
+        private void SendEvents(AnimationClip clip, float from, float to, bool fromIncluded)
+        {
             foreach (AnimationEvent animationEvent in clip.events)
             {
-                if ((animationEvent.time > from || (first && animationEvent.time >= from)) && animationEvent.time <= to)
+                if ((animationEvent.time > from || (fromIncluded && animationEvent.time >= from)) && animationEvent.time <= to)
                 {
                     SendEvent(animationEvent.functionName);
                 }

@@ -43,19 +43,26 @@ public class J20GuildChessboardTests
         Assert.Equal(0.05f, guild.GetBonusFromGuildUpgrade("questgoldrewards"), 3);
         Assert.Equal(105, quest.GetCurrencyReward());
 
-        // A point of step heal (cell 30, by way of 31) heals a life a step in a dungeon: a step a
-        // second with the camera bob off.
+        // A point of step heal (cell 30, by way of 31) heals a life a step in a dungeon: each step
+        // of the walk with the camera bob on (none while the party stands, as in a fight), a step
+        // a second with the bob off. No encounter comes between.
         Buy(31);
         Buy(30);
         Assert.Equal(1f, guild.GetBonusFromGuildUpgrade("stepshealindungeon"));
         GameRun.BuildLocation(1);
-        GameRun.Run("call OptionsMenu ChangeOption \"cameraBobInDungeonOption\"", "call MenuManager GoToMenu DungeonSelectMenu", "seconds 1",
+        GameRun.Find<GameplayManager>().noRandomEncounters = true;
+        GameRun.Run("call MenuManager GoToMenu DungeonSelectMenu", "seconds 1",
             "call DungeonSelectButton#0 ButtonPress", "seconds 1", "call DungeonViewMenu ButtonGoToDungeon", "seconds 1");
         // Five life short: too little for the regeneration potion, which waits for 40%.
         Character hero = Singleton<SaveFile>.Instance.characterRoster[0];
         hero.lifeCurrent -= 5;
         int life = hero.lifeCurrent;
-        GameRun.Run("seconds 3");
+        GameRun.Run("call DungeonRoamer StopRoamer", "seconds 2");
+        Assert.Equal(life, hero.lifeCurrent);
+        GameRun.Run("call DungeonRoamer ResumeRoamer", "seconds 2");
+        Assert.True(hero.lifeCurrent > life);
+        hero.lifeCurrent = life;
+        GameRun.Run("call OptionsMenu ChangeOption \"cameraBobInDungeonOption\"", "seconds 3");
         Assert.True(hero.lifeCurrent > life);
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
     }

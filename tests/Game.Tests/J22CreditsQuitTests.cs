@@ -50,7 +50,11 @@ public class J22CreditsQuitTests
         hero.UpdateStats();
         GameRun.BuildLocation(1);
         GameRun.Run("call MenuManager GoToMenu DungeonSelectMenu", "frames 2", "call DungeonSelectMenu ButtonViewBosses", "frames 2",
-            "call DungeonSelectButton#5 ButtonPress", "frames 2", "call DungeonViewMenu ButtonGoToDungeon", "seconds 180");
+            "call DungeonSelectButton#5 ButtonPress", "frames 2", "call DungeonViewMenu ButtonGoToDungeon");
+        for (int i = 0; i < 60 && !GameRun.Find<DungeonResultsMenu>().gameObject.activeInHierarchy; i++)
+        {
+            GameRun.Run("seconds 10");
+        }
         Assert.True(GameRun.Find<DungeonResultsMenu>().gameObject.activeInHierarchy);
         Assert.True(Singleton<AchievementManager>.Instance.HasCompletedAchievement("LegendsOfDragaea"));
         Assert.Contains("creditsText: \"And so <color=green>" + guild + "</color> became a legend.", GameRun.Run("call DungeonResultsMenu ButtonExit", "seconds 1", "screen"));

@@ -76,6 +76,26 @@ public static class GameRun
             "call TutorialMenu ButtonSkipTutorials");
     }
 
+    /// <summary>The first of the roster made a seasoned hero: skills 60 in what a new hero fights with.</summary>
+    public static void SeasonedHero()
+    {
+        Character hero = SaveFile.Instance.characterRoster[0];
+        foreach (string skill in new[] { "handtohand", "dodge", "lightarmor", "redmagic", "block" })
+        {
+            hero.SetSkillLevel(skill, 60);
+        }
+        hero.UpdateStats();
+    }
+
+    /// <summary>Runs the dungeon on, ten seconds at a time, until its results show (ten minutes at most).</summary>
+    public static void RunUntilResults()
+    {
+        for (int i = 0; i < 60 && !Find<DungeonResultsMenu>().gameObject.activeInHierarchy; i++)
+        {
+            Run("seconds 10");
+        }
+    }
+
     public static T Find<T>() where T : UnityEngine.Object
     {
         return UnityEngine.Object.FindObjectOfType<T>(true);

@@ -89,12 +89,7 @@ public class J13DungeonRunTests
     {
         NewGameOnTheWorldMap();
         Singleton<DungeonManager>.Instance.ClearDungeon("bossDungeon10");
-        Character hero = SaveFile.Instance.characterRoster[0];
-        foreach (string skill in new[] { "handtohand", "dodge", "lightarmor", "redmagic", "block" })
-        {
-            hero.SetSkillLevel(skill, 60);
-        }
-        hero.UpdateStats();
+        GameRun.SeasonedHero();
         GameRun.Run("call MenuManager GoToMenu DungeonSelectMenu", "frames 2", "call DungeonSelectMenu ButtonViewPostgame", "frames 2",
             "call DungeonSelectButton#7 ButtonPress", "frames 2", "call TutorialMenu ButtonSkipTutorials", "call DungeonViewMenu ButtonGoToDungeon");
         for (int i = 0; i < 100 && SaveFile.Instance.highestAbyssFloor == 1; i++)

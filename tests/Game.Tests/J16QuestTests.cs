@@ -49,17 +49,9 @@ public class J16QuestTests
         Assert.Equal(new[] { "clearfirstdungeon" }, SaveFile.Instance.questsAccepted);
 
         // Shortcut: a seasoned hero (skills 60) clears the dungeon whatever the dice.
-        Character hero = SaveFile.Instance.characterRoster[0];
-        foreach (string skill in new[] { "handtohand", "dodge", "lightarmor", "redmagic", "block" })
-        {
-            hero.SetSkillLevel(skill, 60);
-        }
-        hero.UpdateStats();
+        GameRun.SeasonedHero();
         GameRun.Run("call OverviewPanel ButtonLocation 10", "frames 2", "call DungeonSelectButton#0 ButtonPress", "frames 2", "call DungeonViewMenu ButtonGoToDungeon");
-        for (int i = 0; i < 60 && !GameRun.Find<DungeonResultsMenu>().gameObject.activeInHierarchy; i++)
-        {
-            GameRun.Run("seconds 10");
-        }
+        GameRun.RunUntilResults();
         GameRun.Run("call DungeonResultsMenu ButtonExit", "frames 2");
         Assert.True(DungeonManager.Instance.HasDungeonBeenCleared("dungeon1"));
         long currency = SaveFile.Instance.inventory.GetCurrencyAmount();

@@ -42,19 +42,11 @@ public class J22CreditsQuitTests
         NewGame();
         string guild = GameRun.Find<SaveFile>().guildName;
         Singleton<DungeonManager>.Instance.ClearDungeon("dungeon1");
-        Character hero = Singleton<SaveFile>.Instance.characterRoster[0];
-        foreach (string skill in new[] { "handtohand", "dodge", "lightarmor", "redmagic", "block" })
-        {
-            hero.SetSkillLevel(skill, 60);
-        }
-        hero.UpdateStats();
+        GameRun.SeasonedHero();
         GameRun.BuildLocation(1);
         GameRun.Run("call MenuManager GoToMenu DungeonSelectMenu", "frames 2", "call DungeonSelectMenu ButtonViewBosses", "frames 2",
             "call DungeonSelectButton#5 ButtonPress", "frames 2", "call DungeonViewMenu ButtonGoToDungeon");
-        for (int i = 0; i < 60 && !GameRun.Find<DungeonResultsMenu>().gameObject.activeInHierarchy; i++)
-        {
-            GameRun.Run("seconds 10");
-        }
+        GameRun.RunUntilResults();
         Assert.True(GameRun.Find<DungeonResultsMenu>().gameObject.activeInHierarchy);
         Assert.True(Singleton<AchievementManager>.Instance.HasCompletedAchievement("LegendsOfDragaea"));
         Assert.Contains("creditsText: \"And so <color=green>" + guild + "</color> became a legend.", GameRun.Run("call DungeonResultsMenu ButtonExit", "seconds 1", "screen"));

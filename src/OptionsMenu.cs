@@ -540,13 +540,14 @@ public class OptionsMenu : MonoBehaviour {
     }
 
     /// <summary>
-    /// Applies the saved frame cap, UI scale and mobile orientation at startup, since these are
+    /// Applies the saved frame cap, UI scale, camera bob and mobile orientation at startup, since these are
     /// otherwise only applied when changed.
     /// </summary>
     public void InitializeOptionSettings(){ 
         Application.targetFrameRate = Singleton<SaveFile>.Instance.fpsLimitOption;
         UpdateUIScale();
         Singleton<MenuManager>.Instance.fpsCounter.SetActive(Singleton<SaveFile>.Instance.showFPSOption);
+        Singleton<DungeonManager>.Instance.dungeonRoamer.EnableCameraBob(Singleton<SaveFile>.Instance.cameraBobInDungeonOption);
 
         if (Singleton<GameplayManager>.Instance.IsOnMobileDevice()){ 
             Screen.orientation = (Singleton<SaveFile>.Instance.flipScreenOption) ? ScreenOrientation.LandscapeLeft : ScreenOrientation.LandscapeRight;

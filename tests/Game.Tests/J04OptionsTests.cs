@@ -38,6 +38,7 @@ public class J04OptionsTests
             "call OptionsMenu ChangeOption \"fpsLimitOption2\"",
             "call OptionsMenu ButtonMusicVolumeDown",
             "call OptionsMenu ChangeOption \"soundEffectsEnabledOption\"",
+            "call OptionsMenu ChangeOption \"cameraBobInDungeonOption\"",
             "call OptionsMenu ButtonUIScaleUp",
             "call OptionsMenu TurnOnResolutionChooserPanel",
             "call ResolutionChooserButton#2 ButtonPress",
@@ -61,6 +62,9 @@ public class J04OptionsTests
             Assert.Equal(30, Application.targetFrameRate);
             Assert.Equal(musicVolume - 5, save.musicVolumeOption);
             Assert.False(save.soundEffectAudioOption);
+            // The bob stays off: the roamer's animator is not on.
+            Assert.False(save.cameraBobInDungeonOption);
+            Assert.False(GameRun.Find<DungeonRoamer>().animator.enabled);
             string options = GameRun.Run("call OptionsMenu TurnOnMenu", "call OptionsMenu ButtonGoToOptionsCategory 2", "screen");
             Assert.Contains("Interface scale\\nx1.1", options);
             Assert.Contains("1280x720", options);

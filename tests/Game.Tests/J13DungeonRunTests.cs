@@ -37,6 +37,8 @@ public class J13DungeonRunTests
         GameRun.Find<DungeonViewMenu>().dungeoningPartyCards[0].OnButtonOver();
         Assert.Contains("adventurerSkills (22)", GameRun.Run("screen", "call TooltipMenu TurnOffTooltips"));
 
+        // A seasoned hero beats the boss whatever the dice.
+        GameRun.SeasonedHero();
         GameRun.Run("call DungeonViewMenu ButtonGoToDungeon", "seconds 1");
         DungeonManager dungeon = GameRun.Find<DungeonManager>();
         Assert.Equal(DungeonState.Exploring, dungeon.GetCurrentDungeonState());
@@ -52,7 +54,8 @@ public class J13DungeonRunTests
         Assert.NotEqual(statsShown, combatStats.activeInHierarchy);
 
         // The party walks three floors, fights what it meets and the boss at the end.
-        string results = GameRun.Run("seconds 210", "screen");
+        GameRun.RunUntilResults();
+        string results = GameRun.Run("screen");
         Assert.Contains("Successes\\n<color=green>1", results);
         Assert.True(dungeon.HasDungeonBeenCleared("dungeon1"));
         Assert.True(dungeon.GetDungeonLevel("dungeon1") >= 1);

@@ -113,11 +113,14 @@ public static class StatData
             effect.obtainable = id != "ko" && id != "okay" && id != "elite";
             effect.allowInRandomLists = effect.obtainable;
             effect.canBeRemoved = true;
-            effect.baseDuration = 5f;
-            // A tenth of an effect (damage, speed, defense...), up to three stacks; sleep, dizzy
-            // and slow are resisted by control resistance, the other harms by ailment resistance.
+            // The abyss's aegis and the elite status are states put on at spawn: no duration.
+            effect.baseDuration = id == "abyssalaegis" || id == "elite" ? 0f : 5f;
+            // A tenth of an effect (damage, speed, defense...), up to three stacks (shed up to the
+            // 20 that execute needs); sleep, dizzy and slow are resisted by control resistance,
+            // the other harms by ailment resistance. Weak, vulnerable and slow lower a stat.
             effect.baseEffect = 0.1f;
-            effect.totalStack = 3;
+            effect.totalStack = id == "shed" ? 20 : 3;
+            effect.statDownEffect = id == "weak" || id == "vulnerable" || id == "slow";
             effect.resistanceStat = id == "sleep" || id == "dizzy" || id == "slow" ? StatusEffectResistanceStat.ControlResistance : StatusEffectResistanceStat.AilmentResistance;
             data.statusEffects.Add(effect);
         }

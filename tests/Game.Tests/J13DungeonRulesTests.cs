@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -61,6 +63,40 @@ public class J13DungeonRulesTests
         }
         // Three stacks at most, whatever the number of hits that land.
         Assert.InRange(slime.GetCurrentStatusEffect("burn").currentStack, 1, 3);
+
+        // Shed stacks on to the 20 that execute needs, and execute then hits (a slime without defence).
+        MonsterInfo slimeInfo = Singleton<CharacterMaker>.Instance.GetMonsterRace("slime");
+        slimeInfo.physicalDefenseScale = 0f;
+        slime = Singleton<CharacterMaker>.Instance.CreateMonster(slimeInfo, 60);
+        StatusEffectInfo shed = Singleton<StatusEffectDatabase>.Instance.GetStatusEffectInfo("shed");
+        for (int i = 0; i < 40; i++)
+        {
+            slime.AddStatusEffect(shed, 0f, 1f, 1);
+        }
+        Assert.Equal(20, slime.GetCurrentStatusEffect("shed").currentStack);
+        List<CharacterCard> cards = GameRun.Find<BattleManager>().dungeoningCharacterCards;
+        Character hedgehog = Singleton<CharacterMaker>.Instance.CreateMonster(Singleton<CharacterMaker>.Instance.GetMonsterRace("hedgehog"), 60);
+        Singleton<DungeonManager>.Instance.SetCurrentDungeon(Singleton<DungeonManager>.Instance.GetDungeon("dungeon1"));
+        cards[0].InitializeCard(hedgehog, 0);
+        cards[1].InitializeCard(slime, 1);
+        int whole = slime.lifeCurrent + slime.barrierCurrent;
+        AbilityInfo execute = Singleton<AbilityDatabase>.Instance.GetAbility("execute");
+        for (int i = 0; i < 20 && slime.lifeCurrent + slime.barrierCurrent == whole; i++)
+        {
+            Singleton<AbilityDatabase>.Instance.UseAbility(execute, 0f, cards[0], cards[1]);
+        }
+        // A tenth of half the maximum life and barrier, about a twentieth; short of 20 stacks it deals 1.
+        Assert.True(whole - slime.lifeCurrent - slime.barrierCurrent >= whole / 40);
+
+        // A holder of purplemagic5 can put a stat-down on the foe it hits.
+        hedgehog.equippedPerkIDs.Add("purplemagic5");
+        AbilityInfo punch = Singleton<AbilityDatabase>.Instance.GetAbility("punch");
+        for (int i = 0; i < 400 && !new[] { "weak", "vulnerable", "slow" }.Any(slime.HasStatusEffect); i++)
+        {
+            slime.lifeCurrent = whole;
+            Singleton<AbilityDatabase>.Instance.UseAbility(punch, 0f, cards[0], cards[1]);
+        }
+        Assert.Contains(new[] { "weak", "vulnerable", "slow" }, slime.HasStatusEffect);
 
         MonsterInfo batInfo = Singleton<CharacterMaker>.Instance.GetMonsterRace("bat");
         batInfo.ailmentResistanceScale = 1f;

@@ -95,6 +95,13 @@ public class J13DungeonRunTests
         GameRun.SeasonedHero();
         GameRun.Run("call MenuManager GoToMenu DungeonSelectMenu", "frames 2", "call DungeonSelectMenu ButtonViewPostgame", "frames 2",
             "call DungeonSelectButton#7 ButtonPress", "frames 2", "call TutorialMenu ButtonSkipTutorials", "call DungeonViewMenu ButtonGoToDungeon");
+        // The abyss's foes keep their aegis (a tenth of all damage) past the five seconds a timed effect lasts.
+        for (int i = 0; i < 600 && !Singleton<BattleManager>.Instance.IsBattleHappening(); i++)
+        {
+            GameRun.Run("frames 10");
+        }
+        GameRun.Run("seconds 6");
+        Assert.True(Singleton<BattleManager>.Instance.GetEnemyCharacterCards()[0].GetCharacterOnCard().HasStatusEffect("abyssalaegis"));
         for (int i = 0; i < 100 && SaveFile.Instance.highestAbyssFloor == 1; i++)
         {
             GameRun.Run("seconds 2");

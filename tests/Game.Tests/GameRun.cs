@@ -96,6 +96,15 @@ public static class GameRun
         }
     }
 
+    /// <summary>Runs the dungeon on, thirty frames at a time, until a battle starts (6,000 frames at most).</summary>
+    public static void RunUntilBattle()
+    {
+        for (int i = 0; i < 200 && !Find<BattleManager>().IsBattleHappening(); i++)
+        {
+            Run("frames 30");
+        }
+    }
+
     public static T Find<T>() where T : UnityEngine.Object
     {
         return UnityEngine.Object.FindObjectOfType<T>(true);

@@ -91,12 +91,13 @@ public class J13DungeonRulesTests
         // A holder of purplemagic5 can put a stat-down on the foe it hits.
         hedgehog.equippedPerkIDs.Add("purplemagic5");
         AbilityInfo punch = Singleton<AbilityDatabase>.Instance.GetAbility("punch");
-        for (int i = 0; i < 400 && !new[] { "weak", "vulnerable", "slow" }.Any(slime.HasStatusEffect); i++)
+        string[] statDowns = { "weak", "vulnerable", "slow" };
+        for (int i = 0; i < 400 && !statDowns.Any(slime.HasStatusEffect); i++)
         {
             slime.lifeCurrent = whole;
             Singleton<AbilityDatabase>.Instance.UseAbility(punch, 0f, cards[0], cards[1]);
         }
-        Assert.Contains(new[] { "weak", "vulnerable", "slow" }, slime.HasStatusEffect);
+        Assert.Contains(statDowns, slime.HasStatusEffect);
 
         MonsterInfo batInfo = Singleton<CharacterMaker>.Instance.GetMonsterRace("bat");
         batInfo.ailmentResistanceScale = 1f;

@@ -96,10 +96,7 @@ public class J13DungeonRunTests
         GameRun.Run("call MenuManager GoToMenu DungeonSelectMenu", "frames 2", "call DungeonSelectMenu ButtonViewPostgame", "frames 2",
             "call DungeonSelectButton#7 ButtonPress", "frames 2", "call TutorialMenu ButtonSkipTutorials", "call DungeonViewMenu ButtonGoToDungeon");
         // The abyss's foes keep their aegis (a tenth of all damage) past the five seconds a timed effect lasts.
-        for (int i = 0; i < 600 && !Singleton<BattleManager>.Instance.IsBattleHappening(); i++)
-        {
-            GameRun.Run("frames 10");
-        }
+        GameRun.RunUntilBattle();
         GameRun.Run("seconds 6");
         Assert.True(Singleton<BattleManager>.Instance.GetEnemyCharacterCards()[0].GetCharacterOnCard().HasStatusEffect("abyssalaegis"));
         for (int i = 0; i < 100 && SaveFile.Instance.highestAbyssFloor == 1; i++)
@@ -150,10 +147,7 @@ public class J13DungeonRunTests
         // Three uses of each of the five utilities.
         List<int> uses = GameRun.Find<DungeonManager>().GetDungeonUtilityLoadout().utilityItemQuantities;
         Assert.Equal(new[] { 3, 3, 3, 3, 3 }, uses);
-        for (int i = 0; i < 200 && !battle.IsBattleHappening(); i++)
-        {
-            GameRun.Run("frames 30");
-        }
+        GameRun.RunUntilBattle();
 
         // A burn ticks under its name and wears off. Its icon shows on the hero's card, and a
         // shield of two stacks shows its count; hovering the burn's icon shows its description.
@@ -192,10 +186,7 @@ public class J13DungeonRunTests
         battle.stalemateTime = 0;
         SaveFile.Instance.autoLoseStalematesOption = false;
         GameRun.Run("call DungeonSelectButton#0 ButtonPress", "frames 2", "call DungeonViewMenu ButtonGoToDungeon");
-        for (int i = 0; i < 200 && !battle.IsBattleHappening(); i++)
-        {
-            GameRun.Run("frames 30");
-        }
+        GameRun.RunUntilBattle();
         GameRun.Run("frames 5");
         Assert.True(battle.IsBattleHappening());
         Assert.True(battle.GetPartyCharacterCards().Exists(card => card.ExistsAndIsAlive()));

@@ -35,6 +35,8 @@ public static class DungeonScene
         bob.boolStates[("Move", false)] = "Stop";
         dungeonManager.dungeonRoamer.animator = dungeonManager.dungeonRoamer.gameObject.AddComponent<Animator>();
         dungeonManager.dungeonRoamer.animator.runtimeAnimatorController = bob;
+        // Between dungeons the roamer stands inactive, as EndRoamer leaves it; StartRoamer wakes it.
+        dungeonManager.dungeonRoamer.gameObject.SetActive(false);
         // The loot panel sends the party on when it closes.
         menuManager.dungeoningMenu.lootAquiredPanel.AddComponent<ItemLootPanel>();
         // The loot bag stays shut until its button opens it (open, new loot would pause the run).

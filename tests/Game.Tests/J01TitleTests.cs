@@ -16,6 +16,13 @@ public class J01TitleTests
 
         Assert.Contains("fileNumberText: \"46\"", GameRun.Run("call TitleMenu ButtonFilePageBack", "screen"));
         Assert.Contains("fileNumberText: \"01\"", GameRun.Run("call TitleMenu ButtonFilePageNext", "screen"));
+        // With the bob on, the dungeon's roamer takes no step at the title: it waits inactive for a
+        // dungeon to start it.
+        GameRun.Run("seconds 3");
+        DungeonRoamer roamer = GameRun.Find<DungeonRoamer>();
+        Assert.True(roamer.animator.enabled);
+        Assert.False(roamer.gameObject.activeSelf);
+        Assert.Equal("Stop", roamer.animator.GetCurrentAnimatorClipInfo(0)[0].clip.name);
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
     }
 

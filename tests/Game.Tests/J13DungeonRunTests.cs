@@ -9,10 +9,10 @@ public class J13DungeonRunTests
     /// A new game at home, its storehouse built (so loot has room), tutorials skipped, on the
     /// world map.
     /// </summary>
-    internal static void NewGameOnTheWorldMap()
+    internal static void NewGameOnTheWorldMap(string seed = "11")
     {
         // A seeded run: the same floors, fights and drops each time.
-        System.Environment.SetEnvironmentVariable("GAME_SEED", "11");
+        System.Environment.SetEnvironmentVariable("GAME_SEED", seed);
         GameRun.StartGame();
         System.Environment.SetEnvironmentVariable("GAME_SEED", null);
         GameRun.NewGame("frames 2", "seconds 1");
@@ -90,7 +90,8 @@ public class J13DungeonRunTests
     [Fact]
     public void AbyssRunPastACheckpointStoresItInTheSave()
     {
-        NewGameOnTheWorldMap();
+        // Seed 13: a fight comes before the second checkpoint.
+        NewGameOnTheWorldMap("13");
         Singleton<DungeonManager>.Instance.ClearDungeon("bossDungeon10");
         GameRun.SeasonedHero();
         GameRun.Run("call MenuManager GoToMenu DungeonSelectMenu", "frames 2", "call DungeonSelectMenu ButtonViewPostgame", "frames 2",

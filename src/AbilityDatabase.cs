@@ -301,7 +301,7 @@ public class AbilityDatabase : Singleton<AbilityDatabase>
 
 
                         // The per-activation multiplier applies to the already boosted power. A
-                        // crit below recomputes from powerResult and drops this multiplier.
+                        // crit below multiplies this result further.
                         finalPowerResult = (powerResult * abilityPowerBonus).ToRoundedCappedInt();
                         //Adventurer has dodged, stop performing the attack
                         float dodgeRoll = GetDodgeRoll(defendingCharacter);
@@ -406,11 +406,10 @@ public class AbilityDatabase : Singleton<AbilityDatabase>
                             {
                                 critMultiplier = 3;
                             }
-                            // Crit damage is computed from powerResult, not from finalPowerResult.
-                            // The elite, sword and woolkin multipliers above are therefore dropped
-                            // on a crit. Example: 100 power with a 1.25 multiplier gives 125, but
-                            // a crit gives 200.
-                            finalPowerResult = ((float)(powerResult * critMultiplier)).ToRoundedCappedInt();
+                            // Crit damage is computed from finalPowerResult, so the elite, sword
+                            // and woolkin multipliers above are kept on a crit. Example: 100 power
+                            // with a 1.25 multiplier gives 125, and a crit gives 250.
+                            finalPowerResult = ((float)finalPowerResult * critMultiplier).ToRoundedCappedInt();
 
                             if (attackingCharacterCard.opponentCard == false)
                             {

@@ -150,7 +150,7 @@ public class BarteringMenu : MainMenu
 
 	public void ButtonChangeDisplayMode ()
 	{
-		// Steps None to EP to Value. Once on Value nothing changes and the menu is not reopened.
+		// Steps None to EP to Value, then back to None, reopening the menu each time.
 		if (bottomNumberDisplayMode == InventoryBottomNumberDisplayMode.None) {
 			bottomNumberDisplayMode = InventoryBottomNumberDisplayMode.EP;
 			TurnOnMenu();
@@ -158,6 +158,11 @@ public class BarteringMenu : MainMenu
 		}
 		if (bottomNumberDisplayMode == InventoryBottomNumberDisplayMode.EP) {
 			bottomNumberDisplayMode = InventoryBottomNumberDisplayMode.Value;
+			TurnOnMenu();
+			return;
+		}
+		if (bottomNumberDisplayMode == InventoryBottomNumberDisplayMode.Value) {
+			bottomNumberDisplayMode = InventoryBottomNumberDisplayMode.None;
 			TurnOnMenu();
 			return;
 		}

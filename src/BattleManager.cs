@@ -499,12 +499,13 @@ public class BattleManager : Singleton<BattleManager>
 
             hasBattleEnded = true;
             isBattleHappening = false;
+            return;
         }
 
 
         // Victory needs three opponent slots to be empty, not merely dead. This holds for both
         // panels, so a panel with fewer than three cards could never be won this way. A team loss
-        // in the same check does not stop this block from running.
+        // in the same check returns before this block runs.
         if (GetAmountOfDeadOpponents() >= 3)
         {
             foreach (CharacterCard card in dungeoningCharacterCards)

@@ -46,6 +46,13 @@ public class ChangeCharacterMenu : MonoBehaviour
 			TurnOnMenu();
 			return;
 		}
+
+		if (displayMode == RosterButtonDisplayMode.BestSkills)
+		{
+			displayMode = RosterButtonDisplayMode.Level;
+			TurnOnMenu();
+			return;
+		}
 	}
 
 	public void TurnOffMenu()

@@ -771,8 +771,8 @@ public class Character : IXml
         {
             if (newLevel < 1)
             {
-                newLevel = maxlevel;
-                newExp = 10;
+                newLevel = 1;
+                newExp = 0;
             }
             if (newLevel > maxlevel)
             {

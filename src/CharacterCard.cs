@@ -700,7 +700,7 @@ public class CharacterCard : MonoBehaviour {
                     // The AlwaysCounterattack effect lets a matching counter fire even when its
                     // ability card is not ready.
                     if (abilityCard.IsAbilityReady() || characterOnCard.HasUniqueLegendaryEffectEquipped("AlwaysCounterattack")) {
-                        if (ability.HasUniqueAbilityEffect(UniqueAbilityEffect.ReflectMagicWhenCountering)) {
+                        if (abilityCard.GetAbility().HasUniqueAbilityEffect(UniqueAbilityEffect.ReflectMagicWhenCountering)) {
                             // A reflected ability is cast by and on the original attacker, and the
                             // loop stops so no other counter abilities fire.
                             UseAbility(ability, abilityPowerBonus, counterAttackTarget, counterAttackTarget);

@@ -734,13 +734,14 @@ public class DescriptionMenu : MonoBehaviour
 		if (ability.basicWeaponAttack)
 		{
 			ability = character.GetWeaponAbility();
+			currentAbility = ability;
 			itemIcon.sprite = character.GetWeaponIcon();
 		}
 
 		descriptionText.text = GetAbilityDescription(ability, character);
 
 		// The status panel opens on the first effect only when the ability inflicts at least one.
-		// Paging reads currentAbility, which is the ability as passed in, not the weapon
+		// Paging reads currentAbility, which is the described ability, including the weapon
 		// replacement.
 		if (ability.statusEffectsInflicted.Count > 0)
 		{

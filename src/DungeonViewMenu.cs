@@ -620,6 +620,7 @@ public class DungeonViewMenu : MainMenu
 		this.partySetupPanel.SetActive(false);
 		this.dungeonUpgradesPanel.SetActive(false);
 		this.itemDropsPanel.SetActive(false);
+		this.monstersPanel.SetActive(false);
 		this.expeditionPanel.SetActive(false);
 		this.endlessDungeonFloorPanel.SetActive(false);
 		this.godAbilitySelectPanel.SetActive(false);

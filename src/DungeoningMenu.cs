@@ -660,13 +660,14 @@ public class DungeoningMenu : Singleton<DungeoningMenu>
 
     public void ButtonOpenInventory()
     {
+        bool inventoryAlreadyOpen = inventoryMenu.activeInHierarchy;
         inventoryMenu.SetActive(true);
         Singleton<MenuManager>.Instance.currencyPanel.TurnOnMenu();
         dungeonInventory.SetUpSoloInventoryMenu(LocalizationManager.Localize("DungeoningMenuLootObtainedTitle"), InventoryMode.Sell, InventoryBottomNumberDisplayMode.Value, false, false, null, Singleton<SaveFile>.Instance.dungeonInventory);
 
         // The pause state before opening is kept so closing resumes only if the game was running
         // before.
-        if (Singleton<SaveFile>.Instance.pauseInLootBagOption)
+        if (Singleton<SaveFile>.Instance.pauseInLootBagOption && !inventoryAlreadyOpen)
         {
             waspausedwhenopeninginventory = Singleton<GameplayManager>.Instance.IsGamePaused();
             Singleton<GameplayManager>.Instance.PauseTimeScale();

@@ -312,6 +312,8 @@ public class EquipItemObject : ItemObject
                 break;
             case SubItemType.RegenerationPotion: retVal = "RedPotion";
                 break;
+            case SubItemType.RevitalizationPotion: retVal = "GreenPotion";
+                break;
         }
 
         return retVal;

@@ -475,11 +475,10 @@ public class InventoryMenu : MonoBehaviour
                     {
                         Singleton<GuildManager>.Instance.DataAddCurrencyGained(sellPrice);
                     }
-                    // Equipment is removed by index and materials by ID and count. Other item
-                    // types are paid for here but not removed.
+                    // Equipment is removed by index and other item types by ID and count.
                     if (item.GetItemType() == ItemType.Equipment)
                         inventory.RemoveItem(itemIndex);
-                    if (item.GetItemType() == ItemType.Material)
+                    else
                         inventory.RemoveMaterials(item.itemID, amount);
                     Singleton<InventoryMenuManager>.Instance.UpdateInventoryMenus();
                     Singleton<AudioManager>.Instance.PlaySound("buy", 1.0f);
@@ -848,7 +847,7 @@ public class InventoryMenu : MonoBehaviour
 
     /// <summary>
     /// Charges the buyer for every unlocked visible stack without checking its currency or space.
-    /// If anything was bought, the whole inventory is cleared, locked and hidden items included.
+    /// Each bought stack is removed from this inventory; the caller checks the total cost.
     /// </summary>
     public bool BuyAll()
     {
@@ -878,13 +877,15 @@ public class InventoryMenu : MonoBehaviour
                     if (itemsToBuy[i].GetItemType() == ItemType.Equipment)
                         itemsToBuy[i].NewItem(true);
                     oppositeInventory.AddItem(itemsToBuy[i], stackAmounts[i]);
+                    // A stack is removed by ID and count, a single item as itself.
+                    if (itemsToBuy[i].CanStack())
+                        inventory.RemoveMaterials(itemsToBuy[i].itemID, stackAmounts[i]);
+                    else
+                        inventory.RemoveItem(itemsToBuy[i]);
                 }
 
                 anyBought = true;
             }
-
-            if (anyBought)
-                inventory.itemInventory.Clear();
 
             Singleton<InventoryMenuManager>.Instance.UpdateInventoryMenus();
         }

@@ -30,7 +30,7 @@ public class InventoryMenuManager : Singleton<InventoryMenuManager>
 		this.leftInventoryMenu.SetUpInventoryMenu(leftInventoryName, leftInventoryMode, bottomDisplayMode, showEPChange, seeEquippableOnly, itemTypesToDisplay, leftInventory, rightInventory);
 		this.rightInventoryMenu.SetUpInventoryMenu(rightInventoryName, rightInventoryMode, bottomDisplayMode, showEPChange, seeEquippableOnly, itemTypesToDisplay, rightInventory, leftInventory);
 		// UpdateInventoryMenus refreshes the right grid only while this flag is true, so every
-		// solo setup must clear it.
+		// setup that leaves the right grid unused must clear it.
 		this.twoInventoriesExist = true;
 	}
 
@@ -65,9 +65,9 @@ public class InventoryMenuManager : Singleton<InventoryMenuManager>
 		this.rightInventoryMenu.gameObject.SetActive(true);
 		this.ActivateAllInventoryButtons(true);
 		this.rightInventoryMenu.SetUpSoloInventoryMenu(rightInventoryName, rightInventoryMode, bottomDisplayMode, showEPChange, seeEquippableOnly, itemTypesToDisplay, rightInventory);
-		// A solo right panel also clears the flag, so UpdateInventoryMenus will not refresh it
-		// even while it is shown.
-		this.twoInventoriesExist = false;
+		// A solo right panel sets the flag, so UpdateInventoryMenus refreshes it while it is
+		// shown.
+		this.twoInventoriesExist = true;
 	}
 
 	public void SetUpBigInventoryMenu(string inventoryName, InventoryMode inventoryMode, InventoryBottomNumberDisplayMode bottomDisplayMode, bool showEPChange, bool seeEquippableOnly, List<SubItemType> itemTypesToDisplay, Inventory inventory)

@@ -531,6 +531,11 @@ public class MenuManager : Singleton<MenuManager>
         // when its ID matches.
         background.gameObject.SetActive(false);
 
+        foreach (MenuSetting menuSetting in menuSettings)
+        {
+            menuSetting.backgroundImage.gameObject.SetActive(false);
+        }
+
         if(!currentMenu.turnOffMenuBackground)
         {
             foreach (MenuSetting menuSetting in menuSettings)

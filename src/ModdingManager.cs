@@ -169,12 +169,9 @@ public class ModdingManager : Singleton<ModdingManager> {
         // A new entry takes its tag from the details, which decides below whether the item unpacks
         // into the faces or emblems folder.
         if (!WorkshopDatabase.ContainsEntry(details.m_nPublishedFileId.m_PublishedFileId))
-            WorkshopDatabase.AddEntry(details.m_nPublishedFileId.m_PublishedFileId, details.m_rgchTags, details.m_rtimeUpdated);
+            WorkshopDatabase.AddEntry(details.m_nPublishedFileId.m_PublishedFileId, details.m_rgchTags, 0);
 
         var entry = WorkshopDatabase.GetEntry(details.m_nPublishedFileId.m_PublishedFileId);
-        // The update time is recorded before the download finishes, so a failed download still
-        // looks current on the next run.
-        entry.TimeLastUpdated = details.m_rtimeUpdated;
 
         ShowText("Downloading Mod\n" + details.m_rgchTitle);
         yield return new WaitForEndOfFrame();
@@ -220,6 +217,9 @@ public class ModdingManager : Singleton<ModdingManager> {
 
             ZipFile.ExtractToDirectory(_zippath, finaldir);
             File.Delete(_zippath);
+            // The update time is recorded only after the item has been unpacked, so a failed
+            // download is retried on the next run.
+            entry.TimeLastUpdated = details.m_rtimeUpdated;
         }
     }
 

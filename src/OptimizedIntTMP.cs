@@ -24,14 +24,14 @@ public class OptimizedIntTMP : MonoBehaviour
     private TextMeshProUGUI _text;
 
     /// <summary>
-    /// Starting at int.MinValue makes the first LateUpdate differ from _currentvalue's default of
-    /// 0, so an initial 0 set before then is not drawn.
+    /// Both this and _currentvalue start at int.MinValue, so the placeholder stays until SetValue is
+    /// called, and an initial 0 set before the first LateUpdate is still drawn.
     /// </summary>
     private int _desiredvalue = int.MinValue;
     private Color _desiredcolor = Color.white;
 
     private bool _isdirty;
-    private int _currentvalue;
+    private int _currentvalue = int.MinValue;
 
     public TextMeshProUGUI Text
     {

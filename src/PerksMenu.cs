@@ -230,9 +230,9 @@ public class PerksMenu : MainMenu {
             bool slotUnlocked = IsCurrentSlotUnlocked();
             string meetsRequirementsColor = meetsPerkRequirements ? "<color=green>" : "<color=red>";
             // The "level" skill is written as a bare number, so its name is not followed by "Lv".
-            string levelText = currentSkillCategory.skillID == "level" ? " " : " Lv "; // For the "level" skill, or player level, don't say "Lv", just get the level number
+            string levelText = currentPerkSelected.belongsToSkill.skillID == "level" ? " " : " Lv "; // For the "level" skill, or player level, don't say "Lv", just get the level number
 
-            requiresInfoText.text = meetsRequirementsColor + currentSkillCategory.GetName() + levelText + requiredLevel.ToString("0");
+            requiresInfoText.text = meetsRequirementsColor + currentPerkSelected.belongsToSkill.GetName() + levelText + requiredLevel.ToString("0");
             // Equipping needs both the skill requirement and an unlocked slot; either one failing
             // hides the button.
             equipPerkButton.SetActive(meetsPerkRequirements && slotUnlocked);

@@ -23,7 +23,7 @@ public class QuestMenuRankLetterDisplay : MonoBehaviour
 			this.m_CurrentClipInfo = this.anim.GetCurrentAnimatorClipInfo(0);
 			// Leaves an already running notification clip alone, because Play from time 0 would
 			// restart it on every refresh.
-			if (this.m_CurrentClipInfo[0].clip.name != "Quest Rank Letter Display Has Notification")
+			if (this.m_CurrentClipInfo.Length == 0 || this.m_CurrentClipInfo[0].clip.name != "Quest Rank Letter Display Has Notification")
 			{
 				this.anim.Play("notification", 0, 0f);
 			}

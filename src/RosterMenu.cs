@@ -404,8 +404,8 @@ public class RosterMenu : MainMenu
     }
 
     /// <summary>
-    /// Only GuildRank to ExpeditionPoints and ExpeditionPoints to BestSkills are handled. Any other
-    /// mode is left as it is, with no redraw.
+    /// GuildRank goes to ExpeditionPoints, ExpeditionPoints to BestSkills, and BestSkills back to
+    /// GuildRank. Any other mode is left as it is, with no redraw.
     /// </summary>
     public void ButtonChangeRosterDisplayMode()
     {
@@ -427,6 +427,14 @@ public class RosterMenu : MainMenu
 
                 UpdateMenu();
 
+
+                break;
+
+            case RosterButtonDisplayMode.BestSkills:
+
+                rosterButtonDisplayMode = RosterButtonDisplayMode.GuildRank;
+
+                UpdateMenu();
 
                 break;
 

@@ -90,7 +90,16 @@ public class TitleLoadFileButton : MonoBehaviour
 				Debug.Log("Could not load data.");
 				return;
 			}
-			XElement root = XDocument.Parse(text).Root;
+			XElement root;
+			try
+			{
+				root = XDocument.Parse(text).Root;
+			}
+			catch (System.Xml.XmlException)
+			{
+				Debug.Log("Could not parse data.");
+				return;
+			}
 			// A missing attribute counts as 0. Older saves show as a new-game entry, but the file
 			// still exists, so pressing the slot still takes the load path.
 			if (XmlHelper.LoadIntAttribute(root, "versionnumber", 0) < Singleton<SaveManager>.Instance.versionNumber)

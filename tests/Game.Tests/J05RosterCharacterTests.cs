@@ -23,9 +23,14 @@ public class J05RosterCharacterTests
         string roster = GameRun.Run("call HomeButton#0 ButtonPress", "seconds 1", "call RosterMenu ButtonChangeRosterDisplayMode", "screen");
         Assert.Contains("rosterMenuButtons (0)/characterNameText: \"" + hero.characterName + "\"", roster);
         Assert.Contains("rosterMenuButtons (0)/epText: \"Ep <size=20><color=purple>" + hero.GetTotalExpeditionPoints() + "\"", roster);
+        // Then the best skills, then round again to the level alone.
+        Assert.Contains("rosterMenuButtons (0)/bestSkillIcons", GameRun.Run("call RosterMenu ButtonChangeRosterDisplayMode", "screen"));
+        Assert.DoesNotContain("rosterMenuButtons (0)/bestSkillIcons", GameRun.Run("call RosterMenu ButtonChangeRosterDisplayMode", "screen"));
         // So does the change-character list's button.
         string changeCharacter = GameRun.Run("call ChangeCharacterMenu TurnOnMenu", "call ChangeCharacterMenu ButtonChangeDisplayMode", "screen", "call ChangeCharacterMenu TurnOffMenu");
         Assert.Contains("changeCharacterMenu/rosterButtons/rosterButtons (0)/epText: \"Ep <size=20><color=purple>" + hero.GetTotalExpeditionPoints() + "\"", changeCharacter);
+        Assert.DoesNotContain("rosterButtons (0)/bestSkillIcons", GameRun.Run("call ChangeCharacterMenu TurnOnMenu", "call ChangeCharacterMenu ButtonChangeDisplayMode",
+            "call ChangeCharacterMenu ButtonChangeDisplayMode", "screen", "call ChangeCharacterMenu TurnOffMenu"));
 
         // Ability slot 2 takes "heal" and gives back its EP when emptied; slot 3 needs level 10.
         GameRun.Run("call RosterMenuButton#3 ButtonPress", "seconds 1", "call MenuManager GoToMenu AbilityMenu", "seconds 1");
@@ -50,6 +55,8 @@ public class J05RosterCharacterTests
         Assert.True(menus.perksMenu.equipPerkButton.activeSelf);
         GameRun.Run("call PerksMenu ButtonEquipPerk");
         Assert.True(hero.HasPerkEquipped("swords1"));
+        // Its slot, seen from another skill's list, still names the swords requirement.
+        Assert.Contains("requiresInfoText: \"<color=green>Swords Lv 20", GameRun.Run("call PerksMenuButton#6 ButtonPress", "call PerksMenuButton#2 ButtonPress", "screen"));
 
         // The main stats tab lists the main stats (no bonus stat such as the life bonus), chances
         // as percentages.

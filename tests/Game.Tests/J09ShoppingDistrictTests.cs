@@ -21,6 +21,10 @@ public class J09ShoppingDistrictTests
         MenuManager menus = NewGameInShop(7);
         Inventory inventory = Singleton<SaveFile>.Instance.inventory;
         Assert.Equal(600, inventory.GetCurrencyAmount());
+        // The bottom numbers step from the price to EP, the price, none, and round to EP again.
+        string modes = GameRun.Run("call BarteringMenu ButtonChangeDisplayMode", "call BarteringMenu ButtonChangeDisplayMode", "call BarteringMenu ButtonChangeDisplayMode",
+            "call BarteringMenu ButtonChangeDisplayMode", "screen");
+        Assert.Contains("rightInventoryMenu/inventoryButtons/inventoryButtons (0)/valueText: \"+", modes);
 
         // Three of five ore, picked with the quantity menu, at 10 each.
         string quantity = GameRun.Run("call InventoryButton#31 ButtonPress", "call DescriptionMenu ButtonOneQuantity",

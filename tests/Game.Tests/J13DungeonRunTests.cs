@@ -36,6 +36,9 @@ public class J13DungeonRunTests
         // The hero's card shows the hero's tooltip, every skill to the last.
         GameRun.Find<DungeonViewMenu>().dungeoningPartyCards[0].OnButtonOver();
         Assert.Contains("adventurerSkills (22)", GameRun.Run("screen", "call TooltipMenu TurnOffTooltips"));
+        // The monsters panel closes as the other panels do.
+        GameRun.Run("call DungeonViewMenu ButtonOpenMonstersPanel", "call DungeonViewMenu ButtonCloseMonstersPanel");
+        Assert.False(GameRun.Find<DungeonViewMenu>().monstersPanel.activeSelf);
 
         // A seasoned hero beats the boss whatever the dice.
         GameRun.SeasonedHero();
@@ -119,6 +122,24 @@ public class J13DungeonRunTests
         string fight = GameRun.Run("frames 2", "screen");
         Assert.Contains("dungeoningCharacterCards (0)/characterNameText: \"Hedgehog\"", fight);
         Assert.DoesNotContain("dungeoningCharacterCards (1)", fight);
+        Assert.Equal(0, ConsolePlayer.ExceptionCount);
+    }
+
+    [Fact]
+    public void TheLootBagPausesWhileOpenAndClosingItResumesAfterASale()
+    {
+        NewGameOnTheWorldMap();
+        GameRun.Run("call DungeonSelectButton#0 ButtonPress", "frames 2", "call DungeonViewMenu ButtonGoToDungeon");
+        for (int i = 0; i < 60 && SaveFile.Instance.dungeonInventory.itemInventory.Count == 0; i++)
+        {
+            GameRun.Run("seconds 2");
+        }
+        GameRun.Run("call DungeoningMenu ButtonOpenInventory");
+        Assert.Equal(0f, Time.timeScale);
+        // The sale changes the bag's count, so the next redraw sets the open bag up again.
+        GameRun.Run("call InventoryButton#180 ButtonPress", "call DescriptionMenu ButtonBottom", "call DungeoningMenu ButtonDungeonLogEnable",
+            "call DungeoningMenu ButtonCloseInventory");
+        Assert.Equal(1f, Time.timeScale);
         Assert.Equal(0, ConsolePlayer.ExceptionCount);
     }
 

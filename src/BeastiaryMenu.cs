@@ -104,20 +104,19 @@ public class BeastiaryMenu : MainMenu
                 monsterButton.UpdateButton(null, 0);
             }
 
-            // The first database index on a page is (page - 1) * buttonsPerPage. Despite their
-            // names, rangeMax is the first index and rangeMin is the last. With 8 buttons, page 2
-            // covers indexes 8..15.
+            // The first database index on a page is (page - 1) * buttonsPerPage. With 8 buttons,
+            // page 2 covers indexes 8..15.
             int buttonsPerPage = monsterViewButtons.Count;
-            int rangeMax = ((currentIndexPage - 1) * buttonsPerPage);
-            int rangeMin = rangeMax + (buttonsPerPage - 1);
+            int firstIndex = ((currentIndexPage - 1) * buttonsPerPage);
+            int lastIndex = firstIndex + (buttonsPerPage - 1);
 
-            for (int i = rangeMax; i <= rangeMin; i++)
+            for (int i = firstIndex; i <= lastIndex; i++)
             {
                 // The last page may be partly filled. Indexes past the database are skipped and
                 // keep their blank state.
                 if (i < Singleton<CharacterMaker>.Instance.monsterRaceDatabase.Count)
                 {
-                    monsterViewButtons[i - rangeMax].UpdateButton(Singleton<CharacterMaker>.Instance.monsterRaceDatabase[i], Singleton<GuildManager>.Instance.GetAmountOfMonsterDefeated(Singleton<CharacterMaker>.Instance.monsterRaceDatabase[i].GetID()));
+                    monsterViewButtons[i - firstIndex].UpdateButton(Singleton<CharacterMaker>.Instance.monsterRaceDatabase[i], Singleton<GuildManager>.Instance.GetAmountOfMonsterDefeated(Singleton<CharacterMaker>.Instance.monsterRaceDatabase[i].GetID()));
                 }
             }
         }

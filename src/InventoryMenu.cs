@@ -438,12 +438,11 @@ public class InventoryMenu : MonoBehaviour
         // exception.
         inventorySpaceBar.fillAmount = (float)inventory.GetInventorySlotsTaken() / (float)inventory.GetMaxInventorySize();
 
-        // True when the inventory is full. That is the case that turns the text red and the bar
-        // dark red, despite the variable's name.
-        bool canAdd = !inventory.CheckIfCanAddToInventory();
+        // A full inventory turns the text red and the bar dark red.
+        bool isFull = !inventory.CheckIfCanAddToInventory();
 
-        inventorySpaceText.color = canAdd ? Color.red : Color.white;
-        inventorySpaceBar.color = canAdd ? new Color(0.5f, 0, 0) : Color.white;
+        inventorySpaceText.color = isFull ? Color.red : Color.white;
+        inventorySpaceBar.color = isFull ? new Color(0.5f, 0, 0) : Color.white;
     }
 
     /// <summary>

@@ -23,12 +23,13 @@ public class OptimizedFloatTMP : MonoBehaviour
     public string OverrideText = "";
 
     /// <summary>
-    /// Starting at float.MinValue means the first LateUpdate writes the value even if it is zero.
+    /// Both this and _currentvalue start at float.MinValue, so the placeholder stays until SetValue
+    /// is called, and an initial 0 set before the first LateUpdate is still drawn.
     /// </summary>
     private float _desiredvalue = float.MinValue;
     private TextMeshProUGUI _text;
     private bool _isdirty;
-    private float _currentvalue;
+    private float _currentvalue = float.MinValue;
 
     public TextMeshProUGUI Text
     {

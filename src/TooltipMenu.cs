@@ -231,33 +231,33 @@ public class TooltipMenu : Singleton<TooltipMenu>
 		if (!(equip.GetEquipSlot() == EquipSlot.Utility) && viewEPDifference)
 		{
 			Character currentCharacter = Singleton<MenuManager>.Instance.GetCurrentCharacter();
-			int totalExpeditionPoints = currentCharacter.GetTotalExpeditionPoints();
+			int currentExpeditionPoints = currentCharacter.GetTotalExpeditionPoints();
 			Character character = Singleton<MenuManager>.Instance.GetUICharacter();
 			// The trial equip runs on the separate UI character, cloned from the current one, so
 			// the power comparison never changes the selected adventurer's real equipment.
 			character.ApplyClone(currentCharacter);
 			character.EquipEquipment(equip, 0);
-			int totalExpeditionPoints2 = character.GetTotalExpeditionPoints();
+			int trialExpeditionPoints = character.GetTotalExpeditionPoints();
 			// Both totals go to GetEPDifference, which supplies the signed difference and the
 			// colour it is shown in.
-			EPDifferenceTypeInfo ePDifference = Singleton<MenuManager>.Instance.GetEPDifference(totalExpeditionPoints, totalExpeditionPoints2);
+			EPDifferenceTypeInfo epDifference = Singleton<MenuManager>.Instance.GetEPDifference(currentExpeditionPoints, trialExpeditionPoints);
 			// A zero difference leaves the bottom line empty rather than printing "+0".
-			if (ePDifference.difference != 0)
+			if (epDifference.difference != 0)
 			{
 				// Only positive values get an explicit "+"; negative ones carry their own minus
 				// sign from the integer, e.g. 1200 before and 1150 after gives "-50".
-				string text = ((ePDifference.difference > 0) ? "+" : "");
-				bottomDescriptionText.text = text + ePDifference.difference + " " + LocalizationManager.Localize("StatExpeditionPowerName");
-				bottomDescriptionText.color = ePDifference.color;
+				string sign = ((epDifference.difference > 0) ? "+" : "");
+				bottomDescriptionText.text = sign + epDifference.difference + " " + LocalizationManager.Localize("StatExpeditionPowerName");
+				bottomDescriptionText.color = epDifference.color;
 			}
 		}
 		// This runs after the power line and writes the same text field, so an unmet rank
 		// requirement replaces the power change in red.
 		if (!equip.MeetsGuildRankRequirements())
 		{
-			string text2 = LocalizationManager.Localize("QuestMenuRequiresRank");
-			text2 = text2.Replace("{x}", Singleton<QuestManager>.Instance.GetQuestRankString(equip.rankRequired));
-			bottomDescriptionText.text = text2;
+			string rankRequirementText = LocalizationManager.Localize("QuestMenuRequiresRank");
+			rankRequirementText = rankRequirementText.Replace("{x}", Singleton<QuestManager>.Instance.GetQuestRankString(equip.rankRequired));
+			bottomDescriptionText.text = rankRequirementText;
 			bottomDescriptionText.color = Color.red;
 		}
 		// The dismantle panel is only filled when a menu was passed in and it is in dismantle
@@ -270,23 +270,23 @@ public class TooltipMenu : Singleton<TooltipMenu>
 		DismantlingMenu dismantlingMenu = Singleton<MenuManager>.Instance.dismantlingMenu;
 		// An unaffordable cost is prefixed with a red colour tag; an affordable one gets an empty
 		// prefix and keeps the default colour.
-		string text3 = (Singleton<SaveFile>.Instance.inventory.HasEnoughCurrency(dismantlingMenu.GetDismantleCost()) ? "" : "<color=red>");
-		dismantleCurrencyCostText.text = text3 + dismantlingMenu.GetDismantleCost().ToString("0");
+		string costColorTag = (Singleton<SaveFile>.Instance.inventory.HasEnoughCurrency(dismantlingMenu.GetDismantleCost()) ? "" : "<color=red>");
+		dismantleCurrencyCostText.text = costColorTag + dismantlingMenu.GetDismantleCost().ToString("0");
 		// Every yield slot is cleared first so slots left over from a previous item do not keep
 		// showing old yields.
 		for (int i = 0; i < dismantlePossibleItems.Count; i++)
 		{
 			dismantlePossibleItems[i].SetAsEmpty();
 		}
-		int num = 0;
+		int slotIndex = 0;
 		using Dictionary<ItemInfo, float>.Enumerator enumerator = dismantlingMenu.GetPossibleItemGainsFromItem(equip).GetEnumerator();
 		while (enumerator.MoveNext())
 		{
 			KeyValuePair<ItemInfo, float> current = enumerator.Current;
 			// Chances arrive as fractions and are shown as whole percentages, e.g. 0.125 becomes
 			// 13.
-			dismantlePossibleItems[num].DisplayItem(current.Key, 0, Mathf.RoundToInt(current.Value * 100f));
-			num++;
+			dismantlePossibleItems[slotIndex].DisplayItem(current.Key, 0, Mathf.RoundToInt(current.Value * 100f));
+			slotIndex++;
 		}
 	}
 
@@ -317,10 +317,8 @@ public class TooltipMenu : Singleton<TooltipMenu>
 		itemIcon.gameObject.SetActive(true);
 		itemIcon.sprite = item.itemIcon;
 		descriptionText.text = item.GetName();
-		TextMeshProUGUI textMeshProUGUI = descriptionText;
-		textMeshProUGUI.text = textMeshProUGUI.text + "\n\n" + item.GetDescription();
-		TextMeshProUGUI textMeshProUGUI2 = descriptionText;
-		textMeshProUGUI2.text = textMeshProUGUI2.text + "\n\n" + item.GetDropLocationDescription();
+		descriptionText.text += "\n\n" + item.GetDescription();
+		descriptionText.text += "\n\n" + item.GetDropLocationDescription();
 		lockedIcon.SetActive(value: false);
 	}
 
@@ -335,16 +333,14 @@ public class TooltipMenu : Singleton<TooltipMenu>
 		itemIcon.gameObject.SetActive(true);
 		itemIcon.sprite = item.GetIcon();
 		descriptionText.text = item.GetName();
-		TextMeshProUGUI textMeshProUGUI = descriptionText;
-		textMeshProUGUI.text = textMeshProUGUI.text + "\n\n" + item.GetDescription();
+		descriptionText.text += "\n\n" + item.GetDescription();
 		InventoryMode inventoryMode = InventoryMode.Sell;
 		if (inventoryMenu != null)
 		{
 			inventoryMode = inventoryMenu.GetInventoryMode();
 		}
-		TextMeshProUGUI textMeshProUGUI2 = descriptionText;
 		// The value depends on the inventory mode and defaults to Sell when no menu is given.
-		textMeshProUGUI2.text = textMeshProUGUI2.text + "\n\n<color=yellow>" + Singleton<InventoryMenuManager>.Instance.GetValueOfItem(item, inventoryMode).ToString("0") + " Dr";
+		descriptionText.text += "\n\n<color=yellow>" + Singleton<InventoryMenuManager>.Instance.GetValueOfItem(item, inventoryMode).ToString("0") + " Dr";
 		lockedIcon.SetActive(item.isLocked);
 	}
 
@@ -359,8 +355,7 @@ public class TooltipMenu : Singleton<TooltipMenu>
 		itemIcon.gameObject.SetActive(true);
 		itemIcon.sprite = item.itemIcon;
 		descriptionText.text = item.GetName();
-		TextMeshProUGUI textMeshProUGUI = descriptionText;
-		textMeshProUGUI.text = textMeshProUGUI.text + "\n\n" + item.GetDescription();
+		descriptionText.text += "\n\n" + item.GetDescription();
 		lockedIcon.SetActive(value: false);
 	}
 
@@ -379,16 +374,16 @@ public class TooltipMenu : Singleton<TooltipMenu>
 		displayingAbilityTooltip = true;
 		currentTooltipCharacter = character;
 		itemIcon.gameObject.SetActive(true);
-		AbilityInfo abilityInfo2 = abilityInfo;
-		itemIcon.sprite = abilityInfo2.abilityIcon;
+		AbilityInfo shownAbility = abilityInfo;
+		itemIcon.sprite = shownAbility.abilityIcon;
 		// A basic weapon attack is described and drawn from the character's equipped weapon
 		// instead of the generic ability entry.
-		if (abilityInfo2.basicWeaponAttack)
+		if (shownAbility.basicWeaponAttack)
 		{
-			abilityInfo2 = character.GetWeaponAbility();
+			shownAbility = character.GetWeaponAbility();
 			itemIcon.sprite = character.GetWeaponIcon();
 		}
-		descriptionText.text = Singleton<MenuManager>.Instance.descriptionMenu.GetAbilityDescription(abilityInfo2, character);
+		descriptionText.text = Singleton<MenuManager>.Instance.descriptionMenu.GetAbilityDescription(shownAbility, character);
 	}
 
 	public void DisplayCurrentStatusEffectTooltip(CurrentStatusEffect currentStatusEffect, Character character)
@@ -405,8 +400,7 @@ public class TooltipMenu : Singleton<TooltipMenu>
 		itemIcon.gameObject.SetActive(true);
 		itemIcon.sprite = currentStatusEffect.statusEffectIcon;
 		descriptionText.text = currentStatusEffect.statusEffectInfo.GetName() + "\n\n";
-		TextMeshProUGUI textMeshProUGUI = descriptionText;
-		textMeshProUGUI.text = textMeshProUGUI.text + currentStatusEffect.GetDescription();
+		descriptionText.text += currentStatusEffect.GetDescription();
 	}
 
 	public void DisplayPerkTooltip(string perkID, Character character, bool showRequirements = true)
@@ -423,25 +417,23 @@ public class TooltipMenu : Singleton<TooltipMenu>
 		PerkInfo perk = Singleton<SkillDatabase>.Instance.GetPerk(perkID);
 		itemIcon.sprite = perk.perkIcon;
 		descriptionText.text = perk.GetName().ToUpper();
-		TextMeshProUGUI textMeshProUGUI = descriptionText;
-		textMeshProUGUI.text = textMeshProUGUI.text + "\n\n" + perk.GetDescription();
+		descriptionText.text += "\n\n" + perk.GetDescription();
 		// Racial perks never show a skill requirement line.
 		if (!perk.racialPerk && showRequirements)
 		{
 			int skillLevelRequirement = perk.GetSkillLevelRequirement();
 			// The requirement counts as met at the required base level, without god boosts, or
 			// once the skill has been ascended at least once; the debug flag below overrides both.
-			bool num = character.GetSkillLevel(perk.belongsToSkill.skillID) >= skillLevelRequirement || character.GetSkillAscendCount(perk.belongsToSkill.skillID) > 0;
+			bool requirementMet = character.GetSkillLevel(perk.belongsToSkill.skillID) >= skillLevelRequirement || character.GetSkillAscendCount(perk.belongsToSkill.skillID) > 0;
 			if (Singleton<GameplayManager>.Instance.ignorePerkRequirements)
 			{
-				num = true;
+				requirementMet = true;
 			}
-			string text = (num ? "<color=green>" : "<color=red>");
+			string requirementColorTag = (requirementMet ? "<color=green>" : "<color=red>");
 			// The "level" skill is shown without the "Lv" prefix, so its name is followed only by
 			// the number.
-			string text2 = ((perk.belongsToSkill.skillID == "level") ? " " : " Lv ");
-			TextMeshProUGUI textMeshProUGUI2 = descriptionText;
-			textMeshProUGUI2.text = textMeshProUGUI2.text + "\n\n" + text + perk.belongsToSkill.GetName() + text2 + skillLevelRequirement.ToString("0");
+			string levelSeparator = ((perk.belongsToSkill.skillID == "level") ? " " : " Lv ");
+			descriptionText.text += "\n\n" + requirementColorTag + perk.belongsToSkill.GetName() + levelSeparator + skillLevelRequirement.ToString("0");
 		}
 	}
 
@@ -474,12 +466,12 @@ public class TooltipMenu : Singleton<TooltipMenu>
 		adventurerDescriptionPanel.gameObject.SetActive(true);
 		// Row 0 holds expedition power, so stat rows start at 1 and only advance for stats that
 		// pass the filter.
-		int num = 1;
+		int statRow = 1;
 		int totalExpeditionPoints = character.GetTotalExpeditionPoints();
 		// Values above 1000 are shown in whole thousands using integer division, e.g. 1999 becomes
 		// "1K"; exactly 1000 stays "1000".
-		string text = ((totalExpeditionPoints > 1000) ? ((totalExpeditionPoints / 1000).ToString("0") + "K") : totalExpeditionPoints.ToString("0"));
-		adventurerStats[0].UpdateStat(LocalizationManager.Localize("StatExpeditionPowerName"), text, 0f, false);
+		string expeditionPowerText = ((totalExpeditionPoints > 1000) ? ((totalExpeditionPoints / 1000).ToString("0") + "K") : totalExpeditionPoints.ToString("0"));
+		adventurerStats[0].UpdateStat(LocalizationManager.Localize("StatExpeditionPowerName"), expeditionPowerText, 0f, false);
 		for (int i = 0; i < Singleton<StatDatabase>.Instance.statDatabaseList.Count; i++)
 		{
 			if (Singleton<StatDatabase>.Instance.statDatabaseList[i].statGroup == StatInfo.StatGroup.MainStat && Singleton<StatDatabase>.Instance.statDatabaseList[i].displayInItemDescriptions)
@@ -507,8 +499,8 @@ public class TooltipMenu : Singleton<TooltipMenu>
 					statAmount = (totalStatFloat * 100f).ToString("0.#") + "%";
 					break;
 				}
-				adventurerStats[num].UpdateStat(statInfo.GetName(), statAmount, 0f, isCapped);
-				num++;
+				adventurerStats[statRow].UpdateStat(statInfo.GetName(), statAmount, 0f, isCapped);
+				statRow++;
 			}
 		}
 		for (int j = 0; j < Singleton<SkillDatabase>.Instance.skillDatabaseList.Count; j++)
@@ -520,10 +512,10 @@ public class TooltipMenu : Singleton<TooltipMenu>
 			// The fill is current exp over the exp needed for the next level, e.g. 30 of 120 gives
 			// 0.25.
 			float skillExpPercentage = (float)skillExp / (float)skillExpNeeded;
-			int num2 = skillExpNeeded - skillExp;
+			int skillExpRemaining = skillExpNeeded - skillExp;
 			// The remaining exp is clamped to zero so exp above the need never shows as negative.
-			num2 = Mathf.Clamp(num2, 0, 999999999);
-			string skillExpText = num2.ToString("0");
+			skillExpRemaining = Mathf.Clamp(skillExpRemaining, 0, 999999999);
+			string skillExpText = skillExpRemaining.ToString("0");
 			Color skillBarColor = adventurerSkillExpBarColor;
 			// At or above max base level the bar is shown full and yellow with no remaining-exp
 			// text.
@@ -556,30 +548,29 @@ public class TooltipMenu : Singleton<TooltipMenu>
 		int amountOfMonsterDefeated = Singleton<GuildManager>.Instance.GetAmountOfMonsterDefeated(monster.GetID());
 		int monsterDefeatedBonusMax = Singleton<GuildManager>.Instance.GetMonsterDefeatedBonusMax();
 		monstersDefeatedText.text = LocalizationManager.Localize("DescriptionMenuMonsterInfoDefeated") + " " + amountOfMonsterDefeated.ToString("0") + "/" + monsterDefeatedBonusMax.ToString("0");
-		string text = monster.statDefeatBonus.GetName();
+		string bonusStatName = monster.statDefeatBonus.GetName();
 		// Kills are clamped to the bonus maximum before dividing, so the tier stops growing at the
 		// maximum; e.g. 27 kills with a threshold of 10 gives tier 2.
-		int num = Mathf.Clamp(amountOfMonsterDefeated, 0, monsterDefeatedBonusMax) / Singleton<GuildManager>.Instance.GetMonsterDefeatedBonusThreshold();
+		int tierReached = Mathf.Clamp(amountOfMonsterDefeated, 0, monsterDefeatedBonusMax) / Singleton<GuildManager>.Instance.GetMonsterDefeatedBonusThreshold();
 		if (Singleton<GameplayManager>.Instance.completedBeastiary)
 		{
-			num = Singleton<GuildManager>.Instance.GetMonsterDefeatedBonusThreshold();
+			tierReached = Singleton<GuildManager>.Instance.GetMonsterDefeatedBonusThreshold();
 		}
 		// The bonus shown is the per-tier bonus times the tier; percent stats are scaled to whole
 		// percent.
-		float num2 = monster.statPerDefeatBonus * (float)num;
+		float defeatBonus = monster.statPerDefeatBonus * (float)tierReached;
 		if (monster.statDefeatBonus.statDisplayType == StatDisplayType.Percent)
 		{
-			num2 *= 100f;
+			defeatBonus *= 100f;
 		}
-		string text2 = ((monster.statDefeatBonus.statDisplayType == StatDisplayType.Percent) ? "%" : "");
-		monsterDefeatedUpgradeText.text = "+" + num2.ToString("0") + text2 + " " + text;
+		string percentSign = ((monster.statDefeatBonus.statDisplayType == StatDisplayType.Percent) ? "%" : "");
+		monsterDefeatedUpgradeText.text = "+" + defeatBonus.ToString("0") + percentSign + " " + bonusStatName;
 		// A monster never defeated hides its bonus amount and, below, its name.
 		if (amountOfMonsterDefeated <= 0)
 		{
 			monsterDefeatedUpgradeText.text = "+??????????????";
 		}
-		TextMeshProUGUI textMeshProUGUI = monsterDefeatedUpgradeText;
-		textMeshProUGUI.text = textMeshProUGUI.text + " " + LocalizationManager.Localize("DescriptionMenuMonsterInfoToAllGuildMembers");
+		monsterDefeatedUpgradeText.text += " " + LocalizationManager.Localize("DescriptionMenuMonsterInfoToAllGuildMembers");
 		monsterNameText.text = ((amountOfMonsterDefeated > 0) ? monster.GetName().ToUpper() : "??????????");
 		// The bar fills with clamped kills over the maximum and turns yellow once the maximum is
 		// reached.
@@ -588,100 +579,100 @@ public class TooltipMenu : Singleton<TooltipMenu>
 		for (int i = 0; i < monsterDefeatThresholdPips.Count; i++)
 		{
 			// One pip lights per passed tier.
-			monsterDefeatThresholdPips[i].color = ((i < num) ? Color.yellow : Color.grey);
+			monsterDefeatThresholdPips[i].color = ((i < tierReached) ? Color.yellow : Color.grey);
 		}
 		monsterImageIcon.sprite = monster.raceIcon;
 		monsterImageIcon.rectTransform.sizeDelta = new Vector2(monster.raceIcon.textureRect.width * 2f, monster.raceIcon.textureRect.height * 2f);
 		// Below tier 1 every stat name and value is hidden and no monster character is made or
 		// read.
-		if (num < 1)
+		if (tierReached < 1)
 		{
-			for (int num3 = 0; num3 < monsterStatNameTexts.Count; num3++)
+			for (int i = 0; i < monsterStatNameTexts.Count; i++)
 			{
-				monsterStatNameTexts[num3].text = "?????\n";
+				monsterStatNameTexts[i].text = "?????\n";
 			}
-			for (int num4 = 0; num4 < monsterStatNumberTexts.Count; num4++)
+			for (int j = 0; j < monsterStatNumberTexts.Count; j++)
 			{
-				monsterStatNumberTexts[num4].text = "?????\n";
+				monsterStatNumberTexts[j].text = "?????\n";
 			}
 			return;
 		}
-		Character character2 = character;
+		Character statCharacter = character;
 		// With no live character passed in, a monster is created from the bestiary entry so its
 		// stats can still be shown.
 		if (character == null)
 		{
-			character2 = Singleton<CharacterMaker>.Instance.CreateMonster(monster, 0);
+			statCharacter = Singleton<CharacterMaker>.Instance.CreateMonster(monster, 0);
 		}
-		int totalStatInt = character2.GetSkillLevel("level");
-		int totalStatInt2 = character2.GetTotalStatInt("maximumlife");
-		int totalStatInt3 = character2.GetTotalStatInt("maximumbarrier");
-		int totalStatInt4 = character2.GetTotalStatInt("meleeattack");
-		int totalStatInt5 = character2.GetTotalStatInt("meleeaccuracy");
-		float num5 = character2.GetTotalStatFloat("meleespeedbonus") * 100f;
-		float num6 = character2.GetTotalStatFloat("meleecritchance");
-		int totalStatInt6 = character2.GetTotalStatInt("magicpower");
-		int totalStatInt7 = character2.GetTotalStatInt("magicaccuracy");
-		float num7 = character2.GetTotalStatFloat("magicspeedbonus") * 100f;
-		float num8 = character2.GetTotalStatFloat("magiccritchance");
-		int totalStatInt8 = character2.GetTotalStatInt("agility");
-		int totalStatInt9 = character2.GetTotalStatInt("physicaldefense");
-		int totalStatInt10 = character2.GetTotalStatInt("magicaldefense");
-		float num9 = character2.GetTotalStatFloat("ailmentresistance") * 100f;
-		float num10 = character2.GetTotalStatFloat("controlresistance") * 100f;
-		int totalStatInt11 = character2.GetTotalStatInt("lifesteal");
-		int totalStatInt12 = character2.GetTotalStatInt("barriersteal");
-		float num11 = character2.GetTotalStatFloat("thorns") * 100f;
-		float num12 = character2.GetTotalStatFloat("reflect") * 100f;
-		int totalExpeditionPoints = character2.GetTotalExpeditionPoints();
+		int level = statCharacter.GetSkillLevel("level");
+		int maximumLife = statCharacter.GetTotalStatInt("maximumlife");
+		int maximumBarrier = statCharacter.GetTotalStatInt("maximumbarrier");
+		int meleeAttack = statCharacter.GetTotalStatInt("meleeattack");
+		int meleeAccuracy = statCharacter.GetTotalStatInt("meleeaccuracy");
+		float meleeSpeedBonus = statCharacter.GetTotalStatFloat("meleespeedbonus") * 100f;
+		float meleeCritChance = statCharacter.GetTotalStatFloat("meleecritchance");
+		int magicPower = statCharacter.GetTotalStatInt("magicpower");
+		int magicAccuracy = statCharacter.GetTotalStatInt("magicaccuracy");
+		float magicSpeedBonus = statCharacter.GetTotalStatFloat("magicspeedbonus") * 100f;
+		float magicCritChance = statCharacter.GetTotalStatFloat("magiccritchance");
+		int agility = statCharacter.GetTotalStatInt("agility");
+		int physicalDefense = statCharacter.GetTotalStatInt("physicaldefense");
+		int magicalDefense = statCharacter.GetTotalStatInt("magicaldefense");
+		float ailmentResistance = statCharacter.GetTotalStatFloat("ailmentresistance") * 100f;
+		float controlResistance = statCharacter.GetTotalStatFloat("controlresistance") * 100f;
+		int lifeSteal = statCharacter.GetTotalStatInt("lifesteal");
+		int barrierSteal = statCharacter.GetTotalStatInt("barriersteal");
+		float thorns = statCharacter.GetTotalStatFloat("thorns") * 100f;
+		float reflect = statCharacter.GetTotalStatFloat("reflect") * 100f;
+		int totalExpeditionPoints = statCharacter.GetTotalExpeditionPoints();
 		// Rows are fixed by index: power, life and barrier show from tier 1, attack and accuracy
 		// from tier 2, speed and crit from tier 3, agility, defenses and resistances from tier 4,
 		// and level, steal, thorns and reflect from tier 5. Names and values use the same tiers so
 		// the two columns stay aligned.
 		monsterStatNameTexts[0].text = LocalizationManager.Localize("StatExpeditionPowerName") + "\n";
-		monsterStatNameTexts[1].text = ((num >= 5) ? (LocalizationManager.Localize("SkillLevelName") + "\n") : "?????\n");
+		monsterStatNameTexts[1].text = ((tierReached >= 5) ? (LocalizationManager.Localize("SkillLevelName") + "\n") : "?????\n");
 		monsterStatNameTexts[2].text = LocalizationManager.Localize("StatMaximumLifeName") + "\n";
 		monsterStatNameTexts[3].text = LocalizationManager.Localize("StatMaximumBarrierName") + "\n";
-		monsterStatNameTexts[4].text = ((num >= 2) ? (LocalizationManager.Localize("StatMeleeAttackName") + "\n") : "?????\n");
-		monsterStatNameTexts[5].text = ((num >= 2) ? (LocalizationManager.Localize("StatMeleeAccuracyName") + "\n") : "?????\n");
-		monsterStatNameTexts[6].text = ((num >= 3) ? (LocalizationManager.Localize("StatMeleeSpeedBonusName") + "\n") : "?????\n");
-		monsterStatNameTexts[7].text = ((num >= 3) ? (LocalizationManager.Localize("StatMeleeCritChanceName") + "\n") : "?????\n");
-		monsterStatNameTexts[8].text = ((num >= 2) ? (LocalizationManager.Localize("StatMagicPowerName") + "\n") : "?????\n");
-		monsterStatNameTexts[9].text = ((num >= 2) ? (LocalizationManager.Localize("StatMagicAccuracyName") + "\n") : "?????\n");
-		monsterStatNameTexts[10].text = ((num >= 3) ? (LocalizationManager.Localize("StatMagicSpeedBonusName") + "\n") : "?????\n");
-		monsterStatNameTexts[11].text = ((num >= 3) ? (LocalizationManager.Localize("StatMagicCritChanceName") + "\n") : "?????\n");
-		monsterStatNameTexts[12].text = ((num >= 4) ? (LocalizationManager.Localize("StatAgilityName") + "\n") : "?????\n");
-		monsterStatNameTexts[13].text = ((num >= 4) ? (LocalizationManager.Localize("StatPhysicalDefenseName") + "\n") : "?????\n");
-		monsterStatNameTexts[14].text = ((num >= 4) ? (LocalizationManager.Localize("StatMagicalDefenseName") + "\n") : "?????\n");
-		monsterStatNameTexts[15].text = ((num >= 4) ? (LocalizationManager.Localize("StatAilmentResistanceName") + "\n") : "?????\n");
-		monsterStatNameTexts[16].text = ((num >= 4) ? (LocalizationManager.Localize("StatControlResistanceName") + "\n") : "?????\n");
-		monsterStatNameTexts[17].text = ((num >= 5) ? (LocalizationManager.Localize("StatLifeStealName") + "\n") : "?????\n");
-		monsterStatNameTexts[18].text = ((num >= 5) ? (LocalizationManager.Localize("StatBarrierStealName") + "\n") : "?????\n");
-		monsterStatNameTexts[19].text = ((num >= 5) ? (LocalizationManager.Localize("StatThornsName") + "\n") : "?????\n");
-		monsterStatNameTexts[20].text = ((num >= 5) ? (LocalizationManager.Localize("StatReflectName") + "\n") : "?????\n");
+		monsterStatNameTexts[4].text = ((tierReached >= 2) ? (LocalizationManager.Localize("StatMeleeAttackName") + "\n") : "?????\n");
+		monsterStatNameTexts[5].text = ((tierReached >= 2) ? (LocalizationManager.Localize("StatMeleeAccuracyName") + "\n") : "?????\n");
+		monsterStatNameTexts[6].text = ((tierReached >= 3) ? (LocalizationManager.Localize("StatMeleeSpeedBonusName") + "\n") : "?????\n");
+		monsterStatNameTexts[7].text = ((tierReached >= 3) ? (LocalizationManager.Localize("StatMeleeCritChanceName") + "\n") : "?????\n");
+		monsterStatNameTexts[8].text = ((tierReached >= 2) ? (LocalizationManager.Localize("StatMagicPowerName") + "\n") : "?????\n");
+		monsterStatNameTexts[9].text = ((tierReached >= 2) ? (LocalizationManager.Localize("StatMagicAccuracyName") + "\n") : "?????\n");
+		monsterStatNameTexts[10].text = ((tierReached >= 3) ? (LocalizationManager.Localize("StatMagicSpeedBonusName") + "\n") : "?????\n");
+		monsterStatNameTexts[11].text = ((tierReached >= 3) ? (LocalizationManager.Localize("StatMagicCritChanceName") + "\n") : "?????\n");
+		monsterStatNameTexts[12].text = ((tierReached >= 4) ? (LocalizationManager.Localize("StatAgilityName") + "\n") : "?????\n");
+		monsterStatNameTexts[13].text = ((tierReached >= 4) ? (LocalizationManager.Localize("StatPhysicalDefenseName") + "\n") : "?????\n");
+		monsterStatNameTexts[14].text = ((tierReached >= 4) ? (LocalizationManager.Localize("StatMagicalDefenseName") + "\n") : "?????\n");
+		monsterStatNameTexts[15].text = ((tierReached >= 4) ? (LocalizationManager.Localize("StatAilmentResistanceName") + "\n") : "?????\n");
+		monsterStatNameTexts[16].text = ((tierReached >= 4) ? (LocalizationManager.Localize("StatControlResistanceName") + "\n") : "?????\n");
+		monsterStatNameTexts[17].text = ((tierReached >= 5) ? (LocalizationManager.Localize("StatLifeStealName") + "\n") : "?????\n");
+		monsterStatNameTexts[18].text = ((tierReached >= 5) ? (LocalizationManager.Localize("StatBarrierStealName") + "\n") : "?????\n");
+		monsterStatNameTexts[19].text = ((tierReached >= 5) ? (LocalizationManager.Localize("StatThornsName") + "\n") : "?????\n");
+		monsterStatNameTexts[20].text = ((tierReached >= 5) ? (LocalizationManager.Localize("StatReflectName") + "\n") : "?????\n");
 		monsterStatNumberTexts[0].text = totalExpeditionPoints.ToString("0") + "\n";
-		monsterStatNumberTexts[1].text = ((num >= 5) ? (totalStatInt.ToString("0") + "\n") : "?????\n");
-		monsterStatNumberTexts[2].text = totalStatInt2.ToString("0") + "\n";
-		monsterStatNumberTexts[3].text = totalStatInt3.ToString("0") + "\n";
-		monsterStatNumberTexts[4].text = ((num >= 2) ? (totalStatInt4.ToString("0") + "\n") : "?????\n");
-		monsterStatNumberTexts[5].text = ((num >= 2) ? (totalStatInt5.ToString("0") + "\n") : "?????\n");
+		monsterStatNumberTexts[1].text = ((tierReached >= 5) ? (level.ToString("0") + "\n") : "?????\n");
+		monsterStatNumberTexts[2].text = maximumLife.ToString("0") + "\n";
+		monsterStatNumberTexts[3].text = maximumBarrier.ToString("0") + "\n";
+		monsterStatNumberTexts[4].text = ((tierReached >= 2) ? (meleeAttack.ToString("0") + "\n") : "?????\n");
+		monsterStatNumberTexts[5].text = ((tierReached >= 2) ? (meleeAccuracy.ToString("0") + "\n") : "?????\n");
 		// Speed bonus values were multiplied by 100 above and print with one decimal; crit chance
 		// is printed as read, without that scaling.
-		monsterStatNumberTexts[6].text = ((num >= 3) ? (num5.ToString("0.0") + "%\n") : "?????\n");
-		monsterStatNumberTexts[7].text = ((num >= 3) ? (num6.ToString("0.0") + "%\n") : "?????\n");
-		monsterStatNumberTexts[8].text = ((num >= 2) ? (totalStatInt6.ToString("0") + "\n") : "?????\n");
-		monsterStatNumberTexts[9].text = ((num >= 2) ? (totalStatInt7.ToString("0") + "\n") : "?????\n");
-		monsterStatNumberTexts[10].text = ((num >= 3) ? (num7.ToString("0.0") + "%\n") : "?????\n");
-		monsterStatNumberTexts[11].text = ((num >= 3) ? (num8.ToString("0.0") + "%\n") : "?????\n");
-		monsterStatNumberTexts[12].text = ((num >= 4) ? (totalStatInt8.ToString("0") + "\n") : "?????\n");
-		monsterStatNumberTexts[13].text = ((num >= 4) ? (totalStatInt9.ToString("0") + "\n") : "?????\n");
-		monsterStatNumberTexts[14].text = ((num >= 4) ? (totalStatInt10.ToString("0") + "\n") : "?????\n");
-		monsterStatNumberTexts[15].text = ((num >= 4) ? (num9.ToString("0.0") + "%\n") : "?????\n");
-		monsterStatNumberTexts[16].text = ((num >= 4) ? (num10.ToString("0.0") + "%\n") : "?????\n");
-		monsterStatNumberTexts[17].text = ((num >= 5) ? (totalStatInt11.ToString("0") + "\n") : "?????\n");
-		monsterStatNumberTexts[18].text = ((num >= 5) ? (totalStatInt12.ToString("0") + "\n") : "?????\n");
-		monsterStatNumberTexts[19].text = ((num >= 5) ? (num11.ToString("0.0") + "%\n") : "?????\n");
-		monsterStatNumberTexts[20].text = ((num >= 5) ? (num12.ToString("0.0") + "%\n") : "?????\n");
+		monsterStatNumberTexts[6].text = ((tierReached >= 3) ? (meleeSpeedBonus.ToString("0.0") + "%\n") : "?????\n");
+		monsterStatNumberTexts[7].text = ((tierReached >= 3) ? (meleeCritChance.ToString("0.0") + "%\n") : "?????\n");
+		monsterStatNumberTexts[8].text = ((tierReached >= 2) ? (magicPower.ToString("0") + "\n") : "?????\n");
+		monsterStatNumberTexts[9].text = ((tierReached >= 2) ? (magicAccuracy.ToString("0") + "\n") : "?????\n");
+		monsterStatNumberTexts[10].text = ((tierReached >= 3) ? (magicSpeedBonus.ToString("0.0") + "%\n") : "?????\n");
+		monsterStatNumberTexts[11].text = ((tierReached >= 3) ? (magicCritChance.ToString("0.0") + "%\n") : "?????\n");
+		monsterStatNumberTexts[12].text = ((tierReached >= 4) ? (agility.ToString("0") + "\n") : "?????\n");
+		monsterStatNumberTexts[13].text = ((tierReached >= 4) ? (physicalDefense.ToString("0") + "\n") : "?????\n");
+		monsterStatNumberTexts[14].text = ((tierReached >= 4) ? (magicalDefense.ToString("0") + "\n") : "?????\n");
+		monsterStatNumberTexts[15].text = ((tierReached >= 4) ? (ailmentResistance.ToString("0.0") + "%\n") : "?????\n");
+		monsterStatNumberTexts[16].text = ((tierReached >= 4) ? (controlResistance.ToString("0.0") + "%\n") : "?????\n");
+		monsterStatNumberTexts[17].text = ((tierReached >= 5) ? (lifeSteal.ToString("0") + "\n") : "?????\n");
+		monsterStatNumberTexts[18].text = ((tierReached >= 5) ? (barrierSteal.ToString("0") + "\n") : "?????\n");
+		monsterStatNumberTexts[19].text = ((tierReached >= 5) ? (thorns.ToString("0.0") + "%\n") : "?????\n");
+		monsterStatNumberTexts[20].text = ((tierReached >= 5) ? (reflect.ToString("0.0") + "%\n") : "?????\n");
 	}
 
 	public void DisplayGodTooltip(GodInfo godInfo)
@@ -708,16 +699,12 @@ public class TooltipMenu : Singleton<TooltipMenu>
 		itemIcon.gameObject.SetActive(true);
 		itemIcon.sprite = godAbility.abilityIcon;
 		descriptionText.text = godAbility.GetName().ToUpper();
-		TextMeshProUGUI textMeshProUGUI = descriptionText;
-		textMeshProUGUI.text = textMeshProUGUI.text + "\n" + godAbility.GetDescription();
+		descriptionText.text += "\n" + godAbility.GetDescription();
 		int godAbilityMaxPower = Singleton<GodsManager>.Instance.GetGodAbilityMaxPower(godAbility.god.godID);
-		TextMeshProUGUI textMeshProUGUI2 = descriptionText;
 		// The delay line fills the localized seconds text with the god's maximum ability power.
-		textMeshProUGUI2.text = textMeshProUGUI2.text + "\n\n" + LocalizationManager.Localize("DescriptionMenuAbilityInfoDelay") + " " + LocalizationManager.Localize("DescriptionMenuAbilityInfoDelaySeconds").Replace("{x}", godAbilityMaxPower.ToString("0")) + "\n";
-		TextMeshProUGUI textMeshProUGUI3 = descriptionText;
-		textMeshProUGUI3.text = textMeshProUGUI3.text + LocalizationManager.Localize("GodSpeedUpAbilityDelay") + "\n";
-		TextMeshProUGUI textMeshProUGUI4 = descriptionText;
-		textMeshProUGUI4.text = textMeshProUGUI4.text + godAbility.god.GetHowToGainFavor();
+		descriptionText.text += "\n\n" + LocalizationManager.Localize("DescriptionMenuAbilityInfoDelay") + " " + LocalizationManager.Localize("DescriptionMenuAbilityInfoDelaySeconds").Replace("{x}", godAbilityMaxPower.ToString("0")) + "\n";
+		descriptionText.text += LocalizationManager.Localize("GodSpeedUpAbilityDelay") + "\n";
+		descriptionText.text += godAbility.god.GetHowToGainFavor();
 	}
 
 	public void DisplayAscendancyInfoTooltip(Character character)
@@ -740,21 +727,21 @@ public class TooltipMenu : Singleton<TooltipMenu>
 	{
 		Vector2 position = Singleton<SelectionCursor>.Instance.GetPosition();
 		// Only the x coordinate decides the side; the flipped y is not used.
-		Vector2 vector = new Vector2(position.x, Screen.height - position.y);
-		if (vector.x <= (float)(Screen.width / 2))
+		Vector2 flippedPosition = new Vector2(position.x, Screen.height - position.y);
+		if (flippedPosition.x <= (float)(Screen.width / 2))
 		{
-			int num = 250;
-			descriptionPanel.anchoredPosition = new Vector2(num, 0f);
-			adventurerDescriptionPanel.anchoredPosition = new Vector2(num, 0f);
-			monsterDescriptionPanel.anchoredPosition = new Vector2(num, 0f);
+			int rightOffset = 250;
+			descriptionPanel.anchoredPosition = new Vector2(rightOffset, 0f);
+			adventurerDescriptionPanel.anchoredPosition = new Vector2(rightOffset, 0f);
+			monsterDescriptionPanel.anchoredPosition = new Vector2(rightOffset, 0f);
 		}
 		// At exactly the centre both checks pass and this later one wins, so the panel goes left.
-		if (vector.x >= (float)(Screen.width / 2))
+		if (flippedPosition.x >= (float)(Screen.width / 2))
 		{
-			int num2 = -250;
-			descriptionPanel.anchoredPosition = new Vector2(num2, 0f);
-			adventurerDescriptionPanel.anchoredPosition = new Vector2(num2, 0f);
-			monsterDescriptionPanel.anchoredPosition = new Vector2(num2, 0f);
+			int leftOffset = -250;
+			descriptionPanel.anchoredPosition = new Vector2(leftOffset, 0f);
+			adventurerDescriptionPanel.anchoredPosition = new Vector2(leftOffset, 0f);
+			monsterDescriptionPanel.anchoredPosition = new Vector2(leftOffset, 0f);
 		}
 	}
 

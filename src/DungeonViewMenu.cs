@@ -116,9 +116,9 @@ public class DungeonViewMenu : MainMenu
 				}
 				if (this.partySetupPanel.activeInHierarchy)
 				{
-					foreach (CharacterCard card2 in this.dungeoningPartyCards)
+					foreach (CharacterCard card in this.dungeoningPartyCards)
 					{
-						card2.UpdateOnExpeditionPanel();
+						card.UpdateOnExpeditionPanel();
 					}
 				}
 			}
@@ -126,16 +126,16 @@ public class DungeonViewMenu : MainMenu
 			{
 				if (this.dungeonOverviewPanel.activeInHierarchy)
 				{
-					foreach (CharacterCard card3 in this.bossingPartyCardsOverview)
+					foreach (CharacterCard card in this.bossingPartyCardsOverview)
 					{
-						card3.UpdateOnExpeditionPanel();
+						card.UpdateOnExpeditionPanel();
 					}
 				}
 				if (this.partySetupPanel.activeInHierarchy)
 				{
-					foreach (CharacterCard card4 in this.bossingPartyCards)
+					foreach (CharacterCard card in this.bossingPartyCards)
 					{
-						card4.UpdateOnExpeditionPanel();
+						card.UpdateOnExpeditionPanel();
 					}
 				}
 			}
@@ -169,12 +169,12 @@ public class DungeonViewMenu : MainMenu
 		// Ceiling division by page size, with a minimum of one page. For example, 17 items on 8
 		// buttons gives 3 pages, and 0 items still gives 1. A button list of zero length would
 		// make this loop run forever.
-		int num = this.dungeonViewItems.Count;
+		int remainingItems = this.dungeonViewItems.Count;
 		this.totalItemDropsPages = 1;
 		int count = this.dungeonViewItemButtons.Count;
-		while (num > count)
+		while (remainingItems > count)
 		{
-			num -= count;
+			remainingItems -= count;
 			this.totalItemDropsPages++;
 		}
 	}
@@ -222,7 +222,7 @@ public class DungeonViewMenu : MainMenu
 		{
 			list.Add(Singleton<SaveFile>.Instance.partyLoadouts[this.currentPartyIndexes[i]]);
 		}
-		int num = 0;
+		int partyEP = 0;
 		// Boss dungeons merge every selected party into one flat ID list; other dungeons use only
 		// the first party. The error checks and the expedition start read this list.
 		if (this.currentDungeonSelected.bossDungeon)
@@ -249,19 +249,19 @@ public class DungeonViewMenu : MainMenu
 				this.bossingPartyCardsOverview[l].UpdateCard();
 				if (characterInRoster != null)
 				{
-					num += characterInRoster.GetTotalExpeditionPoints();
+					partyEP += characterInRoster.GetTotalExpeditionPoints();
 				}
 			}
 			for (int m = 0; m < this.bossingPartyTexts.Count; m++)
 			{
 				// Party index 0 reads as "None", so the shown total is Count - 1. With 6 loadouts
 				// a party shows as "3 / 5".
-				string text = this.currentPartyIndexes[m].ToString("0");
+				string partyLabel = this.currentPartyIndexes[m].ToString("0");
 				if (this.currentPartyIndexes[m] <= 0)
 				{
-					text = LocalizationManager.Localize("WordNone");
+					partyLabel = LocalizationManager.Localize("WordNone");
 				}
-				this.bossingPartyTexts[m].text = LocalizationManager.Localize("RosterMenuPartyTitle") + " " + text + " / " + (Singleton<SaveFile>.Instance.partyLoadouts.Count - 1).ToString("0");
+				this.bossingPartyTexts[m].text = LocalizationManager.Localize("RosterMenuPartyTitle") + " " + partyLabel + " / " + (Singleton<SaveFile>.Instance.partyLoadouts.Count - 1).ToString("0");
 			}
 		}
 		else
@@ -275,28 +275,28 @@ public class DungeonViewMenu : MainMenu
 			}
 			// Indexes the loadout's own ID list by card slot, so every loadout needs at least as
 			// many IDs as there are dungeoning cards.
-			for (int num2 = 0; num2 < this.dungeoningPartyCards.Count; num2++)
+			for (int i = 0; i < this.dungeoningPartyCards.Count; i++)
 			{
-				Character characterInRoster2 = Singleton<SaveFile>.Instance.GetCharacterInRoster(list[0].characterIDs[num2]);
-				this.dungeoningPartyCards[num2].InitializeCard(characterInRoster2, num2);
-				this.dungeoningPartyCards[num2].UpdateCard();
-				this.dungeoningPartyCardsOverview[num2].InitializeCard(characterInRoster2, num2);
-				this.dungeoningPartyCardsOverview[num2].UpdateCard();
-				if (characterInRoster2 != null)
+				Character characterInRoster = Singleton<SaveFile>.Instance.GetCharacterInRoster(list[0].characterIDs[i]);
+				this.dungeoningPartyCards[i].InitializeCard(characterInRoster, i);
+				this.dungeoningPartyCards[i].UpdateCard();
+				this.dungeoningPartyCardsOverview[i].InitializeCard(characterInRoster, i);
+				this.dungeoningPartyCardsOverview[i].UpdateCard();
+				if (characterInRoster != null)
 				{
-					num += characterInRoster2.GetTotalExpeditionPoints();
+					partyEP += characterInRoster.GetTotalExpeditionPoints();
 				}
 			}
-			string text2 = this.currentPartyIndexes[0].ToString("0");
+			string partyLabel = this.currentPartyIndexes[0].ToString("0");
 			if (this.currentPartyIndexes[0] <= 0)
 			{
-				text2 = LocalizationManager.Localize("WordNone");
+				partyLabel = LocalizationManager.Localize("WordNone");
 			}
-			this.dungeoningPartyText.text = LocalizationManager.Localize("RosterMenuPartyTitle") + " " + text2 + " / " + (Singleton<SaveFile>.Instance.partyLoadouts.Count - 1).ToString("0");
+			this.dungeoningPartyText.text = LocalizationManager.Localize("RosterMenuPartyTitle") + " " + partyLabel + " / " + (Singleton<SaveFile>.Instance.partyLoadouts.Count - 1).ToString("0");
 		}
-		for (int num3 = 0; num3 < this.dungeonImageIcons.Count; num3++)
+		for (int i = 0; i < this.dungeonImageIcons.Count; i++)
 		{
-			this.dungeonImageIcons[num3].sprite = this.currentDungeonSelected.dungeonIcon;
+			this.dungeonImageIcons[i].sprite = this.currentDungeonSelected.dungeonIcon;
 		}
 		this.dungeonBackgroundImage.sprite = this.currentDungeonSelected.dungeonMenuBackground;
 		this.dungeonBackgroundImage.color = this.currentDungeonSelected.dungeonMenuBackgroundColor;
@@ -305,16 +305,16 @@ public class DungeonViewMenu : MainMenu
 		int suggestedEP = this.currentDungeonSelected.GetSuggestedEP();
 		// Green only when party EP is strictly above the suggested EP; an equal score still shows
 		// red.
-		string text3 = (num > suggestedEP) ? "<color=green>" : "<color=red>";
-		string text4 = suggestedEP.ToString("n0");
-		this.dungeonSuccessChanceDisplay.UpdateDisplay(Singleton<ExpeditionManager>.Instance.GetExpeditionChance(num, suggestedEP));
+		string epColorTag = (partyEP > suggestedEP) ? "<color=green>" : "<color=red>";
+		string suggestedEPText = suggestedEP.ToString("n0");
+		this.dungeonSuccessChanceDisplay.UpdateDisplay(Singleton<ExpeditionManager>.Instance.GetExpeditionChance(partyEP, suggestedEP));
 		// Endless dungeons hide the suggested EP behind grey "???????" text. The success display
 		// then shows the chosen floor instead, and for an abyss (endless boss) dungeon that floor
 		// is first recomputed from the highest-floor toggle.
 		if (this.currentDungeonSelected.endlessDungeon)
 		{
-			text3 = "<color=grey>";
-			text4 = "???????";
+			epColorTag = "<color=grey>";
+			suggestedEPText = "???????";
 			if (this.currentDungeonSelected.bossDungeon)
 			{
 				this.UpdateAbyssFloor();
@@ -324,7 +324,7 @@ public class DungeonViewMenu : MainMenu
 				this.dungeonSuccessChanceDisplay.UpdateCurrentFloorDisplay(this.currentFloorChosen);
 			}
 		}
-		this.dungeonRecommendedLevelText.text = LocalizationManager.Localize("DungeonViewMenuRecommendedEP") + " " + text3 + text4;
+		this.dungeonRecommendedLevelText.text = LocalizationManager.Localize("DungeonViewMenuRecommendedEP") + " " + epColorTag + suggestedEPText;
 		int upgradePointsOfDungeon = Singleton<DungeonManager>.Instance.GetUpgradePointsOfDungeon(dungeonID);
 		this.dungeonUpgradePointsText.text = ((upgradePointsOfDungeon > 0) ? upgradePointsOfDungeon.ToString("0") : "");
 		this.dungeonUpgradePointsText2.text = LocalizationManager.Localize("DungeonViewMenuUpgradePoints") + " " + upgradePointsOfDungeon.ToString("0");
@@ -344,30 +344,30 @@ public class DungeonViewMenu : MainMenu
 		this.dungeonUpgradeButtons[11].InitializeButton("mimicspawnchance");
 		// Switch both groups off before switching one on, so an object shared by both lists ends
 		// up following the current dungeon type.
-		for (int num4 = 0; num4 < this.dungeoningMenuObjects.Count; num4++)
+		for (int i = 0; i < this.dungeoningMenuObjects.Count; i++)
 		{
-			this.dungeoningMenuObjects[num4].SetActive(false);
+			this.dungeoningMenuObjects[i].SetActive(false);
 		}
-		for (int num5 = 0; num5 < this.bossingMenuObjects.Count; num5++)
+		for (int i = 0; i < this.bossingMenuObjects.Count; i++)
 		{
-			this.bossingMenuObjects[num5].SetActive(false);
+			this.bossingMenuObjects[i].SetActive(false);
 		}
 		if (this.currentDungeonSelected.bossDungeon)
 		{
-			for (int num6 = 0; num6 < this.bossingMenuObjects.Count; num6++)
+			for (int i = 0; i < this.bossingMenuObjects.Count; i++)
 			{
-				this.bossingMenuObjects[num6].SetActive(true);
+				this.bossingMenuObjects[i].SetActive(true);
 			}
 		}
 		else
 		{
-			for (int num7 = 0; num7 < this.dungeoningMenuObjects.Count; num7++)
+			for (int i = 0; i < this.dungeoningMenuObjects.Count; i++)
 			{
-				this.dungeoningMenuObjects[num7].SetActive(true);
+				this.dungeoningMenuObjects[i].SetActive(true);
 			}
 		}
-		// Endless dungeons show no party EP at all; text3 still holds the colour tag picked above.
-		this.partyEPText.text = (this.currentDungeonSelected.endlessDungeon ? "" : (LocalizationManager.Localize("DungeonViewMenuPartyEP") + "<size=30>\n" + text3 + num.ToString("0")));
+		// Endless dungeons show no party EP at all; epColorTag still holds the colour tag picked above.
+		this.partyEPText.text = (this.currentDungeonSelected.endlessDungeon ? "" : (LocalizationManager.Localize("DungeonViewMenuPartyEP") + "<size=30>\n" + epColorTag + partyEP.ToString("0")));
 		// Before expeditions unlock, only the large enter button shows. After that the small enter
 		// and send buttons take its place. The endless and expedition-only rules below then
 		// override this, so their order matters.
@@ -412,11 +412,11 @@ public class DungeonViewMenu : MainMenu
 		// dungeonExpeditionTime is in seconds. Whole hours are shown once it reaches an hour,
 		// otherwise whole minutes, both rounded down. For example, 5400 s gives 90 min, which
 		// shows as "1" hour.
-		int num8 = this.dungeonExpeditionTime / 60;
-		int num9 = num8 / 60;
-		string text5 = (num9 > 0) ? LocalizationManager.Localize("DungeonViewMenuNumberOfHours") : LocalizationManager.Localize("DungeonViewMenuNumberOfMinutes");
-		text5 = ((num9 > 0) ? text5.Replace("{x}", num9.ToString("0")) : text5.Replace("{x}", num8.ToString("0")));
-		this.sendOnExpeditionButtonText.text = LocalizationManager.Localize("DungeonViewMenuSendExpeditionButton") + " (" + text5 + ")";
+		int expeditionMinutes = this.dungeonExpeditionTime / 60;
+		int expeditionHours = expeditionMinutes / 60;
+		string durationText = (expeditionHours > 0) ? LocalizationManager.Localize("DungeonViewMenuNumberOfHours") : LocalizationManager.Localize("DungeonViewMenuNumberOfMinutes");
+		durationText = ((expeditionHours > 0) ? durationText.Replace("{x}", expeditionHours.ToString("0")) : durationText.Replace("{x}", expeditionMinutes.ToString("0")));
+		this.sendOnExpeditionButtonText.text = LocalizationManager.Localize("DungeonViewMenuSendExpeditionButton") + " (" + durationText + ")";
 		this.sendOnExpeditionButtonText2.text = this.sendOnExpeditionButtonText.text;
 		int dungeonLevel = Singleton<DungeonManager>.Instance.GetDungeonLevel(dungeonID);
 		this.masteryLevelText.text = "Lv " + dungeonLevel.ToString("0");
@@ -433,51 +433,51 @@ public class DungeonViewMenu : MainMenu
 		{
 			dungeonViewItemButton.SetButtonAsEmpty();
 		}
-		int num10 = 0;
+		int buttonIndex = 0;
 		int count = this.dungeonViewItemButtons.Count;
 		// Page p starts at (p - 1) * button count. With 8 buttons, page 3 shows items 16-23; slots
 		// past the end of the item list stay empty.
-		int num11 = (this.currentItemDropsPage - 1) * count;
-		for (int num12 = num11; num12 < num11 + count; num12++)
+		int firstItemIndex = (this.currentItemDropsPage - 1) * count;
+		for (int itemIndex = firstItemIndex; itemIndex < firstItemIndex + count; itemIndex++)
 		{
-			if (num12 < this.dungeonViewItems.Count)
+			if (itemIndex < this.dungeonViewItems.Count)
 			{
-				this.dungeonViewItemButtons[num10].UpdateButton(this.dungeonViewItems[num12]);
-				num10++;
+				this.dungeonViewItemButtons[buttonIndex].UpdateButton(this.dungeonViewItems[itemIndex]);
+				buttonIndex++;
 			}
 		}
 		this.currentItemDropsPageText.text = this.currentItemDropsPage.ToString("0") + "/" + this.totalItemDropsPages.ToString("0");
 		// Shown loadout numbers are 1-based; 0 means the current loadout was not found in the
 		// save's list. The "/ 10" total is fixed text and does not come from the list length.
-		int num13 = 0;
-		for (int num14 = 0; num14 < Singleton<SaveFile>.Instance.utilityLoadouts.Count; num14++)
+		int currentLoadoutNumber = 0;
+		for (int i = 0; i < Singleton<SaveFile>.Instance.utilityLoadouts.Count; i++)
 		{
-			if (Singleton<SaveFile>.Instance.utilityLoadouts[num14] == Singleton<MenuManager>.Instance.GetCurrentUtilityLoadout())
+			if (Singleton<SaveFile>.Instance.utilityLoadouts[i] == Singleton<MenuManager>.Instance.GetCurrentUtilityLoadout())
 			{
-				num13 = num14 + 1;
+				currentLoadoutNumber = i + 1;
 			}
 		}
-		this.currentUtilityLoadoutText.text = LocalizationManager.Localize("UtilityLoadoutMenuTitle") + " " + num13.ToString("0") + " / 10";
+		this.currentUtilityLoadoutText.text = LocalizationManager.Localize("UtilityLoadoutMenuTitle") + " " + currentLoadoutNumber.ToString("0") + " / 10";
 		UtilityLoadout currentUtilityLoadout = Singleton<MenuManager>.Instance.GetCurrentUtilityLoadout();
-		for (int num15 = 0; num15 < this.utilityLoadoutDisplays.Count; num15++)
+		for (int i = 0; i < this.utilityLoadoutDisplays.Count; i++)
 		{
-			this.utilityLoadoutDisplays[num15].DisplayItem(currentUtilityLoadout.utilityItems[num15], 0, false);
-			this.utilityLoadoutDisplaysOverview[num15].DisplayItem(currentUtilityLoadout.utilityItems[num15], 0, false);
+			this.utilityLoadoutDisplays[i].DisplayItem(currentUtilityLoadout.utilityItems[i], 0, false);
+			this.utilityLoadoutDisplaysOverview[i].DisplayItem(currentUtilityLoadout.utilityItems[i], 0, false);
 		}
-		int num16 = 0;
-		for (int num17 = 0; num17 < Singleton<SaveFile>.Instance.utilityLoadouts.Count; num17++)
+		int secondLoadoutNumber = 0;
+		for (int i = 0; i < Singleton<SaveFile>.Instance.utilityLoadouts.Count; i++)
 		{
-			if (Singleton<SaveFile>.Instance.utilityLoadouts[num17] == Singleton<MenuManager>.Instance.GetSecondUtilityLoadout())
+			if (Singleton<SaveFile>.Instance.utilityLoadouts[i] == Singleton<MenuManager>.Instance.GetSecondUtilityLoadout())
 			{
-				num16 = num17 + 1;
+				secondLoadoutNumber = i + 1;
 			}
 		}
-		this.currentUtilityLoadoutText2.text = LocalizationManager.Localize("UtilityLoadoutMenuTitle") + " " + num16.ToString("0") + " / 10";
+		this.currentUtilityLoadoutText2.text = LocalizationManager.Localize("UtilityLoadoutMenuTitle") + " " + secondLoadoutNumber.ToString("0") + " / 10";
 		UtilityLoadout secondUtilityLoadout = Singleton<MenuManager>.Instance.GetSecondUtilityLoadout();
-		for (int num18 = 0; num18 < this.utilityLoadoutDisplaysBoss.Count; num18++)
+		for (int i = 0; i < this.utilityLoadoutDisplaysBoss.Count; i++)
 		{
-			this.utilityLoadoutDisplaysBoss[num18].DisplayItem(secondUtilityLoadout.utilityItems[num18], 0, false);
-			this.utilityLoadoutDisplaysBossOverview[num18].DisplayItem(secondUtilityLoadout.utilityItems[num18], 0, false);
+			this.utilityLoadoutDisplaysBoss[i].DisplayItem(secondUtilityLoadout.utilityItems[i], 0, false);
+			this.utilityLoadoutDisplaysBossOverview[i].DisplayItem(secondUtilityLoadout.utilityItems[i], 0, false);
 		}
 		// Resetting costs 100 per point spent. For example, 7 spent points cost 700.
 		this.resetDungeonPointsCost = Singleton<DungeonManager>.Instance.GetDungeonSaveData(dungeonID).GetTotalPointsSpentOnUpgrades() * 100;
@@ -526,17 +526,17 @@ public class DungeonViewMenu : MainMenu
 		{
 			this.lootFilterRarityImages[i].color = Singleton<EquipMaker>.Instance.equipRarities[i].rarityColor;
 		}
-		float num = 0.15f;
+		float filteredAlpha = 0.15f;
 		// Filtered rarities are drawn at 15% alpha and the rest fully opaque. Image order must
 		// match these rarity names, and the colours above come from equipRarities by the same
 		// index.
-		this.lootFilterRarityImages[0].color = new Color(this.lootFilterRarityImages[0].color.r, this.lootFilterRarityImages[0].color.g, this.lootFilterRarityImages[0].color.b, (!Singleton<SaveFile>.Instance.lootFilterOptions.CheckIfRarityIsFiltered("common")) ? 1f : num);
-		this.lootFilterRarityImages[1].color = new Color(this.lootFilterRarityImages[1].color.r, this.lootFilterRarityImages[1].color.g, this.lootFilterRarityImages[1].color.b, (!Singleton<SaveFile>.Instance.lootFilterOptions.CheckIfRarityIsFiltered("uncommon")) ? 1f : num);
-		this.lootFilterRarityImages[2].color = new Color(this.lootFilterRarityImages[2].color.r, this.lootFilterRarityImages[2].color.g, this.lootFilterRarityImages[2].color.b, (!Singleton<SaveFile>.Instance.lootFilterOptions.CheckIfRarityIsFiltered("rare")) ? 1f : num);
-		this.lootFilterRarityImages[3].color = new Color(this.lootFilterRarityImages[3].color.r, this.lootFilterRarityImages[3].color.g, this.lootFilterRarityImages[3].color.b, (!Singleton<SaveFile>.Instance.lootFilterOptions.CheckIfRarityIsFiltered("extraordinary")) ? 1f : num);
-		this.lootFilterRarityImages[4].color = new Color(this.lootFilterRarityImages[4].color.r, this.lootFilterRarityImages[4].color.g, this.lootFilterRarityImages[4].color.b, (!Singleton<SaveFile>.Instance.lootFilterOptions.CheckIfRarityIsFiltered("epic")) ? 1f : num);
-		this.lootFilterRarityImages[5].color = new Color(this.lootFilterRarityImages[5].color.r, this.lootFilterRarityImages[5].color.g, this.lootFilterRarityImages[5].color.b, (!Singleton<SaveFile>.Instance.lootFilterOptions.CheckIfRarityIsFiltered("legendary")) ? 1f : num);
-		this.lootFilterRarityImages[6].color = new Color(this.lootFilterRarityImages[6].color.r, this.lootFilterRarityImages[6].color.g, this.lootFilterRarityImages[6].color.b, (!Singleton<SaveFile>.Instance.lootFilterOptions.CheckIfRarityIsFiltered("uniquelegendary")) ? 1f : num);
+		this.lootFilterRarityImages[0].color = new Color(this.lootFilterRarityImages[0].color.r, this.lootFilterRarityImages[0].color.g, this.lootFilterRarityImages[0].color.b, (!Singleton<SaveFile>.Instance.lootFilterOptions.CheckIfRarityIsFiltered("common")) ? 1f : filteredAlpha);
+		this.lootFilterRarityImages[1].color = new Color(this.lootFilterRarityImages[1].color.r, this.lootFilterRarityImages[1].color.g, this.lootFilterRarityImages[1].color.b, (!Singleton<SaveFile>.Instance.lootFilterOptions.CheckIfRarityIsFiltered("uncommon")) ? 1f : filteredAlpha);
+		this.lootFilterRarityImages[2].color = new Color(this.lootFilterRarityImages[2].color.r, this.lootFilterRarityImages[2].color.g, this.lootFilterRarityImages[2].color.b, (!Singleton<SaveFile>.Instance.lootFilterOptions.CheckIfRarityIsFiltered("rare")) ? 1f : filteredAlpha);
+		this.lootFilterRarityImages[3].color = new Color(this.lootFilterRarityImages[3].color.r, this.lootFilterRarityImages[3].color.g, this.lootFilterRarityImages[3].color.b, (!Singleton<SaveFile>.Instance.lootFilterOptions.CheckIfRarityIsFiltered("extraordinary")) ? 1f : filteredAlpha);
+		this.lootFilterRarityImages[4].color = new Color(this.lootFilterRarityImages[4].color.r, this.lootFilterRarityImages[4].color.g, this.lootFilterRarityImages[4].color.b, (!Singleton<SaveFile>.Instance.lootFilterOptions.CheckIfRarityIsFiltered("epic")) ? 1f : filteredAlpha);
+		this.lootFilterRarityImages[5].color = new Color(this.lootFilterRarityImages[5].color.r, this.lootFilterRarityImages[5].color.g, this.lootFilterRarityImages[5].color.b, (!Singleton<SaveFile>.Instance.lootFilterOptions.CheckIfRarityIsFiltered("legendary")) ? 1f : filteredAlpha);
+		this.lootFilterRarityImages[6].color = new Color(this.lootFilterRarityImages[6].color.r, this.lootFilterRarityImages[6].color.g, this.lootFilterRarityImages[6].color.b, (!Singleton<SaveFile>.Instance.lootFilterOptions.CheckIfRarityIsFiltered("uniquelegendary")) ? 1f : filteredAlpha);
 	}
 
 	private void UpdateGodAbilitySelectMenu()

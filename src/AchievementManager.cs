@@ -123,28 +123,28 @@ public class AchievementManager : Singleton<AchievementManager>
 
     public int GetNumberOfCompletedAchievements()
     {
-        int num = 0;
+        int completedCount = 0;
         foreach (AchievementInfo achievement in achievementDatabase)
         {
             if (HasCompletedAchievement(achievement.achievementID))
             {
-                num++;
+                completedCount++;
             }
         }
-        return num;
+        return completedCount;
     }
 
     public int GetNumberOfClaimableAchievements()
     {
-        int num = 0;
+        int claimableCount = 0;
         foreach (AchievementInfo achievement in achievementDatabase)
         {
             if (HasCompletedAchievement(achievement.achievementID) && !HasClaimedAchievementReward(achievement.achievementID))
             {
-                num++;
+                claimableCount++;
             }
         }
-        return num;
+        return claimableCount;
     }
 
     public bool HasClaimableAchievementsInCategory(AchievementCategory category)

@@ -120,11 +120,11 @@ public class ExpeditionMenu : MainMenu
 
         // The count is appended only when above zero, e.g. 3 running trips gives "Title (3)" and
         // none gives just "Title".
-        int num = Singleton<ExpeditionManager>.Instance.GetAmountOfOngoingExpeditions();
+        int ongoingExpeditionCount = Singleton<ExpeditionManager>.Instance.GetAmountOfOngoingExpeditions();
         string amount = "";
-        if (num > 0)
+        if (ongoingExpeditionCount > 0)
         {
-            amount = " ({x})".Replace("{x}", num.ToString("0"));
+            amount = " ({x})".Replace("{x}", ongoingExpeditionCount.ToString("0"));
         }
         ongoingExpeditionsButtonText.text = LocalizationManager.Localize("ExpeditionsMenuTitle") + amount;
 

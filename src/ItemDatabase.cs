@@ -135,41 +135,41 @@ public class ItemDatabase : Singleton<ItemDatabase>
 		this.SubItemTypeGroups.Add(SubItemTypeGroup.Accessories, new List<SubItemType>());
 		this.SubItemTypeGroups.Add(SubItemTypeGroup.Utilities, new List<SubItemType>());
 
-		foreach (EquipItemInfo equipItemInfo2 in this.equipItemDatabaseList)
+		foreach (EquipItemInfo equipItemInfo in this.equipItemDatabaseList)
 		{
-			if (equipItemInfo2.itemType == ItemType.Equipment)
+			if (equipItemInfo.itemType == ItemType.Equipment)
 			{
-				switch (equipItemInfo2.equipSlot)
+				switch (equipItemInfo.equipSlot)
 				{
 				case EquipSlot.Weapon:
-					this.AddItemToGroup(SubItemTypeGroup.Weapons, equipItemInfo2.subItemType);
+					this.AddItemToGroup(SubItemTypeGroup.Weapons, equipItemInfo.subItemType);
 					break;
 				case EquipSlot.Offhand:
-					this.AddItemToGroup(SubItemTypeGroup.Weapons, equipItemInfo2.subItemType);
+					this.AddItemToGroup(SubItemTypeGroup.Weapons, equipItemInfo.subItemType);
 					break;
 				case EquipSlot.Head:
-					this.AddItemToGroup(SubItemTypeGroup.Armor, equipItemInfo2.subItemType);
+					this.AddItemToGroup(SubItemTypeGroup.Armor, equipItemInfo.subItemType);
 					break;
 				case EquipSlot.Body:
-					this.AddItemToGroup(SubItemTypeGroup.Armor, equipItemInfo2.subItemType);
+					this.AddItemToGroup(SubItemTypeGroup.Armor, equipItemInfo.subItemType);
 					break;
 				case EquipSlot.Hands:
-					this.AddItemToGroup(SubItemTypeGroup.Armor, equipItemInfo2.subItemType);
+					this.AddItemToGroup(SubItemTypeGroup.Armor, equipItemInfo.subItemType);
 					break;
 				case EquipSlot.Feet:
-					this.AddItemToGroup(SubItemTypeGroup.Armor, equipItemInfo2.subItemType);
+					this.AddItemToGroup(SubItemTypeGroup.Armor, equipItemInfo.subItemType);
 					break;
 				case EquipSlot.Back:
-					this.AddItemToGroup(SubItemTypeGroup.Accessories, equipItemInfo2.subItemType);
+					this.AddItemToGroup(SubItemTypeGroup.Accessories, equipItemInfo.subItemType);
 					break;
 				case EquipSlot.Accessory:
-					this.AddItemToGroup(SubItemTypeGroup.Accessories, equipItemInfo2.subItemType);
+					this.AddItemToGroup(SubItemTypeGroup.Accessories, equipItemInfo.subItemType);
 					break;
 				case EquipSlot.Utility:
-					this.AddItemToGroup(SubItemTypeGroup.Utilities, equipItemInfo2.subItemType);
+					this.AddItemToGroup(SubItemTypeGroup.Utilities, equipItemInfo.subItemType);
 					break;
 				default:
-					Debug.LogError("Equip Slot type \"" + equipItemInfo2.equipSlot.ToString() + "\" does not belong to a group.");
+					Debug.LogError("Equip Slot type \"" + equipItemInfo.equipSlot.ToString() + "\" does not belong to a group.");
 					break;
 				}
 			}
@@ -201,8 +201,8 @@ public class ItemDatabase : Singleton<ItemDatabase>
 		{
 			if (equipItemInfo.gambleShopLevel <= levelOfLocation)
 			{
-				int num = 11 - equipItemInfo.tier;
-				for (int i = 0; i < num; i++)
+				int copyCount = 11 - equipItemInfo.tier;
+				for (int i = 0; i < copyCount; i++)
 				{
 					this.gambleItemList.Add(equipItemInfo);
 				}

@@ -131,19 +131,19 @@ public class LootFilterOptions
 	public GroupFilterStatus CheckIfItemTypeGroupIsFiltered(SubItemTypeGroup id)
 	{
 		List<SubItemType> list = Singleton<ItemDatabase>.Instance.SubItemTypeGroups[id];
-		int num = 0;
+		int filteredCount = 0;
 		foreach (SubItemType item in list)
 		{
 			if (CheckIfItemTypeIsFiltered(item))
 			{
-				num++;
+				filteredCount++;
 			}
 		}
-		if (num == 0)
+		if (filteredCount == 0)
 		{
 			return GroupFilterStatus.Unfiltered;
 		}
-		if (num == list.Count)
+		if (filteredCount == list.Count)
 		{
 			return GroupFilterStatus.Filtered;
 		}

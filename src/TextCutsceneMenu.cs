@@ -72,9 +72,9 @@ public class TextCutsceneMenu : MonoBehaviour
 		{
 			return;
 		}
-		float num = 500f * Singleton<SaveFile>.Instance.textTypeSpeedOption;
-		currentAlpha += Time.deltaTime * num;
-		nextAlpha += Time.deltaTime * (num / 2f);
+		float fadeSpeed = 500f * Singleton<SaveFile>.Instance.textTypeSpeedOption;
+		currentAlpha += Time.deltaTime * fadeSpeed;
+		nextAlpha += Time.deltaTime * (fadeSpeed / 2f);
 		// The current letter fades in at full speed and the one after it at half speed. At 99 the
 		// current letter counts as shown, and the next letter keeps the alpha it has built up.
 		if (currentAlpha >= 99f)

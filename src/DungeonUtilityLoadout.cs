@@ -186,13 +186,13 @@ public class DungeonUtilityLoadout{
                 _temputilitylist.Add(item);                
             }
         }
-        EquipItemObject item2 = null;
+        EquipItemObject randomItem = null;
 
         if(_temputilitylist.Count > 0)
         {
-            item2 = _temputilitylist.GetRandomItem();
+            randomItem = _temputilitylist.GetRandomItem();
         }
-        return item2;
+        return randomItem;
 
     }
 

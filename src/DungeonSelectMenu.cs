@@ -189,46 +189,46 @@ public class DungeonSelectMenu : MainMenu
 		{
 			return;
 		}
-		bool flag = Singleton<GodsManager>.Instance.GetGodPlusUpgrade("godwarfare") >= this.godPlusUpgradeRequiredForMists;
-		bool flag2 = Singleton<GodsManager>.Instance.GetGodPlusUpgrade("godknowledge") >= this.godPlusUpgradeRequiredForMists;
-		bool flag3 = Singleton<GodsManager>.Instance.GetGodPlusUpgrade("godprotection") >= this.godPlusUpgradeRequiredForMists;
-		bool flag4 = Singleton<GodsManager>.Instance.GetGodPlusUpgrade("godlife") >= this.godPlusUpgradeRequiredForMists;
-		bool flag5 = Singleton<GodsManager>.Instance.GetGodPlusUpgrade("goddeath") >= this.godPlusUpgradeRequiredForMists;
-		// flag6 needs life and death, and flag7 needs warfare, knowledge and protection.
-		bool flag6 = flag4 && flag5;
-		bool flag7 = flag && flag2 && flag3;
+		bool warfareReached = Singleton<GodsManager>.Instance.GetGodPlusUpgrade("godwarfare") >= this.godPlusUpgradeRequiredForMists;
+		bool knowledgeReached = Singleton<GodsManager>.Instance.GetGodPlusUpgrade("godknowledge") >= this.godPlusUpgradeRequiredForMists;
+		bool protectionReached = Singleton<GodsManager>.Instance.GetGodPlusUpgrade("godprotection") >= this.godPlusUpgradeRequiredForMists;
+		bool lifeReached = Singleton<GodsManager>.Instance.GetGodPlusUpgrade("godlife") >= this.godPlusUpgradeRequiredForMists;
+		bool deathReached = Singleton<GodsManager>.Instance.GetGodPlusUpgrade("goddeath") >= this.godPlusUpgradeRequiredForMists;
+		// lifeAndDeathReached needs life and death, and warfareKnowledgeAndProtectionReached needs warfare, knowledge and protection.
+		bool lifeAndDeathReached = lifeReached && deathReached;
+		bool warfareKnowledgeAndProtectionReached = warfareReached && knowledgeReached && protectionReached;
 		// Panel slot order is 0 death, 1 life, 2 warfare, 3 protection, 4 knowledge, which differs
 		// from the mist button crystal order.
-		this.mistPanelBigCrystals[0].color = (flag5 ? this.mistPanelTransparentGreenCrystalColor : this.mistPanelTransparentRedCrystalColor);
-		this.mistPanelBigCrystals[1].color = (flag4 ? this.mistPanelTransparentGreenCrystalColor : this.mistPanelTransparentRedCrystalColor);
-		this.mistPanelBigCrystals[2].color = (flag ? this.mistPanelTransparentGreenCrystalColor : this.mistPanelTransparentRedCrystalColor);
-		this.mistPanelBigCrystals[3].color = (flag3 ? this.mistPanelTransparentGreenCrystalColor : this.mistPanelTransparentRedCrystalColor);
-		this.mistPanelBigCrystals[4].color = (flag2 ? this.mistPanelTransparentGreenCrystalColor : this.mistPanelTransparentRedCrystalColor);
-		this.mistPanelGodIcons[0].color = (flag5 ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
-		this.mistPanelGodIcons[1].color = (flag4 ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
-		this.mistPanelGodIcons[2].color = (flag ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
-		this.mistPanelGodIcons[3].color = (flag3 ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
-		this.mistPanelGodIcons[4].color = (flag2 ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
-		this.mistPanelGodPlusTexts[0].color = (flag5 ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
-		this.mistPanelGodPlusTexts[1].color = (flag4 ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
-		this.mistPanelGodPlusTexts[2].color = (flag ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
-		this.mistPanelGodPlusTexts[3].color = (flag3 ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
-		this.mistPanelGodPlusTexts[4].color = (flag2 ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
-		this.mistPanelTopTinyCrystals[0].color = (flag5 ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
-		this.mistPanelTopTinyCrystals[1].color = (flag4 ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
-		this.mistPanelTopTinyCrystals[2].color = (flag6 ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
-		this.mistPanelTopTinyCrystals[3].color = (flag6 ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
-		this.mistPanelTopTinyCrystals[4].color = (flag6 ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
-		this.mistPanelTopTinyCrystals[5].color = (flag6 ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
-		this.mistPanelTopTinyCrystals[6].color = (flag6 ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
-		this.mistPanelBottomTinyCrystals[0].color = (flag7 ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
-		this.mistPanelBottomTinyCrystals[1].color = (flag7 ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelBigCrystals[0].color = (deathReached ? this.mistPanelTransparentGreenCrystalColor : this.mistPanelTransparentRedCrystalColor);
+		this.mistPanelBigCrystals[1].color = (lifeReached ? this.mistPanelTransparentGreenCrystalColor : this.mistPanelTransparentRedCrystalColor);
+		this.mistPanelBigCrystals[2].color = (warfareReached ? this.mistPanelTransparentGreenCrystalColor : this.mistPanelTransparentRedCrystalColor);
+		this.mistPanelBigCrystals[3].color = (protectionReached ? this.mistPanelTransparentGreenCrystalColor : this.mistPanelTransparentRedCrystalColor);
+		this.mistPanelBigCrystals[4].color = (knowledgeReached ? this.mistPanelTransparentGreenCrystalColor : this.mistPanelTransparentRedCrystalColor);
+		this.mistPanelGodIcons[0].color = (deathReached ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelGodIcons[1].color = (lifeReached ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelGodIcons[2].color = (warfareReached ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelGodIcons[3].color = (protectionReached ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelGodIcons[4].color = (knowledgeReached ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelGodPlusTexts[0].color = (deathReached ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelGodPlusTexts[1].color = (lifeReached ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelGodPlusTexts[2].color = (warfareReached ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelGodPlusTexts[3].color = (protectionReached ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelGodPlusTexts[4].color = (knowledgeReached ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelTopTinyCrystals[0].color = (deathReached ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelTopTinyCrystals[1].color = (lifeReached ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelTopTinyCrystals[2].color = (lifeAndDeathReached ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelTopTinyCrystals[3].color = (lifeAndDeathReached ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelTopTinyCrystals[4].color = (lifeAndDeathReached ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelTopTinyCrystals[5].color = (lifeAndDeathReached ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelTopTinyCrystals[6].color = (lifeAndDeathReached ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelBottomTinyCrystals[0].color = (warfareKnowledgeAndProtectionReached ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelBottomTinyCrystals[1].color = (warfareKnowledgeAndProtectionReached ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
 		// These two bottom crystals depend on pairs: slot 2 on warfare and protection, slot 3 on
 		// protection and knowledge.
-		this.mistPanelBottomTinyCrystals[2].color = ((flag && flag3) ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
-		this.mistPanelBottomTinyCrystals[3].color = ((flag3 && flag2) ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
-		this.mistPanelBottomTinyCrystals[4].color = (flag7 ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
-		this.mistPanelBottomTinyCrystals[5].color = (flag7 ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelBottomTinyCrystals[2].color = ((warfareReached && protectionReached) ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelBottomTinyCrystals[3].color = ((protectionReached && knowledgeReached) ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelBottomTinyCrystals[4].color = (warfareKnowledgeAndProtectionReached ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
+		this.mistPanelBottomTinyCrystals[5].color = (warfareKnowledgeAndProtectionReached ? this.mistPanelGreenCrystalColor : this.mistPanelRedCrystalColor);
 	}
 
 	private bool CanClearTheMists()

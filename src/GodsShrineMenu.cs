@@ -94,12 +94,11 @@ public class GodsShrineMenu : MainMenu
 		{
 			StatInfo stat = godInfo.statUpgrades[l].stat;
 			float totalAscendancyStatBonus = Singleton<GodsManager>.Instance.GetTotalAscendancyStatBonus(godInfo.godID, stat.statID);
-			string text = (godInfo.statUpgrades[l].negativeStat ? "-" : "+");
+			string sign = (godInfo.statUpgrades[l].negativeStat ? "-" : "+");
 			// Stats with a zero total bonus are left out of the list.
 			if (totalAscendancyStatBonus > 0f || totalAscendancyStatBonus < 0f)
 			{
-				TextMeshProUGUI textMeshProUGUI = ascendancyStatBonusesText;
-				textMeshProUGUI.text = textMeshProUGUI.text + $"<size=24>{text}{totalAscendancyStatBonus}</size> {stat.GetName()}\n";
+				ascendancyStatBonusesText.text += $"<size=24>{sign}{totalAscendancyStatBonus}</size> {stat.GetName()}\n";
 			}
 		}
 		bonusesMultiplierText.text = LocalizationManager.Localize("GodShrinesMenuBonusesMultiplier") + "\nx" + Singleton<GodsManager>.Instance.GetGodBonusesMultiplier(godInfo.godID).ToString();
@@ -112,20 +111,20 @@ public class GodsShrineMenu : MainMenu
 			plusUpgradeButton.SetActive(value: true);
 			// Shows the tier being bought, one above the current one, e.g. at +2 the button reads
 			// +3.
-			int num = Singleton<GodsManager>.Instance.GetGodPlusUpgrade(godInfo.godID) + 1;
-			plusUpgradeButtonText.text = LocalizationManager.Localize("GodShrinesMenuPlusOneThisGodShrine").Replace("{+1}", $"+{num}");
+			int nextPlusUpgrade = Singleton<GodsManager>.Instance.GetGodPlusUpgrade(godInfo.godID) + 1;
+			plusUpgradeButtonText.text = LocalizationManager.Localize("GodShrinesMenuPlusOneThisGodShrine").Replace("{+1}", $"+{nextPlusUpgrade}");
 			plusUpgradeButtonImage.color = ((!godInfo.CanAffordPlusUpgradeCosts()) ? Singleton<MenuManager>.Instance.buttonRedColor : Singleton<MenuManager>.Instance.buttonBlueColor);
 			GodPlusUpgradeCost currentPlusUpgradeCost = godInfo.GetCurrentPlusUpgradeCost();
 			plusUpgradeCurrencyCostText.text = currentPlusUpgradeCost.currencyCost.ToString("0");
-			int num2 = Singleton<SaveFile>.Instance.inventory.GetTotalAmountOfMaterial(currentPlusUpgradeCost.material.itemID);
-			string text2 = "";
+			int ownedMaterialCount = Singleton<SaveFile>.Instance.inventory.GetTotalAmountOfMaterial(currentPlusUpgradeCost.material.itemID);
+			string cappedMark = "";
 			// The owned count is capped at 999 and marked "999+" to keep the cost label short.
-			if (num2 > 999)
+			if (ownedMaterialCount > 999)
 			{
-				num2 = 999;
-				text2 = "+";
+				ownedMaterialCount = 999;
+				cappedMark = "+";
 			}
-			plusUpgradeMaterialCostText.text = $"{num2}{text2}/{currentPlusUpgradeCost.materialAmount}";
+			plusUpgradeMaterialCostText.text = $"{ownedMaterialCount}{cappedMark}/{currentPlusUpgradeCost.materialAmount}";
 			plusUpgradeCurrencyCostText.color = (godInfo.CanAffordPlusUpgradeCurrencyCost() ? Singleton<MenuManager>.Instance.currencyColor : Color.red);
 			plusUpgradeMaterialCostText.color = ((!godInfo.CanAffordPlusUpgradeMaterialCost()) ? Color.red : Color.white);
 			plusUpgradeMaterialIcon.sprite = currentPlusUpgradeCost.material.itemIcon;
@@ -142,24 +141,20 @@ public class GodsShrineMenu : MainMenu
 			godAbilityDelayText.color = new Color(0.54f, 0.93f, 1f, 1f);
 			int godAbilityMaxPower = Singleton<GodsManager>.Instance.GetGodAbilityMaxPower(godInfo.godID);
 			godAbilityDelayText.text = LocalizationManager.Localize("DescriptionMenuAbilityInfoDelay") + "\n" + LocalizationManager.Localize("DescriptionMenuAbilityInfoDelaySeconds").Replace("{x}", godAbilityMaxPower.ToString("0")) + "\n";
-			TextMeshProUGUI textMeshProUGUI2 = godAbilityDelayText;
-			textMeshProUGUI2.text = textMeshProUGUI2.text + "\n" + LocalizationManager.Localize("GodSpeedUpAbilityDelay") + "\n";
-			TextMeshProUGUI textMeshProUGUI3 = godAbilityDelayText;
-			textMeshProUGUI3.text = textMeshProUGUI3.text + godAbility.god.GetHowToGainFavor();
+			godAbilityDelayText.text += "\n" + LocalizationManager.Localize("GodSpeedUpAbilityDelay") + "\n";
+			godAbilityDelayText.text += godAbility.god.GetHowToGainFavor();
 		}
 		else
 		{
 			godAbilityDelayText.color = Color.red;
 			godAbilityDelayText.text = LocalizationManager.Localize("DescriptionMenuAbilityInfoRequires") + "\n";
-			TextMeshProUGUI textMeshProUGUI4 = godAbilityDelayText;
-			textMeshProUGUI4.text = textMeshProUGUI4.text + godAbility.god.GetDisplayName() + " Lv 50";
+			godAbilityDelayText.text += godAbility.god.GetDisplayName() + " Lv 50";
 		}
 		// A bonus of 1 or less counts as no bonus and clears the text.
 		if (Singleton<GodsManager>.Instance.GetGodAbilityBonus(godInfo.godID) > 1f)
 		{
 			godAbilityBonusText.text = LocalizationManager.Localize("GodShrinesMenuGodAbilityBonus");
-			TextMeshProUGUI textMeshProUGUI5 = godAbilityBonusText;
-			textMeshProUGUI5.text = textMeshProUGUI5.text + "\n<size=30>" + Singleton<GodsManager>.Instance.GetGodAbilityBonusString(godInfo.godID);
+			godAbilityBonusText.text += "\n<size=30>" + Singleton<GodsManager>.Instance.GetGodAbilityBonusString(godInfo.godID);
 		}
 		else
 		{
@@ -308,19 +303,19 @@ public class GodsShrineMenu : MainMenu
 	/// </summary>
 	public void ButtonNextCharacter()
 	{
-		int num = 0;
+		int nextIndex = 0;
 		for (int i = 0; i < Singleton<SaveFile>.Instance.characterRoster.Count; i++)
 		{
 			if (Singleton<SaveFile>.Instance.characterRoster[i].characterID == Singleton<MenuManager>.Instance.GetCurrentCharacter().characterID)
 			{
-				num = i + 1;
+				nextIndex = i + 1;
 			}
 		}
-		if (num >= Singleton<SaveFile>.Instance.characterRoster.Count)
+		if (nextIndex >= Singleton<SaveFile>.Instance.characterRoster.Count)
 		{
-			num = 0;
+			nextIndex = 0;
 		}
-		Singleton<MenuManager>.Instance.SetCurrentCharacter(Singleton<SaveFile>.Instance.characterRoster[num]);
+		Singleton<MenuManager>.Instance.SetCurrentCharacter(Singleton<SaveFile>.Instance.characterRoster[nextIndex]);
 		UpdateMenu();
 	}
 
@@ -330,19 +325,19 @@ public class GodsShrineMenu : MainMenu
 	/// </summary>
 	public void ButtonBackCharacter()
 	{
-		int num = 0;
+		int previousIndex = 0;
 		for (int i = 0; i < Singleton<SaveFile>.Instance.characterRoster.Count; i++)
 		{
 			if (Singleton<SaveFile>.Instance.characterRoster[i].characterID == Singleton<MenuManager>.Instance.GetCurrentCharacter().characterID)
 			{
-				num = i - 1;
+				previousIndex = i - 1;
 			}
 		}
-		if (num < 0)
+		if (previousIndex < 0)
 		{
-			num = Singleton<SaveFile>.Instance.characterRoster.Count - 1;
+			previousIndex = Singleton<SaveFile>.Instance.characterRoster.Count - 1;
 		}
-		Singleton<MenuManager>.Instance.SetCurrentCharacter(Singleton<SaveFile>.Instance.characterRoster[num]);
+		Singleton<MenuManager>.Instance.SetCurrentCharacter(Singleton<SaveFile>.Instance.characterRoster[previousIndex]);
 		UpdateMenu();
 	}
 }

@@ -54,28 +54,24 @@ public class GuildChessboardMenu : MainMenu
 		DeselectAllUpgradeButtons();
 		currentUpgradeButton.SetAsSelected();
 		GuildUpgradeInfo guildUpgrade = currentUpgradeButton.GetGuildUpgrade();
-		bool flag = CanUpgradeButton(currentUpgradeButton);
-		string text = (flag ? "<color=green>" : "<color=red>");
-		selectedUpgradeText.text = text + guildUpgrade.GetName() + "</color>";
-		TextMeshProUGUI textMeshProUGUI = selectedUpgradeText;
-		textMeshProUGUI.text = textMeshProUGUI.text + "\n\n" + guildUpgrade.GetDescription();
+		bool canUpgrade = CanUpgradeButton(currentUpgradeButton);
+		string nameColorTag = (canUpgrade ? "<color=green>" : "<color=red>");
+		selectedUpgradeText.text = nameColorTag + guildUpgrade.GetName() + "</color>";
+		selectedUpgradeText.text += "\n\n" + guildUpgrade.GetDescription();
 		int pointsInGuildUpgrade = Singleton<GuildManager>.Instance.GetPointsInGuildUpgrade(guildUpgrade);
-		string text2 = ((pointsInGuildUpgrade >= guildUpgrade.totalPoints) ? "<color=green>" : "<color=white>");
-		TextMeshProUGUI textMeshProUGUI2 = selectedUpgradeText;
-		textMeshProUGUI2.text = textMeshProUGUI2.text + "\n\n" + LocalizationManager.Localize("GuildBoardMenuPointsAllocated") + "\n" + text2 + pointsInGuildUpgrade.ToString("0") + " / " + guildUpgrade.totalPoints.ToString("0") + "</color>";
-		if (!flag)
+		string pointsColorTag = ((pointsInGuildUpgrade >= guildUpgrade.totalPoints) ? "<color=green>" : "<color=white>");
+		selectedUpgradeText.text += "\n\n" + LocalizationManager.Localize("GuildBoardMenuPointsAllocated") + "\n" + pointsColorTag + pointsInGuildUpgrade.ToString("0") + " / " + guildUpgrade.totalPoints.ToString("0") + "</color>";
+		if (!canUpgrade)
 		{
-			TextMeshProUGUI textMeshProUGUI3 = selectedUpgradeText;
-			textMeshProUGUI3.text = textMeshProUGUI3.text + "\n\n<color=red>" + LocalizationManager.Localize("GuildBoardMenuUnlockAdjacentFirst");
+			selectedUpgradeText.text += "\n\n<color=red>" + LocalizationManager.Localize("GuildBoardMenuUnlockAdjacentFirst");
 		}
 		if (!HasPointsToSpend() && pointsInGuildUpgrade < guildUpgrade.totalPoints)
 		{
-			TextMeshProUGUI textMeshProUGUI4 = selectedUpgradeText;
-			textMeshProUGUI4.text = textMeshProUGUI4.text + "\n\n<color=red>" + LocalizationManager.Localize("GuildBoardMenuNoPointsLeft");
+			selectedUpgradeText.text += "\n\n<color=red>" + LocalizationManager.Localize("GuildBoardMenuNoPointsLeft");
 		}
 		// The buy button is hidden once the upgrade holds all its points.
 		upgradeButton.SetActive(pointsInGuildUpgrade < guildUpgrade.totalPoints);
-		upgradeButtonImage.color = ((flag && HasPointsToSpend()) ? Singleton<MenuManager>.Instance.buttonBlueColor : Singleton<MenuManager>.Instance.buttonRedColor);
+		upgradeButtonImage.color = ((canUpgrade && HasPointsToSpend()) ? Singleton<MenuManager>.Instance.buttonBlueColor : Singleton<MenuManager>.Instance.buttonRedColor);
 		resetButtonImage.color = ((!HasEnoughToReset()) ? Singleton<MenuManager>.Instance.buttonRedColor : Singleton<MenuManager>.Instance.buttonBlueColor);
 		resetPointsCostText.color = (HasEnoughToReset() ? Color.yellow : Color.red);
 	}
@@ -114,23 +110,23 @@ public class GuildChessboardMenu : MainMenu
 		bool result = false;
 		int xCoord = upgradeButton.GetXCoord();
 		int yCoord = upgradeButton.GetYCoord();
-		GuildChessboardUpgradeButton buttonWithCoordinates = GetButtonWithCoordinates(xCoord, yCoord + 1);
-		GuildChessboardUpgradeButton buttonWithCoordinates2 = GetButtonWithCoordinates(xCoord, yCoord - 1);
-		GuildChessboardUpgradeButton buttonWithCoordinates3 = GetButtonWithCoordinates(xCoord - 1, yCoord);
-		GuildChessboardUpgradeButton buttonWithCoordinates4 = GetButtonWithCoordinates(xCoord + 1, yCoord);
-		if (buttonWithCoordinates != null && Singleton<GuildManager>.Instance.GetPointsInGuildUpgrade(buttonWithCoordinates.GetGuildUpgrade()) > 0)
+		GuildChessboardUpgradeButton nextRowButton = GetButtonWithCoordinates(xCoord, yCoord + 1);
+		GuildChessboardUpgradeButton previousRowButton = GetButtonWithCoordinates(xCoord, yCoord - 1);
+		GuildChessboardUpgradeButton previousColumnButton = GetButtonWithCoordinates(xCoord - 1, yCoord);
+		GuildChessboardUpgradeButton nextColumnButton = GetButtonWithCoordinates(xCoord + 1, yCoord);
+		if (nextRowButton != null && Singleton<GuildManager>.Instance.GetPointsInGuildUpgrade(nextRowButton.GetGuildUpgrade()) > 0)
 		{
 			result = true;
 		}
-		if (buttonWithCoordinates2 != null && Singleton<GuildManager>.Instance.GetPointsInGuildUpgrade(buttonWithCoordinates2.GetGuildUpgrade()) > 0)
+		if (previousRowButton != null && Singleton<GuildManager>.Instance.GetPointsInGuildUpgrade(previousRowButton.GetGuildUpgrade()) > 0)
 		{
 			result = true;
 		}
-		if (buttonWithCoordinates3 != null && Singleton<GuildManager>.Instance.GetPointsInGuildUpgrade(buttonWithCoordinates3.GetGuildUpgrade()) > 0)
+		if (previousColumnButton != null && Singleton<GuildManager>.Instance.GetPointsInGuildUpgrade(previousColumnButton.GetGuildUpgrade()) > 0)
 		{
 			result = true;
 		}
-		if (buttonWithCoordinates4 != null && Singleton<GuildManager>.Instance.GetPointsInGuildUpgrade(buttonWithCoordinates4.GetGuildUpgrade()) > 0)
+		if (nextColumnButton != null && Singleton<GuildManager>.Instance.GetPointsInGuildUpgrade(nextColumnButton.GetGuildUpgrade()) > 0)
 		{
 			result = true;
 		}

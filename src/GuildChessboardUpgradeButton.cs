@@ -26,28 +26,28 @@ public class GuildChessboardUpgradeButton : MonoBehaviour
 		// Reordering children in the hierarchy moves the cell.
 		xCoord = base.transform.GetSiblingIndex() + 1;
 		yCoord = 1;
-		int num = 7;
-		while (xCoord > num)
+		int gridWidth = 7;
+		while (xCoord > gridWidth)
 		{
-			xCoord -= num;
+			xCoord -= gridWidth;
 			yCoord++;
 		}
 		guildUpgradeOnButton = guildUpgrade;
 		upgradeIconImage.sprite = guildUpgrade.upgradeIcon;
 		int pointsInGuildUpgrade = Singleton<GuildManager>.Instance.GetPointsInGuildUpgrade(guildUpgrade);
-		string text = "<color=grey>";
+		string pointsLabel = "<color=grey>";
 		if (pointsInGuildUpgrade > 0)
 		{
-			text = "<color=white>";
+			pointsLabel = "<color=white>";
 		}
-		text = text + pointsInGuildUpgrade.ToString("0") + "</color>";
+		pointsLabel = pointsLabel + pointsInGuildUpgrade.ToString("0") + "</color>";
 		upgradesAllocatedText.color = Color.white;
 		if (pointsInGuildUpgrade >= guildUpgrade.totalPoints)
 		{
-			text = pointsInGuildUpgrade.ToString("0");
+			pointsLabel = pointsInGuildUpgrade.ToString("0");
 			upgradesAllocatedText.color = Color.green;
 		}
-		upgradesAllocatedText.text = text + "/" + guildUpgrade.totalPoints.ToString("0");
+		upgradesAllocatedText.text = pointsLabel + "/" + guildUpgrade.totalPoints.ToString("0");
 		starIcon.SetActive(pointsInGuildUpgrade >= guildUpgrade.totalPoints);
 		// Blue when unlockable, red when not; any allocated point overrides this with green.
 		if (noRequirements || Singleton<MenuManager>.Instance.guildChessboardMenu.CanUpgradeButton(this))

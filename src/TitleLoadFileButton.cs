@@ -84,8 +84,8 @@ public class TitleLoadFileButton : MonoBehaviour
 		{
 			saveIcon.sprite = loadGameIcon;
 			// The path may point to the backup file when the primary file is absent.
-			string text = ES3.Load<string>("data", saveFilePath);
-			if (string.IsNullOrEmpty(text))
+			string saveData = ES3.Load<string>("data", saveFilePath);
+			if (string.IsNullOrEmpty(saveData))
 			{
 				Debug.Log("Could not load data.");
 				return;
@@ -93,7 +93,7 @@ public class TitleLoadFileButton : MonoBehaviour
 			XElement root;
 			try
 			{
-				root = XDocument.Parse(text).Root;
+				root = XDocument.Parse(saveData).Root;
 			}
 			catch (System.Xml.XmlException)
 			{
@@ -113,27 +113,27 @@ public class TitleLoadFileButton : MonoBehaviour
 				Debug.Log("Could not load character.");
 				return;
 			}
-			float num = XmlHelper.LoadFloatAttribute(root, "totalplaytimeseconds", 0f);
-			float num2 = XmlHelper.LoadFloatAttribute(root, "totalplaytimeminutes", 0f);
-			float num3 = XmlHelper.LoadFloatAttribute(root, "totalplaytimehours", 0f);
-			string text2 = XmlHelper.LoadStringAttribute(root, "guildname", "");
+			float playTimeSeconds = XmlHelper.LoadFloatAttribute(root, "totalplaytimeseconds", 0f);
+			float playTimeMinutes = XmlHelper.LoadFloatAttribute(root, "totalplaytimeminutes", 0f);
+			float playTimeHours = XmlHelper.LoadFloatAttribute(root, "totalplaytimehours", 0f);
+			string guildName = XmlHelper.LoadStringAttribute(root, "guildname", "");
 			saveInfo = "";
 			saveInfo += $"{mainCharacter.GetName()} (Lv {mainCharacter.GetSkillLevel("level")})";
-			saveInfo = saveInfo + "\n" + text2;
+			saveInfo = saveInfo + "\n" + guildName;
 			// Shown as hours : minutes : seconds with two-digit padding, e.g. 3, 7, 42 gives "03 :
 			// 07 : 42".
-			saveInfo = saveInfo + "\n" + num3.ToString("00") + " : " + num2.ToString("00") + " : " + num.ToString("00");
+			saveInfo = saveInfo + "\n" + playTimeHours.ToString("00") + " : " + playTimeMinutes.ToString("00") + " : " + playTimeSeconds.ToString("00");
 			fileDescriptionText.text = saveInfo;
-			float num4 = XmlHelper.LoadFloatAttribute(root, "worldExperienceRate", 1f);
-			float num5 = XmlHelper.LoadFloatAttribute(root, "worldMonsterStrength", 1f);
-			float num6 = XmlHelper.LoadFloatAttribute(root, "worldCurrencyRate", 1f);
-			float num7 = XmlHelper.LoadFloatAttribute(root, "worldDropRate", 1f);
+			float experienceRate = XmlHelper.LoadFloatAttribute(root, "worldExperienceRate", 1f);
+			float monsterStrength = XmlHelper.LoadFloatAttribute(root, "worldMonsterStrength", 1f);
+			float currencyRate = XmlHelper.LoadFloatAttribute(root, "worldCurrencyRate", 1f);
+			float dropRate = XmlHelper.LoadFloatAttribute(root, "worldDropRate", 1f);
 			// Guild points default to 5 when the attribute is absent.
-			float num8 = XmlHelper.LoadIntAttribute(root, "worldGuildPoints", 5);
-			worldSettingsButton.UpdateButton(num4, num5, num6, num7, num8, saveInfo, saveFileNumber);
-			bool flag = XmlHelper.LoadBoolAttribute(root, "sawendcredits", false);
-			saveIcon.sprite = (flag ? finishedGameIcon : loadGameIcon);
-			fileDescriptionText.color = (flag ? finishedSaveColor : saveColor);
+			float guildPoints = XmlHelper.LoadIntAttribute(root, "worldGuildPoints", 5);
+			worldSettingsButton.UpdateButton(experienceRate, monsterStrength, currencyRate, dropRate, guildPoints, saveInfo, saveFileNumber);
+			bool sawEndCredits = XmlHelper.LoadBoolAttribute(root, "sawendcredits", false);
+			saveIcon.sprite = (sawEndCredits ? finishedGameIcon : loadGameIcon);
+			fileDescriptionText.color = (sawEndCredits ? finishedSaveColor : saveColor);
 			// Colour reflects delete mode at refresh time, so it only changes when the slot is
 			// loaded again.
 			buttonBackground.color = (Singleton<MenuManager>.Instance.titleMenu.GetDeleteMode() ? Singleton<MenuManager>.Instance.buttonRedColor : Singleton<MenuManager>.Instance.buttonBlueColor);
@@ -168,33 +168,33 @@ public class TitleLoadFileButton : MonoBehaviour
 		{
 			return null;
 		}
-		XElement xElement = root.Element("roster");
-		if (xElement == null)
+		XElement rosterElement = root.Element("roster");
+		if (rosterElement == null)
 		{
 			return null;
 		}
-		XElement xElement2 = xElement.Element("character");
-		if (xElement2 == null)
+		XElement characterElement = rosterElement.Element("character");
+		if (characterElement == null)
 		{
 			return null;
 		}
 		Character character = new Character();
-		character.LoadFromXml(xElement2);
+		character.LoadFromXml(characterElement);
 		return character;
 	}
 
 	private string GetSaveFilePath()
 	{
 		// Tries the primary file first, then its backup. Null means the slot has no save.
-		string text = Singleton<SaveManager>.Instance.GetSpecificSaveFile(saveFileNumber);
-		if (System.IO.File.Exists(Singleton<SaveManager>.Instance.GetFullPath(text)))
+		string saveFile = Singleton<SaveManager>.Instance.GetSpecificSaveFile(saveFileNumber);
+		if (System.IO.File.Exists(Singleton<SaveManager>.Instance.GetFullPath(saveFile)))
 		{
-			return text;
+			return saveFile;
 		}
-		string text2 = Singleton<SaveManager>.Instance.GetBackupSaveFile(text);
-		if (System.IO.File.Exists(Singleton<SaveManager>.Instance.GetFullPath(text2)))
+		string backupSaveFile = Singleton<SaveManager>.Instance.GetBackupSaveFile(saveFile);
+		if (System.IO.File.Exists(Singleton<SaveManager>.Instance.GetFullPath(backupSaveFile)))
 		{
-			return text2;
+			return backupSaveFile;
 		}
 		return null;
 	}

@@ -54,27 +54,27 @@ public class LocationInfo : ScriptableObject
 	/// </summary>
 	public List<ItemObject> GetShopItems(int level)
 	{
-		List<ItemObject> list = new List<ItemObject>();
+		List<ItemObject> stockItems = new List<ItemObject>();
 		if (gambleShop)
 		{
 			for (int i = 0; i < 10; i++)
 			{
 				// Shop-stock bonus is rounded to whole items, so a bonus of 1.4 gives 1 + 1 = 2
 				// copies per pick.
-				int num = 1 + Mathf.RoundToInt(Singleton<GuildManager>.Instance.GetBonusFromGuildUpgrade("shopstock"));
-				for (int j = 0; j < num; j++)
+				int copiesPerPick = 1 + Mathf.RoundToInt(Singleton<GuildManager>.Instance.GetBonusFromGuildUpgrade("shopstock"));
+				for (int j = 0; j < copiesPerPick; j++)
 				{
 					EquipItemInfo randomEquipForGambling = Singleton<ItemDatabase>.Instance.GetRandomEquipForGambling();
 					EquipItemObject newItem = Singleton<EquipMaker>.Instance.GenerateNewEquipFromSpecificEquip(randomEquipForGambling, canBeUniqueLegendary: false, 1.2f);
-					list.Add(newItem);
+					stockItems.Add(newItem);
 				}
 			}
-			return list;
+			return stockItems;
 		}
 		// The adventurer guild passes 5 where other shops pass 0, and stocks only legendaries
 		// already in the guild collection.
-		bool flag = locationID == "adventurerguild";
-		int num2 = (flag ? 5 : 0);
+		bool isAdventurerGuild = locationID == "adventurerguild";
+		int overrideTier = (isAdventurerGuild ? 5 : 0);
 		{
 			foreach (ShopItem shopItem in shopItems)
 			{
@@ -85,40 +85,40 @@ public class LocationInfo : ScriptableObject
 				}
 				if (shopItem.itemInfo.itemType == ItemType.Equipment)
 				{
-					int num3 = 1 + Mathf.RoundToInt(Singleton<GuildManager>.Instance.GetBonusFromGuildUpgrade("shopstock"));
-					if (flag && !Singleton<GuildManager>.Instance.IsUniqueLegendaryInGuildCollection(shopItem.itemInfo.itemID))
+					int equipCopies = 1 + Mathf.RoundToInt(Singleton<GuildManager>.Instance.GetBonusFromGuildUpgrade("shopstock"));
+					if (isAdventurerGuild && !Singleton<GuildManager>.Instance.IsUniqueLegendaryInGuildCollection(shopItem.itemInfo.itemID))
 					{
 						// Equipment not yet collected gets zero copies in the adventurer guild.
-						num3 = 0;
+						equipCopies = 0;
 					}
-					for (int k = 0; k < num3; k++)
+					for (int k = 0; k < equipCopies; k++)
 					{
 						EquipItemInfo equipItemInfo = shopItem.itemInfo as EquipItemInfo;
-						EquipItemObject equipItemObject = Singleton<EquipMaker>.Instance.GenerateNewEquipFromSpecificEquip(equipItemInfo, canBeUniqueLegendary: false, 0.25f, num2, 1);
+						EquipItemObject equipItemObject = Singleton<EquipMaker>.Instance.GenerateNewEquipFromSpecificEquip(equipItemInfo, canBeUniqueLegendary: false, 0.25f, overrideTier, 1);
 						equipItemObject.rankRequired = shopItem.rankRequired;
-						list.Add(equipItemObject);
+						stockItems.Add(equipItemObject);
 					}
 					continue;
 				}
 				ItemObject itemObject = new ItemObject();
 				itemObject.itemID = shopItem.itemInfo.itemID;
 				itemObject.rankRequired = shopItem.rankRequired;
-				int num4 = Mathf.RoundToInt(Singleton<GuildManager>.Instance.GetBonusFromGuildUpgrade("shopstock"));
+				int stockBonus = Mathf.RoundToInt(Singleton<GuildManager>.Instance.GetBonusFromGuildUpgrade("shopstock"));
 				// Non-equipment adds the bonus to the count, but the "shopitems" location
 				// multiplies instead: amount 3 with bonus 2 gives 9 rather than 5.
-				int num5 = shopItem.amountInShop + num4;
+				int stockAmount = shopItem.amountInShop + stockBonus;
 				if (locationID == "shopitems")
 				{
-					num5 = shopItem.amountInShop * (1 + num4);
+					stockAmount = shopItem.amountInShop * (1 + stockBonus);
 				}
-				// The same ItemObject instance is added num5 times, so every entry refers to one
+				// The same ItemObject instance is added stockAmount times, so every entry refers to one
 				// object.
-				for (int l = 0; l < num5; l++)
+				for (int l = 0; l < stockAmount; l++)
 				{
-					list.Add(itemObject);
+					stockItems.Add(itemObject);
 				}
 			}
-			return list;
+			return stockItems;
 		}
 	}
 

@@ -135,33 +135,33 @@ public class LocationWindowMenu : MonoBehaviour
 	/// </summary>
 	private void GetCosts(ItemInfo material1, ItemInfo material2, int material1Amount, int material2Amount, int currencyAmount)
 	{
-		string text = "";
-		int num = 0;
+		string material1CostText = "";
+		int material1Owned = 0;
 		if (material1 != null)
 		{
 			upgradeCostsIcons[0].gameObject.SetActive(true);
 			upgradeCostsIcons[0].sprite = material1.itemIcon;
-			num = Singleton<SaveFile>.Instance.inventory.GetTotalAmountOfMaterial(material1.itemID);
-			text = num.ToString("0") + "/" + material1Amount.ToString("0");
+			material1Owned = Singleton<SaveFile>.Instance.inventory.GetTotalAmountOfMaterial(material1.itemID);
+			material1CostText = material1Owned.ToString("0") + "/" + material1Amount.ToString("0");
 			materialCostIconButtons[0].InitializeButton(material1);
 		}
-		string text2 = "";
-		int num2 = 0;
+		string material2CostText = "";
+		int material2Owned = 0;
 		if (material2 != null)
 		{
 			upgradeCostsIcons[1].gameObject.SetActive(true);
 			upgradeCostsIcons[1].sprite = material2.itemIcon;
-			num2 = Singleton<SaveFile>.Instance.inventory.GetTotalAmountOfMaterial(material2.itemID);
-			text2 = num2.ToString("0") + "/" + material2Amount.ToString("0");
+			material2Owned = Singleton<SaveFile>.Instance.inventory.GetTotalAmountOfMaterial(material2.itemID);
+			material2CostText = material2Owned.ToString("0") + "/" + material2Amount.ToString("0");
 			materialCostIconButtons[1].InitializeButton(material2);
 		}
 		// The currency icon is always shown, unlike the material icons.
 		upgradeCostsIcons[2].gameObject.SetActive(true);
-		upgradeCostsTexts[0].text = text;
-		upgradeCostsTexts[1].text = text2;
+		upgradeCostsTexts[0].text = material1CostText;
+		upgradeCostsTexts[1].text = material2CostText;
 		upgradeCostsTexts[2].text = currencyAmount.ToString("0");
-		upgradeCostsTexts[0].color = ((num >= material1Amount) ? Color.white : Color.red);
-		upgradeCostsTexts[1].color = ((num2 >= material2Amount) ? Color.white : Color.red);
+		upgradeCostsTexts[0].color = ((material1Owned >= material1Amount) ? Color.white : Color.red);
+		upgradeCostsTexts[1].color = ((material2Owned >= material2Amount) ? Color.white : Color.red);
 		upgradeCostsTexts[2].color = ((Singleton<SaveFile>.Instance.inventory.GetCurrencyAmount() >= currencyAmount) ? Color.white : Color.red);
 	}
 

@@ -149,37 +149,37 @@ public class InventoryMenuManager : Singleton<InventoryMenuManager>
 
 	public void ActivateAllInventoryButtons(bool activate)
 	{
-		foreach (InventoryButton inventoryButton in this.leftInventoryMenu.inventoryButtons)
+		foreach (InventoryButton leftInventoryButton in this.leftInventoryMenu.inventoryButtons)
 		{
-			inventoryButton.GetComponent<Button>().interactable = activate;
+			leftInventoryButton.GetComponent<Button>().interactable = activate;
 			// Forces the animator back to its idle state so a button disabled mid-highlight does
 			// not keep its hover or pressed look.
-			inventoryButton.GetComponent<Animator>().Play("Normal");
+			leftInventoryButton.GetComponent<Animator>().Play("Normal");
 		}
-		foreach (InventoryButton inventoryButton2 in this.rightInventoryMenu.inventoryButtons)
+		foreach (InventoryButton rightInventoryButton in this.rightInventoryMenu.inventoryButtons)
 		{
-			inventoryButton2.GetComponent<Button>().interactable = activate;
-			inventoryButton2.GetComponent<Animator>().Play("Normal");
+			rightInventoryButton.GetComponent<Button>().interactable = activate;
+			rightInventoryButton.GetComponent<Animator>().Play("Normal");
 		}
-		foreach (InventoryButton inventoryButton3 in this.bigInventoryMenu.inventoryButtons)
+		foreach (InventoryButton bigInventoryButton in this.bigInventoryMenu.inventoryButtons)
 		{
-			inventoryButton3.GetComponent<Button>().interactable = activate;
-			inventoryButton3.GetComponent<Animator>().Play("Normal");
+			bigInventoryButton.GetComponent<Button>().interactable = activate;
+			bigInventoryButton.GetComponent<Animator>().Play("Normal");
 		}
-		foreach (Button button in this.leftInventoryMenu.inventoryPageButtons)
+		foreach (Button leftPageButton in this.leftInventoryMenu.inventoryPageButtons)
 		{
-			button.interactable = activate;
-			button.GetComponent<Animator>().Play("Normal");
+			leftPageButton.interactable = activate;
+			leftPageButton.GetComponent<Animator>().Play("Normal");
 		}
-		foreach (Button button2 in this.rightInventoryMenu.inventoryPageButtons)
+		foreach (Button rightPageButton in this.rightInventoryMenu.inventoryPageButtons)
 		{
-			button2.interactable = activate;
-			button2.GetComponent<Animator>().Play("Normal");
+			rightPageButton.interactable = activate;
+			rightPageButton.GetComponent<Animator>().Play("Normal");
 		}
-		foreach (Button button3 in this.bigInventoryMenu.inventoryPageButtons)
+		foreach (Button bigPageButton in this.bigInventoryMenu.inventoryPageButtons)
 		{
-			button3.interactable = activate;
-			button3.GetComponent<Animator>().Play("Normal");
+			bigPageButton.interactable = activate;
+			bigPageButton.GetComponent<Animator>().Play("Normal");
 		}
 	}
 
@@ -196,8 +196,8 @@ public class InventoryMenuManager : Singleton<InventoryMenuManager>
 	/// </summary>
 	public int GetValueOfItem(ItemObject itemObject, InventoryMode inventoryMode)
 	{
-		int num = 0;
-		bool flag = false;
+		int price = 0;
+		bool isPriced = false;
 		if (itemObject.GetItemType() == ItemType.Equipment)
 		{
 			EquipItemObject equipItemObject = itemObject as EquipItemObject;
@@ -207,13 +207,13 @@ public class InventoryMenuManager : Singleton<InventoryMenuManager>
 			{
 				if (inventoryMode == InventoryMode.Buy || inventoryMode == InventoryMode.Default)
 				{
-					num = equipItemObject.GetValue();
-					flag = true;
+					price = equipItemObject.GetValue();
+					isPriced = true;
 				}
 				else if (inventoryMode == InventoryMode.Gamble)
 				{
-					num = equipItemObject.GetGambleValue();
-					flag = true;
+					price = equipItemObject.GetGambleValue();
+					isPriced = true;
 				}
 			}
 			else
@@ -223,40 +223,40 @@ public class InventoryMenuManager : Singleton<InventoryMenuManager>
 					// Common gear scales with tier and plus level. For example, tier 3 +2 with
 					// tier scale 0.5 and plus scale 0.25 gives value * (1.0 + 0.5) = 1.5 times
 					// value. Tier 1 +0 gives 0, which the Max clamps to 1.
-					float num2 = (float)((equipItemObject.tier - 1f) * Singleton<EquipMaker>.Instance.CommonTierScale);
-					float num3 = (float)equipItemObject.plusModifier * Singleton<EquipMaker>.Instance.CommonPlusScale;
-					num = Mathf.Max(Mathf.RoundToInt((float)equipItemObject.GetValue() * (num2 + num3)), 1);
+					float tierFactor = (equipItemObject.tier - 1f) * Singleton<EquipMaker>.Instance.CommonTierScale;
+					float plusFactor = (float)equipItemObject.plusModifier * Singleton<EquipMaker>.Instance.CommonPlusScale;
+					price = Mathf.Max(Mathf.RoundToInt((float)equipItemObject.GetValue() * (tierFactor + plusFactor)), 1);
 				}
 				else
 				{
 					// Integer division runs before rounding, so a value of 59 gives 5, and any
 					// value below 10 gives 0 before the later floor of 1.
-					num = Mathf.RoundToInt((float)(equipItemObject.GetValue() / 10));
+					price = Mathf.RoundToInt((float)(equipItemObject.GetValue() / 10));
 				}
 				// The world currency rate is applied after the floor of 1 above, so a low rate can
 				// still round this down to 0. The final Max brings it back to 1.
-				num = Mathf.RoundToInt((float)num * Singleton<SaveFile>.Instance.worldCurrencyRate);
-				flag = true;
+				price = Mathf.RoundToInt((float)price * Singleton<SaveFile>.Instance.worldCurrencyRate);
+				isPriced = true;
 			}
 		}
 		else if (inventoryMode == InventoryMode.Sell)
 		{
 			// Non-equipment resale also divides as integers, so any value below 10 pays 0 before
 			// the floor of 1 and the rate are applied.
-			num = Mathf.RoundToInt((float)(itemObject.GetValue() / 10));
-			num = Mathf.RoundToInt((float)num * Singleton<SaveFile>.Instance.worldCurrencyRate);
-			flag = true;
+			price = Mathf.RoundToInt((float)(itemObject.GetValue() / 10));
+			price = Mathf.RoundToInt((float)price * Singleton<SaveFile>.Instance.worldCurrencyRate);
+			isPriced = true;
 		}
 		else if (inventoryMode == InventoryMode.Buy)
 		{
-			num = itemObject.GetValue();
-			flag = true;
+			price = itemObject.GetValue();
+			isPriced = true;
 		}
-		if (flag)
+		if (isPriced)
 		{
-			num = Mathf.Max(num, 1);
+			price = Mathf.Max(price, 1);
 		}
-		return num;
+		return price;
 	}
 
 	/// <summary>

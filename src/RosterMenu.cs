@@ -405,7 +405,7 @@ public class RosterMenu : MainMenu
 
     /// <summary>
     /// GuildRank goes to ExpeditionPoints, ExpeditionPoints to BestSkills, and BestSkills back to
-    /// GuildRank. Any other mode is left as it is, with no redraw.
+    /// GuildRank, each with a redraw.
     /// </summary>
     public void ButtonChangeRosterDisplayMode()
     {

@@ -81,8 +81,8 @@ public class ItemInfo : ScriptableObject
     }
 
     /// <summary>
-    /// Returns the guild-upgrade drop bonus for the item's weapon, armor or utility group; subtypes
-    /// not listed keep 0.
+    /// Returns the guild-upgrade drop bonus for the item's weapon, armor or utility group, or for
+    /// materials that bonus plus 0.20; subtypes not listed keep 0.
     /// </summary>
     public float GetSpecificTypeDropChance()
     {
@@ -128,12 +128,11 @@ public class ItemInfo : ScriptableObject
                 }
         }
 
-        // Materials end with only the "materialdroprate" bonus, because the assignment below
-        // replaces the 0.20 added just before it.
+        // Materials get 0.20 on top of the "materialdroprate" bonus.
         if (itemType == ItemType.Material)
         {
             specificTypeDropChance += 0.20f;
-            specificTypeDropChance = Singleton<GuildManager>.Instance.GetBonusFromGuildUpgrade("materialdroprate");
+            specificTypeDropChance += Singleton<GuildManager>.Instance.GetBonusFromGuildUpgrade("materialdroprate");
         }
 
         return specificTypeDropChance;

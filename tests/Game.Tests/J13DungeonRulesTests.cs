@@ -136,6 +136,9 @@ public class J13DungeonRulesTests
         Assert.Empty(cave.GetDroppableItems(5f));
         Singleton<SaveFile>.Instance.worldDropRate = 100f;
         Assert.Equal(cave.itemDropList.droppableItems.Count, cave.GetDroppableItems(0f).Count);
+        // Materials drop with 0.20 more on top of the guild's material bonus (none yet).
+        ItemInfo ore = cave.itemDropList.droppableItems.Find(drop => drop.itemInfo.itemType == ItemType.Material).itemInfo;
+        Assert.Equal(0.2f, ore.GetSpecificTypeDropChance(), 3);
 
         EquipItemInfo sword = (EquipItemInfo)cave.itemDropList.droppableItems.Find(drop => drop.itemInfo.itemType == ItemType.Equipment).itemInfo;
         EquipItemObject common = Singleton<EquipMaker>.Instance.GenerateGenericSpecificEquip(sword);

@@ -45,15 +45,15 @@ public class GodsShrineMenu : MainMenu
 
 	/// <summary>
 	/// Order matters: SelectGodShrine sets the index and camera before UpdateMenu reads it, and the
-	/// character is reset to the first roster entry each time the menu opens.
+	/// character is reset to the first roster entry before UpdateMenu draws it.
 	/// </summary>
 	public override void TurnOnMenu()
 	{
 		gameObject.SetActive(true);
 		SelectGodShrine(currentGodShrineNumber);
 		ButtonGoToUpgradeInfo();
-		UpdateMenu();
 		Singleton<MenuManager>.Instance.SetCurrentCharacter(Singleton<SaveFile>.Instance.characterRoster[0]);
+		UpdateMenu();
 		UpdateGodShrines();
 		Singleton<TutorialManager>.Instance.StartTutorial("tutgodshrines");
 	}

@@ -15,14 +15,12 @@ public class CharacterCardPerks : MonoBehaviour
         this.gameObject.SetActive(true);
         this.character = character;
 
-        // With no equipped perks the method returns before the icons are turned off, so icons from
-        // a previous character stay visible.
-        if(character.equippedPerkIDs.Count <= 0) {
-            return;
-        }
-
         foreach(CharacterCardPerkIcon c in characterCardPerkIcons) {
             c.TurnOff();
+        }
+
+        if(character.equippedPerkIDs.Count <= 0) {
+            return;
         }
 
         for (int i = 0; i < character.equippedPerkIDs.Count; i++) {

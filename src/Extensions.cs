@@ -23,14 +23,13 @@ public static class Extensions
 
     static readonly List<object> _tempobjlist = new List<object>();
     /// <summary>
-    /// When the source has at least count items every source item is returned, otherwise count
-    /// picks with repeats.
+    /// Count picks with repeats; a source no longer than count is returned whole.
     /// </summary>
     public static List<T> GetRandomItems<T>(this List<T> sourcelist, List<T> returnlist, int count) where T : class
     {
         returnlist.Clear();
 
-        if (sourcelist.Count >= count)
+        if (sourcelist.Count <= count)
         {
             returnlist.AddRange(sourcelist);
             return returnlist;
